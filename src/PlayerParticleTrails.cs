@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class PlayerParticleTrails : MonoBehaviour
+{
+    public ParticleSystem[] particleSystems;
+
+    private Rigidbody _rigidbody;
+    private Player player;
+
+    // the velocity where the particles start emitting
+    private const float velocityThreshold = 2f;
+
+    private void Awake()
+    {
+        _rigidbody = GetComponent<Rigidbody>();
+        player = GetComponent<Player>();
+    }
+
+    private void Update()
+    {
+        var speed = _rigidbody.velocity.magnitude;
+
+        bool enableRenderering = speed > velocityThreshold;
+
+        if (player.dying)
+        {
+            enableRenderering = true;
+        }
+
+        foreach (var system in particleSystems)
+        {
+            var emissionModule = system.emission;
+            emissionModule.enabled = enableRenderering;
+        }
+
+    }
+
+}

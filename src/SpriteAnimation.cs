@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public enum AnimState
+{
+    None,
+	Stop,
+	Loop,
+	GoTo	
+}
+
+[System.Serializable]
+public class SpriteKeyFrame
+{
+	public Texture sprite;
+	public AnimState state;
+    public int loop;
+    public string name = string.Empty;
+    
+}
+
+public class SpriteAnimation : MonoBehaviour
+{
+    public bool autoPlay;
+    public SpriteKeyFrame[] frames;
+    public float fps=25f; 
+}
