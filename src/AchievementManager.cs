@@ -115,7 +115,7 @@ public class AchievementManager : MonoBehaviour {
 
     void CheckLevelCollection(LevelCollection levelCollection){
         if(levelCollection.Completed){
-            if(levelCollection.identifier != LevelCollection.Identifier.None){
+            if(levelCollection.identifier != LevelCollection.Identifier.Unknown){
                 iO.Social.SubmitAchievementProgress(levelPackLeaderboardId[levelCollection.identifier], 1f);
                 GooglePlayMaster.UnlockAchievement(levelPackGooglePlayLeaderboardId[levelCollection.identifier]);
             }else{
@@ -365,5 +365,6 @@ public class AchievementManager : MonoBehaviour {
     }
 
     public void OnLevelPackBought(string achievementId){
+        iO.Social.SubmitAchievementProgress(achievementId, 1f);
     }
 }

@@ -131,6 +131,7 @@ public class ControlsSelectionMenu : MonoBehaviour
 		{
 			selection = value;
 			iO.InputManager.Instance.PreferredControlScheme = value;
+			iO.InputManager.Instance.SetInputDevices();
 			FocusButton(value);
 		}
 	}

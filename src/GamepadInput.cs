@@ -85,6 +85,10 @@ public class GamepadInput : MonoBehaviour {
 		SendMessage("OnRestart", SendMessageOptions.DontRequireReceiver);
 	}
 	
+	void ToggleTouch() {
+		SendMessage("OnToggleTouch", gameObject, SendMessageOptions.DontRequireReceiver);
+	}
+	
 	void OnEnable()
 	{
 		lastInput = Time.realtimeSinceStartup;

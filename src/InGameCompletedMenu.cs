@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -149,6 +150,8 @@ public class InGameCompletedMenu : RotatingMenu
 		silverTimeLabel.text = string.Format(timeLimitFormat, level.timeLimitSilver);
 		bronzeTimeLabel.text = string.Format(timeLimitFormat, level.timeLimitBronze);
 		this.UpdateBestTime();
+		if (SteamCloud.GetInstance() != null)
+			SteamCloud.GetInstance().writeToSystem();
 	}
 	
 	

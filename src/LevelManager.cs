@@ -86,9 +86,9 @@ public class LevelManager : MonoBehaviour
     void Start()
     {
         ReleaseManager release = ReleaseManager.Instance;
-        if (release != null)
+        if (release != null && release.currentProfile != null && release.currentProfile.unlockAllContent)
         {
-            // Whenever a ReleaseManager instance exists, every pack is unlocked on start.
+            // Every pack is unlocked on start only when the release profile says so.
             SetAllContentPackLockStates(false);
         }
     }

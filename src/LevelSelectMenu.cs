@@ -15,6 +15,7 @@ public class LevelSelectMenu : MonoBehaviour
 	public LevelGroupMenu levelGroupMenu;
 	public InGameButtons inGameButtons;
 	public SplashMenu splashMenu;
+	public StoreMenu storeMenu;
 	
 	public UIButton backButton;
 	public UIButton levelSelectUpButton;
@@ -376,7 +377,8 @@ public class LevelSelectMenu : MonoBehaviour
 	
 	void OnStore(GameObject obj,bool unused)
 	{
-
+		Disable();
+		storeMenu.Enable(currentLevelCollection);
 	}
 	
 	public void OnFocus(LevelSelectMenuItem obj)

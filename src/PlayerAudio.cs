@@ -41,6 +41,10 @@ public class PlayerAudio : MonoBehaviour
         {
             StopRollSound();
         }
+        else
+        {
+            sfx.PlayRollSoundsInOrder("rollStart", "rollLoop");
+        }
         GrowSounds(player);
     }
 

@@ -249,6 +249,7 @@ public class SFXManager :MonoBehaviour {
                     activeAudio.clip = sfxLoop.clip;
                     activeAudio.pitch = sfxLoop.defaultPitch;
                     activeAudio.Play();
+                    StartCoroutine(FadeRoutine(activeAudio, 0f, sfxLoop.defaultVolume, fadeDuration));
                 }
             }
         }

@@ -16,6 +16,7 @@ public class SplashMenu : MonoBehaviour {
 	private GameObject InputManager;
 
   public static bool isEnabled = false;
+  public AudioClip preferredMusicTrack;
 
 	string lastInputProfile;
 	
@@ -87,6 +88,15 @@ public class SplashMenu : MonoBehaviour {
     ToggleTouch();
   }
   
+  private void changeToMainMusic()
+  {
+    MusicManager manager = MusicManager.Instance;
+    if (manager != null && preferredMusicTrack != null)
+    {
+      manager.Play(preferredMusicTrack);
+    }
+  }
+
   void OnBack(GameObject obj, bool unused){
 	Invoke("changeToMainMusic", .01f);
 	 

@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum AnimState
-{
-    None,
-	Stop,
-	Loop,
-	GoTo	
-}
-
 [System.Serializable]
 public class SpriteKeyFrame
 {

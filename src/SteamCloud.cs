@@ -70,6 +70,11 @@ public class SteamCloud : MonoBehaviour {
     // Use this for initialization
     void Start ()
 	{
+        // Merges the cloud save with the local one into the saved progress.
+        if (serverHasSaveFile() && clientHasSaveFile())
+            applySave(true, ReadFromText(false), ReadFromText(true));
+        else if (serverHasSaveFile())
+            applySave(false, null, ReadFromText(true));
     }
 
     /// <summary>

@@ -28,6 +28,10 @@ public class StoreMenu : MonoBehaviour {
     thisLanguageManager = LanguageManager.Instance;
     UIEventListener.Get(backButton.gameObject).onClick += OnBackButton;
     UIEventListener.Get(purchaseButton.gameObject).onClick += OnPurchaseButton;
+    UIEventListener.Get(restoreButton.gameObject).onClick += OnRestoreButton;
+    GameStore.Instance.PurchaseFailedEvent += ErrorHandler;
+    GameStore.Instance.RestorePurchasesFailedEvent += ErrorHandler;
+    GameStore.Instance.RestorePurchasesSuccesfulEvent += RestorePurchasesSuccesfulEventHandler;
 	}
   
   void Update () {
@@ -74,6 +78,7 @@ public class StoreMenu : MonoBehaviour {
   {
     Debug.Log(pack.name);
     NGUITools.SetActive(gameObject, true);
+    CheckStore(pack);
 	
 	if(pack.storeSplash != null){
 			thisLanguageManager = LanguageManager.Instance; 
@@ -96,6 +101,7 @@ public class StoreMenu : MonoBehaviour {
   }
 	
   void CheckStore (ContentPack pack) {
+    productID = GameStore.Instance.GetProductID(pack);
   }
   
   void OnBackButton (GameObject obj)
@@ -109,9 +115,14 @@ public class StoreMenu : MonoBehaviour {
   }
   
   void OnPurchaseButton (GameObject obj) {
+    if (!buying) {
+      buying = true;
+      GameStore.Instance.PurchaseProduct(productID);
+    }
   }
   
   void OnRestoreButton (GameObject obj) {
+    GameStore.Instance.RestorePurchases();
   }
   
   void RestorePurchasesSuccesfulEventHandler () {

@@ -26,10 +26,10 @@ namespace iO {
             }
         }
 
+        // Enables the preferred control scheme and disables the rest.
         public void SetInputDevices() {
-            foreach (ControlScheme scheme in currentControlSchemes) {
-                if (scheme is TouchButtons) {
-                }
+            for (int i = 0; i < currentControlSchemes.Length; i++) {
+                currentControlSchemes[i].enabled = i == PreferredControlScheme;
             }
         }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace iO{
     public static class Social{
-        private static ISocial socialImpl = null;
+        private static ISocial socialImpl = Application.platform == RuntimePlatform.IPhonePlayer ? new Social_iOS() : null;
 
         public static void Initialize()
         {

@@ -1,0 +1,223 @@
+// Stand-in for the InControl input plug-in: a list of attached input devices, the active one,
+// and the attach/detach/active-changed events. No hardware is read; the host attaches devices
+// and sets their control values.
+using System;
+using System.Collections.Generic;
+
+namespace InControl
+{
+    /// <summary>
+    /// One analog or digital input. The host sets the value; a control counts as pressed when
+    /// the magnitude of its value is above PressThreshold.
+    /// </summary>
+    public class InputControl
+    {
+        public const float PressThreshold = 0.5f;
+
+        private float value;
+        private readonly Func<float> source;
+
+        public InputControl()
+        {
+        }
+
+        // A control whose value is computed from another control (e.g. Direction.Left).
+        internal InputControl(Func<float> source)
+        {
+            this.source = source;
+        }
+
+        public float Value
+        {
+            get { return source != null ? source() : value; }
+        }
+
+        public bool IsPressed
+        {
+            get { return Math.Abs(Value) > PressThreshold; }
+        }
+
+        /// <summary>Host side: sets the control's value.</summary>
+        public void SetValue(float newValue)
+        {
+            if (source != null)
+            {
+                throw new InvalidOperationException("This control is derived from another control; set that one instead.");
+            }
+            value = newValue;
+        }
+
+        public static implicit operator float(InputControl control)
+        {
+            return control == null ? 0f : control.Value;
+        }
+
+        public static implicit operator bool(InputControl control)
+        {
+            return control != null && control.IsPressed;
+        }
+    }
+
+    /// <summary>
+    /// A two-axis input (stick or d-pad). Y is positive upwards. Left/Right/Up/Down are read-only
+    /// controls holding the positive part of the matching axis direction.
+    /// </summary>
+    public class TwoAxisInputControl
+    {
+        public TwoAxisInputControl()
+        {
+            Left = new InputControl(() => Math.Max(-X, 0f));
+            Right = new InputControl(() => Math.Max(X, 0f));
+            Up = new InputControl(() => Math.Max(Y, 0f));
+            Down = new InputControl(() => Math.Max(-Y, 0f));
+        }
+
+        public float X { get; private set; }
+        public float Y { get; private set; }
+
+        public InputControl Left { get; private set; }
+        public InputControl Right { get; private set; }
+        public InputControl Up { get; private set; }
+        public InputControl Down { get; private set; }
+
+        /// <summary>Host side: sets both axes.</summary>
+        public void SetValue(float x, float y)
+        {
+            X = x;
+            Y = y;
+        }
+    }
+
+    public class InputDevice
+    {
+        /// <summary>The active device while no device is attached.</summary>
+        public static readonly InputDevice Null = new InputDevice("None");
+
+        public InputDevice(string name)
+        {
+            Name = name;
+            Action1 = new InputControl();
+            Action2 = new InputControl();
+            Action3 = new InputControl();
+            Action4 = new InputControl();
+            LeftTrigger = new InputControl();
+            RightTrigger = new InputControl();
+            LeftStickY = new InputControl();
+            RightStickY = new InputControl();
+            DPadY = new InputControl();
+            Direction = new TwoAxisInputControl();
+        }
+
+        public string Name { get; private set; }
+
+        public InputControl Action1 { get; private set; }
+        public InputControl Action2 { get; private set; }
+        public InputControl Action3 { get; private set; }
+        public InputControl Action4 { get; private set; }
+        public InputControl LeftTrigger { get; private set; }
+        public InputControl RightTrigger { get; private set; }
+        public InputControl LeftStickY { get; private set; }
+        public InputControl RightStickY { get; private set; }
+        public InputControl DPadY { get; private set; }
+        public TwoAxisInputControl Direction { get; private set; }
+    }
+
+    public static class InputManager
+    {
+        private static readonly List<InputDevice> devices = new List<InputDevice>();
+        private static InputDevice activeDevice = InputDevice.Null;
+
+        public static event Action<InputDevice> OnActiveDeviceChanged;
+        public static event Action<InputDevice> OnDeviceAttached;
+        public static event Action<InputDevice> OnDeviceDetached;
+
+        /// <summary>The attached devices.</summary>
+        public static IList<InputDevice> Devices
+        {
+            get { return devices.AsReadOnly(); }
+        }
+
+        /// <summary>Host side: forgets every device and listener (a fresh start).</summary>
+        public static void Reset()
+        {
+            devices.Clear();
+            activeDevice = InputDevice.Null;
+            OnActiveDeviceChanged = null;
+            OnDeviceAttached = null;
+            OnDeviceDetached = null;
+        }
+
+        /// <summary>The active device; InputDevice.Null (named "None") while nothing is attached.</summary>
+        public static InputDevice ActiveDevice
+        {
+            get { return activeDevice; }
+        }
+
+        /// <summary>
+        /// Host side: attaches a device (raises OnDeviceAttached) and makes it the active device
+        /// (raises OnActiveDeviceChanged). Attaching an attached device only makes it active.
+        /// </summary>
+        public static void AttachDevice(InputDevice device)
+        {
+            if (device == null)
+            {
+                throw new ArgumentNullException("device");
+            }
+            if (!devices.Contains(device))
+            {
+                devices.Add(device);
+                if (OnDeviceAttached != null)
+                {
+                    OnDeviceAttached(device);
+                }
+            }
+            SetActiveDevice(device);
+        }
+
+        /// <summary>
+        /// Host side: detaches a device (raises OnDeviceDetached). If it was the active device,
+        /// the most recently attached remaining device (or InputDevice.Null) becomes active and
+        /// OnActiveDeviceChanged is raised. Detaching a device that is not attached does nothing.
+        /// </summary>
+        public static void DetachDevice(InputDevice device)
+        {
+            if (device == null || !devices.Remove(device))
+            {
+                return;
+            }
+            if (OnDeviceDetached != null)
+            {
+                OnDeviceDetached(device);
+            }
+            if (activeDevice == device)
+            {
+                SetActiveDevice(devices.Count > 0 ? devices[devices.Count - 1] : InputDevice.Null);
+            }
+        }
+
+        /// <summary>
+        /// Host side: makes an attached device (or InputDevice.Null / null for none) the active
+        /// device; raises OnActiveDeviceChanged when the active device changes.
+        /// </summary>
+        public static void SetActiveDevice(InputDevice device)
+        {
+            if (device == null)
+            {
+                device = InputDevice.Null;
+            }
+            if (device != InputDevice.Null && !devices.Contains(device))
+            {
+                throw new ArgumentException("Device '" + device.Name + "' is not attached.", "device");
+            }
+            if (device == activeDevice)
+            {
+                return;
+            }
+            activeDevice = device;
+            if (OnActiveDeviceChanged != null)
+            {
+                OnActiveDeviceChanged(device);
+            }
+        }
+    }
+}

@@ -1,0 +1,497 @@
+// Stand-in for the Unity engine's physics, rendering, audio and particle components. Rigidbody
+// integrates forces, torques and gravity at each fixed step (no collision detection: contacts come
+// from the host as messages); everything else plainly holds the values the scripts set and read.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+    public enum RigidbodyConstraints { None = 0, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotation = 112, FreezeAll = 126 }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity, angularVelocity;
+        public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
+        public bool useGravity = true, isKinematic, detectCollisions = true, freezeRotation;
+        public CollisionDetectionMode collisionDetectionMode;
+        public RigidbodyInterpolation interpolation;
+        public RigidbodyConstraints constraints;
+        public Vector3 centerOfMass, inertiaTensor = Vector3.one;
+        public Quaternion inertiaTensorRotation = Quaternion.identity;
+        public float maxDepenetrationVelocity = 10f, sleepThreshold = 0.005f;
+        public int solverIterations = 6;
+        public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
+        private Vector3 force, torque;
+
+        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+
+        public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
+        public void AddForce(Vector3 f, ForceMode mode) { Apply(ref velocity, ref force, f, mode); }
+        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
+        public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
+        public void AddTorque(Vector3 t, ForceMode mode) { Apply(ref angularVelocity, ref torque, t, mode); }
+        public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddTorque(new Vector3(x, y, z), mode); }
+        public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) { AddTorque(transform.rotation * t, mode); }
+        public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * f, mode); }
+
+        // Force and Acceleration act over the next fixed step; Impulse and VelocityChange at once.
+        private void Apply(ref Vector3 speed, ref Vector3 pending, Vector3 f, ForceMode mode)
+        {
+            if (isKinematic) return;
+            float m = Mathf.Max(mass, 1e-7f);
+            switch (mode)
+            {
+                case ForceMode.Force: pending += f / m; break;
+                case ForceMode.Acceleration: pending += f; break;
+                case ForceMode.Impulse: speed += f / m; break;
+                default: speed += f; break;
+            }
+        }
+
+        public void Sleep() { velocity = angularVelocity = Vector3.zero; }
+        public void WakeUp() { }
+        public bool IsSleeping() { return velocity == Vector3.zero && angularVelocity == Vector3.zero; }
+        public void MovePosition(Vector3 p) { transform.position = p; }
+        public void MoveRotation(Quaternion r) { transform.rotation = r; }
+
+        internal void Step(float dt)
+        {
+            if (isKinematic) { force = torque = Vector3.zero; return; }
+            velocity += force * dt;
+            if (useGravity) velocity += Physics.gravity * dt;
+            angularVelocity += torque * dt;
+            force = torque = Vector3.zero;
+            velocity *= Mathf.Clamp01(1f - drag * dt);
+            angularVelocity *= Mathf.Clamp01(1f - angularDrag * dt);
+            if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
+            if (freezeRotation) angularVelocity = Vector3.zero;
+            transform.position += velocity * dt;
+            float angle = angularVelocity.magnitude * dt * Mathf.Rad2Deg;
+            if (angle > 0f) transform.rotation = Quaternion.AngleAxis(angle, angularVelocity.normalized) * transform.rotation;
+        }
+    }
+
+    public class PhysicMaterial : Object
+    {
+        public float bounciness, dynamicFriction = 0.6f, staticFriction = 0.6f;
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true, isTrigger;
+        public PhysicMaterial material, sharedMaterial;
+        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+    }
+
+    public class SphereCollider : Collider { public float radius = 0.5f; public Vector3 center; }
+    public class BoxCollider : Collider { public Vector3 size = Vector3.one, center; }
+    public class CapsuleCollider : Collider { public float radius = 0.5f, height = 2f; public Vector3 center; }
+    public class MeshCollider : Collider { public Mesh sharedMesh; public bool convex; }
+
+    public struct ContactPoint
+    {
+        public Vector3 point, normal;
+        public Collider thisCollider, otherCollider;
+    }
+
+    /// <summary>A contact the host reports: the other body's collider and how it hit.</summary>
+    public class Collision
+    {
+        public Collider collider;
+        public Vector3 relativeVelocity;
+        public ContactPoint[] contacts = new ContactPoint[0];
+        public GameObject gameObject { get { return collider.gameObject; } }
+        public Transform transform { get { return collider.transform; } }
+        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point, normal;
+        public float distance;
+        public Collider collider;
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+    }
+
+    public static class Physics
+    {
+        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity) { hit = new RaycastHit(); return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity) { return false; }
+        public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { }
+    }
+
+    // ---- rendering ----
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+
+    public class Texture : Object
+    {
+        public int width, height;
+        public FilterMode filterMode;
+        public TextureWrapMode wrapMode;
+    }
+
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureWrapMode { Repeat, Clamp }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public static Texture2D whiteTexture { get { return new Texture2D(4, 4) { name = "white" }; } }
+    }
+
+    public class Material : Object
+    {
+        private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+        public Shader shader;
+        public Color color = Color.white;
+        public Texture mainTexture;
+        public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
+        public int renderQueue;
+
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
+
+        public void SetColor(string property, Color value) { if (property == "_Color") color = value; properties[property] = value; }
+        public Color GetColor(string property) { return property == "_Color" ? color : properties.TryGetValue(property, out object v) ? (Color)v : Color.clear; }
+        public void SetFloat(string property, float value) { properties[property] = value; }
+        public void SetVector(string property, Vector4 value) { properties[property] = value; }
+        public float GetFloat(string property) { return properties.TryGetValue(property, out object v) ? (float)v : 0f; }
+        public void SetTexture(string property, Texture value) { if (property == "_MainTex") mainTexture = value; properties[property] = value; }
+        public void SetTextureOffset(string property, Vector2 value) { if (property == "_MainTex") mainTextureOffset = value; properties[property + "_ST"] = value; }
+        public void SetTextureScale(string property, Vector2 value) { if (property == "_MainTex") mainTextureScale = value; }
+        public Vector2 GetTextureOffset(string property) { return property == "_MainTex" ? mainTextureOffset : Vector2.zero; }
+        public bool HasProperty(string property) { return property == "_Color" || properties.ContainsKey(property); }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true, castShadows, receiveShadows;
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+        private Material shared;
+        private bool instanced;
+
+        /// <summary>Reading material gives this renderer its own copy, as the engine does.</summary>
+        public Material material
+        {
+            get
+            {
+                if (shared != null && !instanced) { shared = new Material(shared); instanced = true; }
+                return shared;
+            }
+            set { shared = value; instanced = true; }
+        }
+        public Material sharedMaterial { get { return shared; } set { shared = value; instanced = false; } }
+        public Material[] materials { get { return material == null ? new Material[0] : new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
+        public Material[] sharedMaterials { get { return shared == null ? new Material[0] : new[] { shared }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
+        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class TrailRenderer : Renderer
+    {
+        public float time = 5f, startWidth = 1f, endWidth = 1f;
+    }
+
+    public class LineRenderer : Renderer
+    {
+        public Vector3[] points = new Vector3[0];
+        public bool useWorldSpace = true;
+        public void SetVertexCount(int count) { Array.Resize(ref points, count); }
+        public void SetPosition(int index, Vector3 position) { points[index] = position; }
+        public void SetWidth(float start, float end) { }
+        public void SetColors(Color start, Color end) { }
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
+        public int[] triangles = new int[0];
+        public Vector2[] uv = new Vector2[0], uv2 = new Vector2[0];
+        public Color[] colors = new Color[0];
+        public Vector4[] tangents = new Vector4[0];
+        public int vertexCount { get { return vertices.Length; } }
+
+        public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; colors = new Color[0]; }
+        public void RecalculateNormals()
+        {
+            normals = new Vector3[vertices.Length];
+            for (int i = 0; i < normals.Length; i++) normals[i] = Vector3.back;
+        }
+        public void RecalculateBounds() { }
+        public void Optimize() { }
+    }
+
+    public class MeshFilter : Component
+    {
+        private Mesh shared;
+        public Mesh sharedMesh { get { return shared; } set { shared = value; } }
+        public Mesh mesh { get { if (shared == null) shared = new Mesh(); return shared; } set { shared = value; } }
+    }
+
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    public class Camera : Behaviour
+    {
+        public Color backgroundColor = Color.black;
+        public float orthographicSize = 5f, fieldOfView = 60f, depth, nearClipPlane = 0.3f, farClipPlane = 1000f, aspect = 16f / 9f;
+        public bool orthographic;
+        public int cullingMask = -1;
+        public Rect rect = new Rect(0, 0, 1, 1);
+        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public RenderTexture targetTexture;
+
+        public static Camera main
+        {
+            get
+            {
+                foreach (GameObject go in GameObject.FindGameObjectsWithTag("MainCamera"))
+                {
+                    Camera c = go.GetComponent<Camera>();
+                    if (c != null && c.enabled) return c;
+                }
+                return null;
+            }
+        }
+
+        public float pixelWidth { get { return Screen.width * rect.width; } }
+        public float pixelHeight { get { return Screen.height * rect.height; } }
+
+        // A plain projection: orthographic around the camera, or a pinhole at the camera for perspective.
+        private float HalfHeight(float distance) { return orthographic ? orthographicSize : distance * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
+
+        public Vector3 ViewportToWorldPoint(Vector3 v)
+        {
+            float h = HalfHeight(v.z), w = h * Screen.width / Screen.height;
+            Vector3 local = new Vector3((v.x - 0.5f) * 2f * w, (v.y - 0.5f) * 2f * h, v.z);
+            return transform.position + transform.rotation * local;
+        }
+
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            float h = HalfHeight(local.z), w = h * Screen.width / Screen.height;
+            if (h == 0f) return new Vector3(0.5f, 0.5f, local.z);
+            return new Vector3(local.x / (2f * w) + 0.5f, local.y / (2f * h) + 0.5f, local.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z)); }
+        public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
+        public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
+    }
+
+    public class RenderTexture : Texture { }
+
+    public class Light : Behaviour
+    {
+        public Color color = Color.white;
+        public float intensity = 1f, range = 10f;
+    }
+
+    public class TextMesh : Component
+    {
+        public string text;
+        public Color color = Color.white;
+        public float characterSize = 1f;
+        public int fontSize;
+    }
+
+    public class GUIText : Behaviour
+    {
+        public string text;
+        public Material material;
+        public Color color = Color.white;
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume = 1f;
+        public static bool pause;
+    }
+
+    public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
+    public enum ShadowProjection { CloseFit, StableFit }
+    public enum BlendWeights { OneBone = 1, TwoBones = 2, FourBones = 4 }
+
+    public static class QualitySettings
+    {
+        private static int level = 3;
+        public static int vSyncCount, particleRaycastBudget = 256, maximumLODLevel, maxQueuedFrames = 2, antiAliasing, pixelLightCount = 4, masterTextureLimit, shadowCascades = 1;
+        public static float lodBias = 1f, shadowDistance = 50f;
+        public static AnisotropicFiltering anisotropicFiltering;
+        public static bool softVegetation, realtimeReflectionProbes, billboardsFaceCameraPosition;
+        public static ShadowProjection shadowProjection;
+        public static BlendWeights blendWeights;
+        public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+        public static int GetQualityLevel() { return level; }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = index; }
+    }
+
+    /// <summary>Held only for Gizmos (editor drawing, which the stand-in never does).</summary>
+    public struct Matrix4x4 { }
+
+    public static class Gizmos
+    {
+        public static Color color;
+        public static Matrix4x4 matrix;
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+    }
+
+    // ---- audio ----
+
+    public class AudioClip : Object
+    {
+        public float length;
+        public int samples, frequency = 44100;
+
+        /// <summary>A silent clip of the given length in seconds.</summary>
+        public static AudioClip Create(string name, float length) { return new AudioClip { name = name, length = length }; }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f, pitch = 1f, time, panStereo, spatialBlend, minDistance = 1f, maxDistance = 500f;
+        public bool loop, mute, playOnAwake = true, ignoreListenerPause;
+        public int priority = 128;
+        private bool playing;
+        private float startTime;
+
+        /// <summary>Playing from Play until Stop, or until a clip that does not loop has run out.</summary>
+        public bool isPlaying
+        {
+            get
+            {
+                if (playing && !loop && clip != null && Time.realtimeSinceStartup - startTime >= clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f)) playing = false;
+                return playing;
+            }
+        }
+
+        private void Awake() { if (playOnAwake && clip != null) Play(); }
+
+        public void Play() { playing = true; startTime = Time.realtimeSinceStartup; }
+        public void Play(ulong delay) { Play(); }
+        public void PlayDelayed(float delay) { Play(); }
+        public void Stop() { playing = false; }
+        public void Pause() { playing = false; }
+        public void UnPause() { playing = true; }
+        public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
+        public void PlayOneShot(AudioClip oneShot, float volumeScale) { if (oneShot != null) Debug.Log("Audio: one shot " + oneShot.name); }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { if (clip != null) Debug.Log("Audio: one shot " + clip.name); }
+    }
+
+    // ---- particles ----
+
+    public class ParticleSystem : Component
+    {
+        public bool loop = true, playOnAwake = true, enableEmission = true;
+        public float startSize = 1f, startLifetime = 5f, startSpeed = 5f, emissionRate = 10f, duration = 5f, startRotation, gravityModifier, playbackSpeed = 1f;
+        public Color startColor = Color.white;
+        public int maxParticles = 1000;
+        private bool playing;
+        private int count;
+
+        public struct MainModule
+        {
+            internal ParticleSystem system;
+            public bool loop { get { return system.loop; } set { system.loop = value; } }
+            public MinMaxCurve startSize { get { return system.startSize; } set { system.startSize = value.constant; } }
+            public MinMaxCurve startLifetime { get { return system.startLifetime; } set { system.startLifetime = value.constant; } }
+            public MinMaxCurve startSpeed { get { return system.startSpeed; } set { system.startSpeed = value.constant; } }
+            public MinMaxGradient startColor { get { return system.startColor; } set { system.startColor = value.color; } }
+            public float duration { get { return system.duration; } }
+            public MinMaxCurve startRotation { get { return system.startRotation; } set { system.startRotation = value.constant; } }
+            public bool playOnAwake { get { return system.playOnAwake; } set { system.playOnAwake = value; } }
+            public int maxParticles { get { return system.maxParticles; } set { system.maxParticles = value; } }
+        }
+
+        public struct EmissionModule
+        {
+            internal ParticleSystem system;
+            public bool enabled { get { return system.enableEmission; } set { system.enableEmission = value; } }
+            public MinMaxCurve rateOverTime { get { return system.emissionRate; } set { system.emissionRate = value.constant; } }
+            public MinMaxCurve rate { get { return system.emissionRate; } set { system.emissionRate = value.constant; } }
+        }
+
+        public struct MinMaxCurve
+        {
+            public float constant, constantMin, constantMax;
+            public MinMaxCurve(float value) { constant = constantMin = constantMax = value; }
+            public MinMaxCurve(float min, float max) { constant = max; constantMin = min; constantMax = max; }
+            public static implicit operator MinMaxCurve(float value) { return new MinMaxCurve(value); }
+        }
+
+        public struct MinMaxGradient
+        {
+            public Color color;
+            public MinMaxGradient(Color color) { this.color = color; }
+            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
+        }
+
+        public struct Particle
+        {
+            public Vector3 position;
+            public Color startColor;
+            public float startSize;
+        }
+
+        private Particle[] particles = new Particle[0];
+
+        public void SetParticles(Particle[] source, int size) { particles = (Particle[])source.Clone(); count = size; }
+        public int GetParticles(Particle[] target) { Array.Copy(particles, target, Math.Min(count, target.Length)); return Math.Min(count, target.Length); }
+
+        public MainModule main { get { return new MainModule { system = this }; } }
+        public EmissionModule emission { get { return new EmissionModule { system = this }; } }
+        public bool isPlaying { get { return playing; } }
+        public bool isStopped { get { return !playing; } }
+        public int particleCount { get { return count; } }
+
+        private void Awake() { if (playOnAwake) playing = true; }
+        public void Play() { Play(true); }
+        public void Play(bool withChildren) { playing = true; }
+        public void Stop() { Stop(true); }
+        public void Stop(bool withChildren) { playing = false; }
+        public void Pause() { playing = false; }
+        public void Clear() { Clear(true); }
+        public void Clear(bool withChildren) { count = 0; }
+        public void Emit(int n) { count = Math.Min(maxParticles, count + n); }
+        public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color color) { Emit(1); }
+    }
+
+    public class ParticleSystemRenderer : Renderer { }
+
+    public class ParticleEmitter : Component
+    {
+        public bool emit = true, useWorldSpace = true, enabled = true;
+        public float minSize = 0.1f, maxSize = 0.1f, minEnergy = 3f, maxEnergy = 3f, minEmission = 50f, maxEmission = 50f;
+        public Vector3 localVelocity, worldVelocity, rndVelocity;
+        public int particleCount { get; private set; }
+        public void Emit() { particleCount++; }
+        public void Emit(int count) { particleCount += count; }
+        public void ClearParticles() { particleCount = 0; }
+    }
+
+    public class ParticleAnimator : Component
+    {
+        public bool autodestruct, doesAnimateColor;
+        public Color[] colorAnimation = new Color[5];
+        public float sizeGrow, damping = 1f;
+        public Vector3 force, rndForce;
+    }
+
+    public class ParticleRenderer : Renderer
+    {
+        public float lengthScale = 2f, velocityScale;
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for the Unity engine's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms) and
+// the UI Text component: progress reports are logged and answered with success.
+using System;
+
+namespace UnityEngine
+{
+    public static class Social
+    {
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            Debug.Log("Social: ReportProgress " + achievementID + " " + progress);
+            if (callback != null) callback(true);
+        }
+    }
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ILocalUser
+    {
+        bool authenticated { get; }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Text : Behaviour
+    {
+        public string text;
+    }
+}
