@@ -18,7 +18,7 @@ namespace Example
 
             m.titleMenu = TitleMenu(m, itemButton, menuTrack);
             m.mainMenu = MainMenu(m, itemButton, menuTrack);
-            m.splashMenu = SplashMenu(m);
+            m.splashMenu = SplashMenu(m, menuTrack);
             m.infoMenu = InfoMenu(m, backButtons);
             m.levelPackMenu = LevelPackMenu(m, itemButton, menuTrack, backButtons);
             m.levelGroupMenu = LevelGroupMenu(m, itemButton, backButtons);
@@ -160,10 +160,13 @@ namespace Example
             return menu;
         }
 
-        static SplashMenu SplashMenu(MainScene m)
+        static SplashMenu SplashMenu(MainScene m, AudioClip menuTrack)
         {
             GameObject go = Go("Splash Menu", m.uiRoot);
             SplashMenu menu = Add<SplashMenu>(go);
+            // Its own Update handles cancel; the pad's X button toggles the controls picture.
+            Add<GamepadInput>(go);
+            menu.preferredMusicTrack = menuTrack;
             Texture("Splash Texture", go);
             Set(menu, "backButton", TouchButton("Back Button", go, "back_button").gameObject);
             return menu;

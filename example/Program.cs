@@ -29,6 +29,7 @@ namespace Example
         {
             Engine.Reset();
             InControl.InputManager.Reset();
+            SmartLocalization.LanguageManager.Reset();
             UnityEngine.PlayerPrefs.Reload();
             Scenes.Register();
             SceneManager.Load(0);
@@ -134,8 +135,10 @@ namespace Example
             else
             {
                 Vector3 v = body != null ? body.velocity : Vector3.zero;
-                other.SendMessage("OnCollisionEnter", new Collision { collider = ballCollider, relativeVelocity = v }, SendMessageOptions.DontRequireReceiver);
-                ball.SendMessage("OnCollisionEnter", new Collision { collider = otherCollider, relativeVelocity = -v }, SendMessageOptions.DontRequireReceiver);
+                Vector3 normal = (ball.transform.position - other.transform.position).normalized;
+                ContactPoint[] contacts = { new ContactPoint { point = ball.transform.position - normal * 0.5f, normal = normal, thisCollider = ballCollider, otherCollider = otherCollider } };
+                other.SendMessage("OnCollisionEnter", new Collision { collider = ballCollider, relativeVelocity = v, contacts = contacts }, SendMessageOptions.DontRequireReceiver);
+                ball.SendMessage("OnCollisionEnter", new Collision { collider = otherCollider, relativeVelocity = -v, contacts = contacts }, SendMessageOptions.DontRequireReceiver);
             }
         }
 

@@ -10,11 +10,11 @@ public class BackButtonColor : MonoBehaviour
 
 	public void SetBlue()
 	{
-		GetComponentInChildren<UISprite>().color = blue;
+		GetComponentInChildren<UISprite>(true).color = blue;
 	}
 
 	public void SetRed()
 	{
-		GetComponentInChildren<UISprite>().color = red;
+		GetComponentInChildren<UISprite>(true).color = red;
 	}
 }

@@ -54,6 +54,12 @@ namespace SmartLocalization
             }
         }
 
+        /// <summary>Host side: forgets the manager, its language and listeners (a fresh start).</summary>
+        public static void Reset()
+        {
+            instance = null;
+        }
+
         public static bool HasInstance
         {
             get { return Instance != null; }

@@ -154,11 +154,16 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Sends a message to every live, enabled behaviour of the scene, as the player loop does.</summary>
+        /// <summary>Sends a message to every live, enabled and started behaviour of the scene, as the player loop does.</summary>
         public static void Broadcast(string name)
         {
             foreach (Behaviour b in Behaviours())
-                if (b.isActiveAndEnabled && !b.destroyed) Call(b, name, null, false);
+                if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, name, null, false);
+        }
+
+        private static List<Behaviour> Unstarted()
+        {
+            return Behaviours().Where(b => !b.started && b.awoken).ToList();
         }
 
         private static List<Behaviour> Behaviours()
@@ -327,7 +332,7 @@ namespace UnityEngine
             map[source] = go;
             foreach (Component c in source.components)
             {
-                Component copy = (Component)c.ShallowCopy();
+                Component copy = CopyComponent(c);
                 copy.owner = go;
                 if (copy is Behaviour b) { b.awoken = b.started = b.enableSent = false; }
                 go.components.Add(copy);
@@ -343,6 +348,21 @@ namespace UnityEngine
                 go.transform.children.Add(childCopy.transform);
             }
             return go;
+        }
+
+        // Engine components copy whole; a script gets a fresh instance (its field initializers run)
+        // with its serialized fields copied, as the engine's Instantiate does.
+        private static Component CopyComponent(Component c)
+        {
+            Assembly engine = typeof(Engine).Assembly;
+            if (c.GetType().Assembly == engine) return (Component)c.ShallowCopy();
+            Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
+            for (Type t = c.GetType(); t != null; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (t.Assembly == engine || (!f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+                        && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))))
+                        f.SetValue(copy, f.GetValue(c));
+            return copy;
         }
 
         private static void Remap(Component c, Dictionary<Object, Object> map)
@@ -391,12 +411,14 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.BeginFrame();
-            foreach (Behaviour b in Behaviours())
-                if (!b.started && b.awoken && b.isActiveAndEnabled && !b.destroyed)
-                {
-                    b.started = true;
-                    Call(b, "Start", null, false);
-                }
+            // Objects made during a Start pass get theirs before any update, as in the engine.
+            for (List<Behaviour> starting = Unstarted(); starting.Count > 0; starting = Unstarted())
+                foreach (Behaviour b in starting)
+                    if (!b.started && b.isActiveAndEnabled && !b.destroyed)
+                    {
+                        b.started = true;
+                        Call(b, "Start", null, false);
+                    }
 
             fixedAccumulator += Time.deltaTime;
             while (Time.fixedDeltaTime > 0 && fixedAccumulator >= Time.fixedDeltaTime - 1e-5f)
