@@ -1,5 +1,5 @@
 // The "main" scene's managers, cameras, in-game menus and the screens nothing opens, built as the
-// editor's scene would hold them. Objects that call DontDestroyOnLoad (KeyParser,
+// editor's scene would hold them. Objects that call DontDestroyOnLoad (
 // TouchControlLimiter, the debug object's SettingsManager) are roots of their own, since the engine
 // keeps a whole root alive.
 using System.Collections.Generic;
@@ -13,7 +13,6 @@ namespace Example
         {
             m.achievementManager = Add<AchievementManager>(Go("AchievementManager", m.root), BuildGoldMaterials);
             m.playerStats = Add<PlayerStats>(Go("PlayerStats", m.root));
-            m.keyParser = Add<KeyParser>(Go("KeyParser"));
             m.musicManager = BuildMusicManager(m.root);
             m.sfxManager = BuildSfxManager(Go("SFXManager", m.root));
             Resources.Register("SFXManager", Engine.Asset(() => BuildSfxManager(Go("SFXManager")).gameObject));

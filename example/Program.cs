@@ -40,6 +40,7 @@ namespace Example
             string line;
             while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
                 if (!Execute(line)) break;
+            Engine.Shutdown();
         }
 
         public void Frames(int count)

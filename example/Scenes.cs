@@ -18,7 +18,6 @@ namespace Example
         public GameStore gameStore;
         public AchievementManager achievementManager;
         public PlayerStats playerStats;
-        public KeyParser keyParser;
         public TouchControlLimiter touchControlLimiter;
         public SteamCloud steamCloud;
         public InGameButtons inGameButtons;
@@ -110,6 +109,8 @@ namespace Example
 
         static void BuildLoader()
         {
+            // Kept across loads (DontDestroyOnLoad): restores the saved language before "main" starts.
+            Add<KeyParser>(Go("KeyParser"));
             GameObject ui = Go("UI Root");
             GameObject splash = Go("Splash", ui);
             Add<Camera>(Go("Splash Camera", splash));

@@ -30,8 +30,9 @@ namespace Tests
 
         private void Capture(string message, string stackTrace, LogType type) { Log.AppendLine(message); }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
+            Engine.Shutdown();
             Application.logMessageReceived -= Capture;
             try { Directory.Delete(Dir, true); } catch (IOException) { }
         }

@@ -40,13 +40,22 @@ namespace UnityEngine
             finally { BuildingAsset = was; }
         }
 
-        /// <summary>Forgets every object, scene and static engine state, as a fresh start of the player.</summary>
+        /// <summary>Ends the run as quitting the player does: every object gets OnDisable and OnDestroy.</summary>
+        public static void Shutdown()
+        {
+            foreach (GameObject go in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
+        }
+
+        /// <summary>Ends the run and forgets every object, scene and static engine state, as a fresh start of the player.</summary>
         public static void Reset()
         {
+            Shutdown();
             objects.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); pendingAwake.Clear();
             loading = 0; fixedAccumulator = 0; QuitRequested = false; GuiLines.Clear();
             Time.Reset();
             Input.Reset();
+            AudioListener.volume = 1f;
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
             SceneManagement.SceneManager.Reset();
         }
 

@@ -1,0 +1,419 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The start, the title screen and the main menu with its settings, language and credits.</summary>
+    public class MenuTests : GameTest
+    {
+        private const string MuteKey = "settings-music-mute";
+
+        /// <summary>Quits and starts again on the same save.</summary>
+        private void Restart(params string[] commands)
+        {
+            Engine.Shutdown();
+            Start(commands);
+        }
+
+        /// <summary>The main menu with a pad attached.</summary>
+        private void StartAtMainMenu() { Start("device Pad", "wait 12", "press Return", "wait 1"); }
+
+        private void Next() { Do("pad Direction 1 0", "pad Direction 0 0", "wait 0.5"); }
+
+        private void Previous() { Do("pad Direction -1 0", "pad Direction 0 0", "wait 0.5"); }
+
+        private void Confirm() { Do("press Return", "wait 0.5"); }
+
+        /// <summary>The shown lines that start with the prefix, the prefix removed.</summary>
+        private List<string> Shown(string prefix)
+        {
+            return Screen().Split('\n').Where(l => l.StartsWith(prefix)).Select(l => l.Substring(prefix.Length).TrimEnd('\r')).ToList();
+        }
+
+        /// <summary>The text in the middle of the shown wheel menu.</summary>
+        private string WheelLabel() { return Shown("label Label: ").Single(); }
+
+        private static bool Showing(string menuObject) { return GameObject.Find(menuObject) != null; }
+
+        private static MusicManager NewMusicManager(AudioClip clip)
+        {
+            SoundCollection music = Make<SoundCollection>(c => c.sounds = new[] { new SoundEvent { name = clip.name, clip = clip, defaultVolume = 0.5f } });
+            return Make<MusicManager>(m => m.musicCollection = music);
+        }
+
+        // ---- 1 start ----
+
+        [Fact]
+        public void StartupKeepsTheScreenAwakeAndLoadsTheNextScene()
+        {
+            Start("frames 1");
+            Assert.Equal(SleepTimeout.NeverSleep, UnityEngine.Screen.sleepTimeout);
+            Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+            Assert.Equal("Loader", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void TheLoaderShowsEachSplashThenLoadingThenTheTitleScreen()
+        {
+            Start("frames 1", "wait 1");
+            Assert.Empty(Shown("texture Splash Texture: "));
+            Assert.Empty(Shown("label Loading Label: "));
+
+            Do("wait 1.5");
+            Assert.Equal(new[] { "splash_company" }, Shown("texture Splash Texture: "));
+            Assert.Equal(Color.black, GameObject.Find("Splash Camera").GetComponent<Camera>().backgroundColor);
+            Do("wait 2");
+            Assert.Equal(new[] { "splash_engine" }, Shown("texture Splash Texture: "));
+
+            Do("wait 2");
+            Assert.Empty(Shown("texture Splash Texture: "));
+            Assert.Equal(new[] { "Loading..." }, Shown("label Loading Label: "));
+            Assert.Equal("Loader", SceneManager.GetActiveScene().name);
+
+            Do("wait 1");
+            Assert.Equal("main", SceneManager.GetActiveScene().name);
+            Assert.True(Showing("Title Menu"));
+            Assert.Equal("Start", WheelLabel());
+            Assert.Empty(Shown("label Loading Label: "));
+        }
+
+        // ---- 2 title screen ----
+
+        [Fact]
+        public void TheTitleInstructionFollowsTheDeviceInUse()
+        {
+            Start("wait 8");
+            Assert.Equal("Start", WheelLabel());
+            Assert.Equal(new[] { "Press A to start\\nPress B to quit" }, Shown("label Instruction: "));
+
+            TitleMenu title = UnityEngine.Object.FindObjectOfType<TitleMenu>();
+            Do("device Touch", "wait 0.5");
+            Assert.Equal("", title.consoleInstruction.text);
+            Do("device Pad", "wait 0.5");
+            Assert.Equal("Press A to start\nPress B to quit", title.consoleInstruction.text);
+            Do("device Keyboard", "wait 0.5");
+            Assert.Equal("", title.consoleInstruction.text);
+            Assert.Empty(Shown("label Instruction: "));
+        }
+
+        [Fact]
+        public void ConfirmOnTheTitleOpensTheMainMenuOnlyAfterTheInputDelay()
+        {
+            Start("device Pad", "wait 8", "press Return", "wait 1");
+            Assert.True(Showing("Title Menu"));
+            Assert.False(Showing("Main Menu"));
+
+            Do("wait 3", "pad Action1 1", "pad Action1 0", "wait 1");
+            Assert.False(Showing("Title Menu"));
+            Assert.True(Showing("Main Menu"));
+            Assert.Equal("Play", WheelLabel());
+        }
+
+        [Fact]
+        public void CancelOnTheTitleQuitsOnlyAfterTheInputDelay()
+        {
+            Start("wait 8", "press Escape");
+            Assert.False(Engine.QuitRequested);
+            Do("wait 4", "press Escape");
+            Assert.True(Engine.QuitRequested);
+        }
+
+        [Fact]
+        public void FirstRunPicksTheDeviceLanguageWhenSupported()
+        {
+            CultureInfo saved = CultureInfo.CurrentUICulture;
+            try
+            {
+                CultureInfo.CurrentUICulture = new CultureInfo("sv-SE");
+                Start("wait 8");
+            }
+            finally { CultureInfo.CurrentUICulture = saved; }
+            Assert.Equal("sv", PlayerPrefs.GetString("SystemLanguage"));
+            Assert.Equal(new[] { "Tryck A för att starta\\nTryck B för att avsluta" }, Shown("label Instruction: "));
+        }
+
+        [Fact]
+        public void FirstRunKeepsEnglishWhenTheDeviceLanguageIsNotSupported()
+        {
+            CultureInfo saved = CultureInfo.CurrentUICulture;
+            try
+            {
+                CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
+                Start("wait 8");
+            }
+            finally { CultureInfo.CurrentUICulture = saved; }
+            Assert.Equal("en", PlayerPrefs.GetString("SystemLanguage"));
+            Assert.Equal(new[] { "Press A to start\\nPress B to quit" }, Shown("label Instruction: "));
+        }
+
+        // ---- 3 main menu ----
+
+        [Fact]
+        public void TheMainMenuHasSevenItemsAndTheFirstIsSelected()
+        {
+            StartAtMainMenu();
+            Assert.Equal(new[] { "play_icon", "sound_icon", "icon_language", "credits_icon", "icon_achievements", "icon_resettimes", "controls_icon" }, Shown("sprite Image: "));
+            Assert.Equal(new[] { "active_graphic" }.Concat(Enumerable.Repeat("optional_graphic", 6)), Shown("sprite Background: "));
+            Assert.Equal("Play", WheelLabel());
+        }
+
+        [Fact]
+        public void NextAndPreviousWalkTheItemsWithTheirLocalizedLabels()
+        {
+            StartAtMainMenu();
+            List<string> forward = new List<string>();
+            for (int i = 0; i < 7; i++)
+            {
+                Next();
+                forward.Add(WheelLabel());
+            }
+            Assert.Equal(new[] { "Music On", "English", "Credits", "Achievements", "Leaderboards", "Controls", "Play" }, forward);
+            Assert.Equal(0, UnityEngine.Object.FindObjectOfType<MainMenu>().Selection);
+
+            Previous();
+            Assert.Equal("Controls", WheelLabel());
+            Assert.Equal(6, UnityEngine.Object.FindObjectOfType<MainMenu>().Selection);
+            Assert.Equal("active_graphic", Shown("sprite Background: ")[6]);
+            Previous();
+            Assert.Equal("Leaderboards", WheelLabel());
+        }
+
+        [Fact]
+        public void EscapeInTheMainMenuGoesBackToTheTitle()
+        {
+            StartAtMainMenu();
+            Do("press Escape", "wait 1");
+            Assert.True(Showing("Title Menu"));
+            Assert.False(Showing("Main Menu"));
+            Assert.Equal("Start", WheelLabel());
+            Assert.False(Engine.QuitRequested);
+        }
+
+        [Fact]
+        public void AchievementsAndLeaderboardsOpenTheGooglePlayScreens()
+        {
+            StartAtMainMenu();
+            Previous();
+            Previous();
+            Assert.Equal("Leaderboards", WheelLabel());
+            Confirm();
+            Assert.Contains("PlayGames: ShowLeaderboardUI", Log.ToString());
+
+            Previous();
+            Assert.Equal("Achievements", WheelLabel());
+            Confirm();
+            Assert.Contains("PlayGames: ShowAchievementsUI", Log.ToString());
+            Assert.True(Showing("Main Menu"));
+        }
+
+        [Fact]
+        public void ControlsShowsTheControlsSplashAndBackReturns()
+        {
+            StartAtMainMenu();
+            Previous();
+            Assert.Equal("Controls", WheelLabel());
+            Confirm();
+            Assert.False(Showing("Main Menu"));
+            Assert.Equal(new[] { "controls_splash_en" }, Shown("texture Splash Texture: "));
+            Do("device Keyboard", "wait 0.5");
+            Assert.Equal(new[] { "controls_splash_touch_en" }, Shown("texture Splash Texture: "));
+
+            Do("press Escape", "wait 1");
+            Assert.False(Showing("Splash Menu"));
+            Assert.True(Showing("Main Menu"));
+            Assert.Equal("Controls", WheelLabel());
+        }
+
+        // ---- 4 music setting ----
+
+        [Fact]
+        public void TheMusicItemCyclesTheThreeSettingsAndSavesThem()
+        {
+            StartAtMainMenu();
+            Next();
+            Assert.Equal("Music On", WheelLabel());
+            Assert.Equal("sound_icon", Shown("sprite Image: ")[1]);
+            AudioSource[] sources = MusicManager.Instance.GetComponents<AudioSource>();
+            Assert.Contains(sources, s => s.isPlaying);
+
+            string[] labels = { "Effects Only", "Sound Off", "Music On" };
+            string[] icons = { "sound_icon_sfx", "sound_icon_mute", "sound_icon" };
+            float[] volumes = { 1f, 0f, 1f };
+            bool[] playing = { false, false, true };
+            for (int i = 0; i < 3; i++)
+            {
+                Confirm();
+                int mute = (i + 1) % 3;
+                Assert.Equal(mute, MusicManager.Instance.Mute);
+                Assert.Equal(mute, PlayerPrefs.GetInt(MuteKey, -1));
+                Assert.Equal(labels[i], WheelLabel());
+                Assert.Equal(icons[i], Shown("sprite Image: ")[1]);
+                Assert.Equal(volumes[i], AudioListener.volume);
+                Assert.Equal(playing[i], sources.Any(s => s.isPlaying));
+            }
+        }
+
+        // ---- 5 language ----
+
+        [Fact]
+        public void TheLanguageItemCyclesLanguagesAndTheChoiceIsRestoredAtTheNextStart()
+        {
+            StartAtMainMenu();
+            Next();
+            Next();
+            Assert.Equal("English", WheelLabel());
+
+            // Languages go in file order (en, sv) from a counter that starts past the first, so
+            // Swedish comes within two presses.
+            for (int i = 0; i < 2 && WheelLabel() != "Svenska"; i++)
+                Confirm();
+            Assert.Equal("Svenska", WheelLabel());
+            Assert.Equal("sv", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+            Next();
+            Assert.Equal("Medverkande", WheelLabel());
+            Previous();
+            Previous();
+            Assert.Equal("Musik på", WheelLabel());
+            Confirm();
+            Assert.Equal("Bara effekter", WheelLabel());
+
+            // A further press goes on to the other language.
+            Next();
+            Confirm();
+            Assert.Equal("English", WheelLabel());
+            Confirm();
+            Assert.Equal("Svenska", WheelLabel());
+
+            Restart("device Pad", "wait 12");
+            Assert.Equal("sv", PlayerPrefs.GetString("Language"));
+            Assert.Equal(new[] { "Tryck A för att starta\\nTryck B för att avsluta" }, Shown("label Instruction: "));
+            Do("press Return", "wait 1");
+            Assert.Equal("Spela", WheelLabel());
+        }
+
+        // ---- 6 credits ----
+
+        [Fact]
+        public void CreditsShowTheCreditsTextAndBackReturns()
+        {
+            string credits = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Localization", "credits.txt"));
+            StartAtMainMenu();
+            Next();
+            Next();
+            Next();
+            Assert.Equal("Credits", WheelLabel());
+            Confirm();
+            Assert.False(Showing("Main Menu"));
+            Assert.Equal(credits, UnityEngine.Object.FindObjectOfType<InfoMenu>().infoLabel.text);
+            Assert.Contains("label Credits Label: Credits\\n", Screen());
+
+            Do("press Escape", "wait 1");
+            Assert.False(Showing("Info Menu"));
+            Assert.Equal("Credits", WheelLabel());
+
+            Confirm();
+            Assert.True(Showing("Info Menu"));
+            Do("click Back Button", "wait 1");
+            Assert.False(Showing("Info Menu"));
+            Assert.True(Showing("Main Menu"));
+            Assert.Equal("Credits", WheelLabel());
+        }
+
+        // ---- rules ----
+
+        [Fact]
+        public void MuteZeroPlaysOneStopsTheMusicAndTwoSilencesAllAudio()
+        {
+            AudioClip clip = AudioClip.Create("theme", 60f);
+            MusicManager music = NewMusicManager(clip);
+            AudioSource[] sources = music.GetComponents<AudioSource>();
+            music.Play(clip);
+            Assert.Contains(sources, s => s.isPlaying && s.clip == clip);
+
+            music.Mute = 1;
+            Assert.Equal(1, PlayerPrefs.GetInt(MuteKey, -1));
+            Assert.DoesNotContain(sources, s => s.isPlaying);
+            Assert.Equal(1f, AudioListener.volume);
+
+            music.Mute = 2;
+            Assert.Equal(2, PlayerPrefs.GetInt(MuteKey, -1));
+            Assert.Equal(0f, AudioListener.volume);
+
+            music.Mute = 0;
+            Assert.Equal(0, PlayerPrefs.GetInt(MuteKey, -1));
+            Assert.Equal(1f, AudioListener.volume);
+            Assert.Contains(sources, s => s.isPlaying && s.clip == clip);
+        }
+
+        [Theory]
+        [InlineData(2, 1)]
+        [InlineData(1, 0)]
+        [InlineData(0, 0)]
+        [InlineData(7, 0)]
+        public void ASavedSoundOffStartsAsEffectsOnlyAndAnythingElseAsMusicOn(int saved, int expected)
+        {
+            PlayerPrefs.SetInt(MuteKey, saved);
+            AudioListener.volume = 0f;
+            MusicManager music = NewMusicManager(AudioClip.Create("theme", 60f));
+            Assert.Equal(expected, music.Mute);
+            Assert.Equal(expected, PlayerPrefs.GetInt(MuteKey, -1));
+            Assert.Equal(1f, AudioListener.volume);
+        }
+
+        [Fact]
+        public void SoundOffComesBackAsEffectsOnlyAfterARestart()
+        {
+            StartAtMainMenu();
+            Next();
+            Confirm();
+            Confirm();
+            Assert.Equal("Sound Off", WheelLabel());
+
+            Restart("device Pad", "wait 12", "press Return", "wait 1");
+            Next();
+            Assert.Equal("Effects Only", WheelLabel());
+            Assert.Equal("sound_icon_sfx", Shown("sprite Image: ")[1]);
+            Assert.Equal(1, MusicManager.Instance.Mute);
+        }
+
+        [Fact]
+        public void GetKeyPrefixesTheMemberNameAndEveryKeyHasATextInEachLanguage()
+        {
+            KeyParser parser = Make<KeyParser>();
+            Assert.Equal("Localization.Achievement", parser.GetKey(Key.Achievement));
+            Assert.Equal("Localization.UnlockFullGame", parser.GetKey(Key.UnlockFullGame));
+            Assert.Equal("Localization.none", parser.GetKey(Key.none));
+
+            SmartLocalization.LanguageManager languages = SmartLocalization.LanguageManager.Instance;
+            List<string> codes = languages.GetSupportedLanguages().Select(c => c.languageCode).ToList();
+            Assert.Equal(new[] { "en", "sv" }, codes);
+            foreach (string code in codes)
+            {
+                languages.ChangeLanguage(code);
+                foreach (Key key in Enum.GetValues(typeof(Key)))
+                {
+                    Assert.Equal("Localization." + key, parser.GetKey(key));
+                    Assert.True(languages.GetTextValue(parser.GetKey(key)) != null, code + " has no text for " + key);
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData("sv", "Tryck A för att starta\\nTryck B för att avsluta")]
+        [InlineData("en", "Press A to start\\nPress B to quit")]
+        [InlineData("xx", "Press A to start\\nPress B to quit")]
+        public void TheSavedLanguageIsLoadedAtStart(string saved, string instruction)
+        {
+            PlayerPrefs.SetString("Language", saved);
+            Start("wait 8");
+            Assert.Equal(new[] { instruction }, Shown("label Instruction: "));
+            Assert.Equal(saved == "sv" ? "sv" : "en", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+        }
+    }
+}
