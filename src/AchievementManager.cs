@@ -55,7 +55,7 @@ public class AchievementManager : MonoBehaviour {
         levelManager.onLevelStartCallback += OnLevelStarted;
         levelManager.onLevelCompletedCallback += OnLevelCompleted;
         
-        GetTotalNumberOfLevelsPlayed();
+        CheckLevelsPlayed();
         CheckMedalsUnlocked();
         // Add the corresponding leaderboards for each level-set.
         
@@ -99,6 +99,7 @@ public class AchievementManager : MonoBehaviour {
     void OnLevelCompleted(LevelInfo justCompletedLevel){
         CheckForLevelPackCompletion();
         CheckMedalsUnlocked();
+        CheckLevelsPlayed();
 
         lastCompletedLevel = justCompletedLevel;
 
@@ -121,6 +122,13 @@ public class AchievementManager : MonoBehaviour {
             }else{
                 Debug.LogError("[Error] No leaderboard availible for the current level set!");
             }
+        }
+    }
+
+    void CheckLevelsPlayed(){
+        int levelsPlayed = GetTotalNumberOfLevelsPlayed();
+        foreach(int numberOfLevels in new int[] {10, 25, 50, 75, 100, 125, 150}){
+            HandleLevelsPlayedAchievement(levelsPlayed, numberOfLevels);
         }
     }
 

@@ -87,6 +87,8 @@ public class ResetMenu : MonoBehaviour {
 			{
 				Debug.Log("Delete save");
 				PlayerPrefs.DeleteAll();
+				if(SteamCloud.GetInstance() != null)
+					SteamCloud.GetInstance().deleteCloudFile();
 				SceneManager.LoadScene("RestartScene");
 			}
 
