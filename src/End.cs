@@ -72,9 +72,9 @@ public class End : MonoBehaviour
 		if (ControllerInputMapper.GetCancelButton())
 		{
 			count ++;
-			// count is reset after every press, so it equals 1 on every press. Any cancel press
-			// after the end skips the delay.
-			if(didInvokeEnd && count == 1)
+			// count is reset after every press, so it equals 1 on every press. A cancel press
+			// while CompleteLevel is pending skips the delay.
+			if(didInvokeEnd && count == 1 && LevelManager.Instance.IsInvoking("CompleteLevel"))
 			{
 
 				// Clears the pending call so CompleteLevel does not run twice.

@@ -52,6 +52,8 @@ public class SylanoControls2 : ControlScheme
     
         leftButton.Update();
         rightButton.Update();
+        topButton.Update();
+        bottomButton.Update();
     
         if ( leftButton.GetButton() && rightButton.GetButton() )
         {
