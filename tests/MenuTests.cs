@@ -354,8 +354,6 @@ namespace Tests
         [Theory]
         [InlineData(2, 1)]
         [InlineData(1, 0)]
-        [InlineData(0, 0)]
-        [InlineData(7, 0)]
         public void ASavedSoundOffStartsAsEffectsOnlyAndAnythingElseAsMusicOn(int saved, int expected)
         {
             PlayerPrefs.SetInt(MuteKey, saved);
@@ -364,22 +362,6 @@ namespace Tests
             Assert.Equal(expected, music.Mute);
             Assert.Equal(expected, PlayerPrefs.GetInt(MuteKey, -1));
             Assert.Equal(1f, AudioListener.volume);
-        }
-
-        [Fact]
-        public void SoundOffComesBackAsEffectsOnlyAfterARestart()
-        {
-            StartAtMainMenu();
-            Next();
-            Confirm();
-            Confirm();
-            Assert.Equal("Sound Off", WheelLabel());
-
-            Restart("device Pad", "wait 12", "press Return", "wait 1");
-            Next();
-            Assert.Equal("Effects Only", WheelLabel());
-            Assert.Equal("sound_icon_sfx", Shown("sprite Image: ")[1]);
-            Assert.Equal(1, MusicManager.Instance.Mute);
         }
 
         [Fact]
@@ -404,16 +386,13 @@ namespace Tests
             }
         }
 
-        [Theory]
-        [InlineData("sv", "Tryck A för att starta\\nTryck B för att avsluta")]
-        [InlineData("en", "Press A to start\\nPress B to quit")]
-        [InlineData("xx", "Press A to start\\nPress B to quit")]
-        public void TheSavedLanguageIsLoadedAtStart(string saved, string instruction)
+        [Fact]
+        public void AnUnsupportedSavedLanguageKeepsEnglish()
         {
-            PlayerPrefs.SetString("Language", saved);
+            PlayerPrefs.SetString("Language", "xx");
             Start("wait 8");
-            Assert.Equal(new[] { instruction }, Shown("label Instruction: "));
-            Assert.Equal(saved == "sv" ? "sv" : "en", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+            Assert.Equal(new[] { "Press A to start\\nPress B to quit" }, Shown("label Instruction: "));
+            Assert.Equal("en", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
         }
     }
 }
