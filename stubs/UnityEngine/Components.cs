@@ -35,8 +35,6 @@ namespace UnityEngine
         public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
         public void AddTorque(Vector3 t, ForceMode mode) { Apply(ref angularVelocity, ref torque, t, mode); }
         public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddTorque(new Vector3(x, y, z), mode); }
-        public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) { AddTorque(transform.rotation * t, mode); }
-        public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * f, mode); }
 
         // Force and Acceleration act over the next fixed step; Impulse and VelocityChange at once.
         private void Apply(ref Vector3 speed, ref Vector3 pending, Vector3 f, ForceMode mode)
@@ -56,7 +54,6 @@ namespace UnityEngine
         public void WakeUp() { }
         public bool IsSleeping() { return velocity == Vector3.zero && angularVelocity == Vector3.zero; }
         public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
 
         internal void Step(float dt)
         {
@@ -145,7 +142,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public static Texture2D whiteTexture { get { return new Texture2D(4, 4) { name = "white" }; } }
     }
 
     public class Material : Object
@@ -168,8 +164,6 @@ namespace UnityEngine
         public void SetTexture(string property, Texture value) { if (property == "_MainTex") mainTexture = value; properties[property] = value; }
         public void SetTextureOffset(string property, Vector2 value) { if (property == "_MainTex") mainTextureOffset = value; properties[property + "_ST"] = value; }
         public void SetTextureScale(string property, Vector2 value) { if (property == "_MainTex") mainTextureScale = value; }
-        public Vector2 GetTextureOffset(string property) { return property == "_MainTex" ? mainTextureOffset : Vector2.zero; }
-        public bool HasProperty(string property) { return property == "_Color" || properties.ContainsKey(property); }
     }
 
     public class Renderer : Component
@@ -192,8 +186,6 @@ namespace UnityEngine
         }
         public Material sharedMaterial { get { return shared; } set { shared = value; instanced = false; } }
         public Material[] materials { get { return material == null ? new Material[0] : new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-        public Material[] sharedMaterials { get { return shared == null ? new Material[0] : new[] { shared }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -201,16 +193,6 @@ namespace UnityEngine
     public class TrailRenderer : Renderer
     {
         public float time = 5f, startWidth = 1f, endWidth = 1f;
-    }
-
-    public class LineRenderer : Renderer
-    {
-        public Vector3[] points = new Vector3[0];
-        public bool useWorldSpace = true;
-        public void SetVertexCount(int count) { Array.Resize(ref points, count); }
-        public void SetPosition(int index, Vector3 position) { points[index] = position; }
-        public void SetWidth(float start, float end) { }
-        public void SetColors(Color start, Color end) { }
     }
 
     public class Mesh : Object
@@ -229,7 +211,6 @@ namespace UnityEngine
             for (int i = 0; i < normals.Length; i++) normals[i] = Vector3.back;
         }
         public void RecalculateBounds() { }
-        public void Optimize() { }
     }
 
     public class MeshFilter : Component
@@ -249,7 +230,6 @@ namespace UnityEngine
         public int cullingMask = -1;
         public Rect rect = new Rect(0, 0, 1, 1);
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public RenderTexture targetTexture;
 
         public static Camera main
         {
@@ -264,18 +244,8 @@ namespace UnityEngine
             }
         }
 
-        public float pixelWidth { get { return Screen.width * rect.width; } }
-        public float pixelHeight { get { return Screen.height * rect.height; } }
-
         // A plain projection: orthographic around the camera, or a pinhole at the camera for perspective.
         private float HalfHeight(float distance) { return orthographic ? orthographicSize : distance * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
-
-        public Vector3 ViewportToWorldPoint(Vector3 v)
-        {
-            float h = HalfHeight(v.z), w = h * Screen.width / Screen.height;
-            Vector3 local = new Vector3((v.x - 0.5f) * 2f * w, (v.y - 0.5f) * 2f * h, v.z);
-            return transform.position + transform.rotation * local;
-        }
 
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
@@ -285,12 +255,8 @@ namespace UnityEngine
             return new Vector3(local.x / (2f * w) + 0.5f, local.y / (2f * h) + 0.5f, local.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z)); }
         public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
     }
-
-    public class RenderTexture : Texture { }
 
     public class Light : Behaviour
     {
@@ -334,7 +300,6 @@ namespace UnityEngine
         public static BlendWeights blendWeights;
         public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
         public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = index; }
     }
 
     /// <summary>Held only for Gizmos (editor drawing, which the stand-in never does).</summary>
@@ -345,7 +310,6 @@ namespace UnityEngine
         public static Color color;
         public static Matrix4x4 matrix;
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 
     // ---- audio ----
@@ -382,13 +346,10 @@ namespace UnityEngine
 
         public void Play() { playing = true; startTime = Time.realtimeSinceStartup; }
         public void Play(ulong delay) { Play(); }
-        public void PlayDelayed(float delay) { Play(); }
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
-        public void UnPause() { playing = true; }
         public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
         public void PlayOneShot(AudioClip oneShot, float volumeScale) { if (oneShot != null) Debug.Log("Audio: one shot " + oneShot.name); }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { if (clip != null) Debug.Log("Audio: one shot " + clip.name); }
     }
 
     // ---- particles ----
@@ -454,7 +415,6 @@ namespace UnityEngine
         public MainModule main { get { return new MainModule { system = this }; } }
         public EmissionModule emission { get { return new EmissionModule { system = this }; } }
         public bool isPlaying { get { return playing; } }
-        public bool isStopped { get { return !playing; } }
         public int particleCount { get { return count; } }
 
         private void Awake() { if (playOnAwake) playing = true; }
@@ -479,7 +439,6 @@ namespace UnityEngine
         public int particleCount { get; private set; }
         public void Emit() { particleCount++; }
         public void Emit(int count) { particleCount += count; }
-        public void ClearParticles() { particleCount = 0; }
     }
 
     public class ParticleAnimator : Component

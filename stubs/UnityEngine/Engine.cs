@@ -233,12 +233,11 @@ namespace UnityEngine
             return true;
         }
 
-        private static void RunCoroutines(bool endOfFrame)
+        private static void RunCoroutines()
         {
             foreach (Coroutine c in coroutines.ToList())
             {
                 if (c.done || !Object.Alive(c.owner) || !c.owner.owner.activeInHierarchy) continue;
-                if ((c.waitFor is WaitForEndOfFrame) != endOfFrame) continue;
                 if (Ready(c)) Step(c);
             }
         }
@@ -415,8 +414,8 @@ namespace UnityEngine
 
         // ---- the frame ----
 
-        /// <summary>Runs one frame: Start, one fixed step with physics, Update, coroutines, Invoke,
-        /// LateUpdate, OnGUI, end of frame, destruction and a pending scene load.</summary>
+        /// <summary>Runs one frame: Start, one fixed step with physics, Update, Invoke, coroutines,
+        /// LateUpdate, OnGUI, destruction and a pending scene load.</summary>
         public static void Frame()
         {
             Time.BeginFrame();
@@ -439,11 +438,10 @@ namespace UnityEngine
 
             Broadcast("Update");
             RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
             Broadcast("LateUpdate");
 
             GUI.RunPasses();
-            RunCoroutines(true);
 
             foreach (KeyValuePair<Object, float> d in destroyQueue.Where(d => d.Value <= Time.time).ToList())
             {
@@ -472,6 +470,4 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 }

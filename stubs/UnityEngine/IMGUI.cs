@@ -61,7 +61,6 @@ namespace UnityEngine
         public int fontSize;
         public bool wordWrap;
         public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { normal = other.normal; active = other.active; fontSize = other.fontSize; }
     }
 
     public class GUIContent
@@ -122,13 +121,9 @@ namespace UnityEngine
             return true;
         }
 
-        public static void Label(Rect position, string text) { Record(text); }
-        public static void Label(Rect position, string text, GUIStyle style) { Record(text); }
         public static void Box(Rect position, string text) { Record(text); }
         public static void Box(Rect position, string text, GUIStyle style) { Record(text); }
         public static void Box(Rect position, GUIContent content, GUIStyle style) { Record(content?.text); }
-        public static bool Button(Rect position, string text) { return Button(text); }
-        public static bool Button(Rect position, string text, GUIStyle style) { return Button(text); }
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Button(content?.text ?? content?.image?.name ?? string.Empty); }
         public static void DrawTexture(Rect position, Texture image) { DrawTexture(position, image, ScaleMode.StretchToFill, true); }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image, scaleMode, true); }
@@ -143,13 +138,9 @@ namespace UnityEngine
         public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(text); }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
-        public static void EndVertical() { }
         public static void BeginArea(Rect screenRect) { }
         public static void EndArea() { }
         public static GUILayoutOption MinWidth(float width) { return new GUILayoutOption(); }
         public static GUILayoutOption MinHeight(float height) { return new GUILayoutOption(); }
-        public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
-        public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
     }
 }

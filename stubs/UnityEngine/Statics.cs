@@ -113,12 +113,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return held.Contains(key) && !previous.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !held.Contains(key) && previous.Contains(key); }
-        public static bool GetKey(string name) { return GetKey(Parse(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
-        private static KeyCode Parse(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
         public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return held.Except(previous).Any(); } }
         public static Touch[] touches { get { return touchList.ToArray(); } }
         public static int touchCount { get { return touchList.Count; } }
         public static Touch GetTouch(int index) { return touchList[index]; }
@@ -191,7 +186,6 @@ namespace UnityEngine
         public static void LogException(Exception exception) { Application.Log("Exception: " + exception, LogType.Exception); }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     /// <summary>Kept in one file, prefs.txt, in the folder named by PLAYER_PREFS_DIR (default under the
@@ -304,7 +298,6 @@ namespace UnityEngine
         public static void Register(string path, Object asset) { assets[path] = asset; }
 
         public static Object Load(string path) { return assets.TryGetValue(path, out Object o) ? o : null; }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
         public static Object Load(string path, Type type) { Object o = Load(path); return o != null && type.IsInstanceOfType(o) ? o : null; }
     }
 
@@ -324,7 +317,6 @@ namespace UnityEngine
             return File.Exists(path) && registered.TryGetValue(Path.GetFileName(path), out AssetBundle b) ? b : null;
         }
 
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 
     /// <summary>Reads file:// URLs only; the bundle is the one the host registered for that file.</summary>
@@ -343,9 +335,6 @@ namespace UnityEngine
         }
 
         public AssetBundle assetBundle { get { return AssetBundle.ForFile(path); } }
-        public string text { get { return error == null ? File.ReadAllText(path) : string.Empty; } }
-        public byte[] bytes { get { return error == null ? File.ReadAllBytes(path) : new byte[0]; } }
-        public float progress { get { return 1f; } }
         public void Dispose() { }
     }
 }
@@ -371,7 +360,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>Host: adds a scene at the next build index; build creates its objects.</summary>
         public static void Register(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
 
-        public static int sceneCountInBuildSettings { get { return scenes.Count; } }
         public static Scene GetActiveScene() { return active; }
 
         private static int IndexOf(string name)
