@@ -102,11 +102,13 @@ public static class UICamera
     public static bool GetTouchEnabled() { return touchEnabled; }
     public static void SetTouchEnabled(bool value) { touchEnabled = value; }
 
-    /// <summary>Host: presses, releases and clicks a button as NGUI sends it; a disabled UIButton gets nothing.</summary>
+    /// <summary>Host: presses, releases and clicks a button as NGUI sends it; a disabled UIButton or
+    /// collider gets nothing.</summary>
     public static bool Click(GameObject go)
     {
         UIButton button = go.GetComponent<UIButton>();
-        if (!go.activeInHierarchy || (button != null && !button.isEnabled)) return false;
+        Collider collider = go.GetComponent<Collider>();
+        if (!go.activeInHierarchy || (button != null && !button.isEnabled) || (collider != null && !collider.enabled)) return false;
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);

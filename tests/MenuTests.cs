@@ -223,11 +223,21 @@ namespace Tests
             Assert.Equal(new[] { "controls_splash_en" }, Shown("texture Splash Texture: "));
             Do("device Keyboard", "wait 0.5");
             Assert.Equal(new[] { "controls_splash_touch_en" }, Shown("texture Splash Texture: "));
+            Do("device Pad", "pad Action3 1", "wait 0.5", "pad Action3 0", "wait 0.5");
+            Assert.Equal(new[] { "controls_splash_en" }, Shown("texture Splash Texture: "));
 
             Do("press Escape", "wait 1");
             Assert.False(Showing("Splash Menu"));
             Assert.True(Showing("Main Menu"));
             Assert.Equal("Controls", WheelLabel());
+
+            // The touch back button goes back to the main menu's track.
+            Confirm();
+            MusicManager.Instance.Play(AudioClip.Create("level theme", 60f));
+            Do("device Touch", "wait 0.5", "click Back Button", "wait 1");
+            Assert.True(Showing("Main Menu"));
+            Assert.Equal("SM_Title_theme", MusicManager.Instance.currentTrack);
+            Assert.DoesNotContain("couldn't be called", Log.ToString());
         }
 
         // ---- 4 music setting ----
