@@ -64,6 +64,9 @@ namespace Tests
             Assert.Contains("label Caption: Completed 1/4", screen);
             Assert.Contains("label Label: [ffffff]Level Pack 6", screen);
             Assert.Equal(0, Count(screen, "lock_icon"));
+            BackButtonColor back = packs.levelGroupMenu.backButton.GetComponent<BackButtonColor>();
+            UISprite backSprite = back.GetComponentInChildren<UISprite>(true);
+            Assert.Equal(back.blue, backSprite.color);
 
             Do("press Return", "wait 0.5");
             Assert.True(packs.levelSelectMenu.gameObject.activeSelf);
@@ -80,6 +83,7 @@ namespace Tests
             Assert.Contains("label Label: Impeccaball\\nLevels", screen);
             Assert.Contains("label Caption: Completed 0/4", screen);
             Assert.Equal(3, Count(screen, "sprite Image: lock_icon"));
+            Assert.Equal(back.red, backSprite.color);
             NoExceptions();
         }
 
