@@ -29,7 +29,7 @@ namespace UnityEngine
         /// <summary>Drawn by the host after each frame: the IMGUI labels and buttons of the last OnGUI pass.</summary>
         public static readonly List<string> GuiLines = new List<string>();
 
-        internal class ScheduledCall { public MonoBehaviour target; public string method; public float time; public float repeat; }
+        internal class ScheduledCall { public MonoBehaviour target; public string method; public float time; }
 
         /// <summary>Builds an asset (a prefab) that no frame reaches until it is instantiated.</summary>
         public static T Asset<T>(Func<T> build)
@@ -201,9 +201,9 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, object which)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Coroutine c in coroutines.Where(c => c.owner == (object)owner && (which == null || c == which || c.routine == which)).ToList())
+            foreach (Coroutine c in coroutines.Where(c => c.owner == (object)owner).ToList())
             {
                 c.done = true;
                 coroutines.Remove(c);
@@ -242,9 +242,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void Schedule(MonoBehaviour target, string method, float delay, float repeat)
+        internal static void Schedule(MonoBehaviour target, string method, float delay)
         {
-            invokes.Add(new ScheduledCall { target = target, method = method, time = Time.time + delay, repeat = repeat });
+            invokes.Add(new ScheduledCall { target = target, method = method, time = Time.time + delay });
         }
 
         internal static void CancelInvoke(MonoBehaviour target, string method)
@@ -261,10 +261,7 @@ namespace UnityEngine
         {
             foreach (ScheduledCall call in invokes.Where(i => i.time <= Time.time).OrderBy(i => i.time).ToList())
             {
-                if (!invokes.Contains(call)) continue;
-                if (call.repeat > 0) call.time += call.repeat; else invokes.Remove(call);
-                if (!Object.Alive(call.target)) { invokes.Remove(call); continue; }
-                if (!call.target.isActiveAndEnabled && call.repeat > 0) continue;
+                if (!invokes.Remove(call) || !Object.Alive(call.target)) continue;
                 if (Find(call.target.GetType(), call.method, 0) == null)
                     Debug.LogError("Trying to Invoke method: " + call.target.GetType().Name + "." + call.method + " couldn't be called.");
                 else
@@ -312,7 +309,7 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        internal static Object Clone(Object original, Transform parent)
+        internal static Object Clone(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.owner;
@@ -327,7 +324,6 @@ namespace UnityEngine
             root.name = source.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in map.ToList())
                 if (pair.Value is Component c && !(c is Transform)) Remap(c, map);
-            if (parent != null) root.transform.SetParent(parent, false);
             BeginLoading();
             foreach (Component c in root.GetComponentsInChildren(typeof(Component), true)) Added(c);
             EndLoading();
