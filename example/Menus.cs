@@ -12,7 +12,7 @@ namespace Example
     {
         static void BuildMenus(MainScene m)
         {
-            AudioClip menuTrack = Clip("SM_Title_theme", 120f);
+            AudioClip menuTrack = m.musicManager.musicCollection.titleMusic.clip;
             GameObject itemButton = ItemButtonPrefab();
             List<UISlicedSprite> backButtons = new List<UISlicedSprite>();
 
