@@ -44,6 +44,9 @@ namespace Tests
         {
             InputDevice pad = new InputDevice("Pad");
             InControl.InputManager.AttachDevice(pad);
+            // The mapper keeps its last frame in statics: two frames make its reading fresh.
+            Engine.Frame();
+            ControllerInputMapper.GetConfirmButtonDown();
             Engine.Frame();
             Assert.False(ControllerInputMapper.GetConfirmButtonDown());
             pad.Action1.SetValue(1f);
