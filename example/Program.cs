@@ -94,8 +94,8 @@ namespace Example
         private static void Device(string name)
         {
             InputDevice device = InControl.InputManager.Devices.FirstOrDefault(d => d.Name == name);
-            if (device == null) InControl.InputManager.AttachDevice(new InputDevice(name));
-            else InControl.InputManager.SetActiveDevice(device);
+            if (device == null) InControl.InputManager.AttachDevice(device = new InputDevice(name));
+            InControl.InputManager.SetActiveDevice(device);
         }
 
         private static void Pad(string[] w)

@@ -105,6 +105,8 @@ namespace Example
         static void BuildStartup()
         {
             Add<Startup>(Go("Startup"));
+            // Kept across loads: the keyboard device from the game's profile.
+            Add<InControl.InControlManager>(Go("InControl"), c => c.customProfiles.Add(new GameKeyboardProfile()));
         }
 
         static void BuildLoader()

@@ -1,8 +1,10 @@
 // Stand-in for the InControl input plug-in: a list of attached input devices, the active one,
-// and the attach/detach/active-changed events. No hardware is read; the host attaches devices
-// and sets their control values.
+// and the attach/detach/active-changed events. No pad hardware is read; the host attaches pads
+// and sets their control values. The scene's InControlManager attaches a device for each of the
+// game's keyboard profiles and drives it from UnityEngine.Input's keys.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace InControl
 {
@@ -88,10 +90,41 @@ namespace InControl
         }
     }
 
+    /// <summary>The controls a key can drive.</summary>
+    public enum InputControlType { DPadLeft, DPadRight, DPadUp, DPadDown }
+
+    /// <summary>One key of a profile and the control it drives.</summary>
+    public struct KeyMapping
+    {
+        public KeyCode Key;
+        public InputControlType Target;
+
+        public KeyMapping(KeyCode key, InputControlType target)
+        {
+            Key = key;
+            Target = target;
+        }
+    }
+
+    /// <summary>A game's device profile: the device's name and which key drives which control.</summary>
+    public abstract class CustomInputDeviceProfile
+    {
+        public string Name { get; protected set; }
+        public KeyMapping[] KeyMappings { get; protected set; }
+    }
+
     public class InputDevice
     {
         /// <summary>The active device while no device is attached.</summary>
         public static readonly InputDevice Null = new InputDevice("None");
+
+        private readonly CustomInputDeviceProfile profile;
+
+        /// <summary>A device driven by a profile's keys.</summary>
+        public InputDevice(CustomInputDeviceProfile profile) : this(profile.Name)
+        {
+            this.profile = profile;
+        }
 
         public InputDevice(string name)
         {
@@ -120,6 +153,72 @@ namespace InControl
         public InputControl RightStickY { get; private set; }
         public InputControl DPadY { get; private set; }
         public TwoAxisInputControl Direction { get; private set; }
+
+        /// <summary>
+        /// Sets the controls from the profile's keys held this frame (a DPad key drives Direction
+        /// and DPadY); true when one of the keys went down this frame.
+        /// </summary>
+        internal bool UpdateFromKeys()
+        {
+            float x = 0f, y = 0f;
+            bool pressed = false;
+            foreach (KeyMapping mapping in profile.KeyMappings)
+            {
+                pressed |= Input.GetKeyDown(mapping.Key);
+                if (!Input.GetKey(mapping.Key))
+                {
+                    continue;
+                }
+                switch (mapping.Target)
+                {
+                    case InputControlType.DPadLeft: x -= 1f; break;
+                    case InputControlType.DPadRight: x += 1f; break;
+                    case InputControlType.DPadUp: y += 1f; break;
+                    case InputControlType.DPadDown: y -= 1f; break;
+                }
+            }
+            Direction.SetValue(x, y);
+            DPadY.SetValue(y);
+            return pressed;
+        }
+    }
+
+    /// <summary>
+    /// The scene's input manager object: kept across loads; at start it attaches a device for each
+    /// of the game's profiles, and each frame it reads their keys. A press of a profile's key makes
+    /// its device the active one, as input on a pad does.
+    /// </summary>
+    public class InControlManager : MonoBehaviour
+    {
+        public List<CustomInputDeviceProfile> customProfiles = new List<CustomInputDeviceProfile>();
+
+        private readonly List<InputDevice> profileDevices = new List<InputDevice>();
+
+        void Awake()
+        {
+            DontDestroyOnLoad(gameObject);
+        }
+
+        void Start()
+        {
+            foreach (CustomInputDeviceProfile profile in customProfiles)
+            {
+                InputDevice device = new InputDevice(profile);
+                profileDevices.Add(device);
+                InputManager.AttachDevice(device);
+            }
+        }
+
+        void Update()
+        {
+            foreach (InputDevice device in profileDevices)
+            {
+                if (device.UpdateFromKeys())
+                {
+                    InputManager.SetActiveDevice(device);
+                }
+            }
+        }
     }
 
     public static class InputManager
@@ -154,8 +253,8 @@ namespace InControl
         }
 
         /// <summary>
-        /// Host side: attaches a device (raises OnDeviceAttached) and makes it the active device
-        /// (raises OnActiveDeviceChanged). Attaching an attached device only makes it active.
+        /// Attaches a device (raises OnDeviceAttached); it becomes the active device only through
+        /// SetActiveDevice. Attaching an attached device does nothing.
         /// </summary>
         public static void AttachDevice(InputDevice device)
         {
@@ -171,7 +270,6 @@ namespace InControl
                     OnDeviceAttached(device);
                 }
             }
-            SetActiveDevice(device);
         }
 
         /// <summary>

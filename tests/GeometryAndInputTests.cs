@@ -44,6 +44,7 @@ namespace Tests
         {
             InputDevice pad = new InputDevice("Pad");
             InControl.InputManager.AttachDevice(pad);
+            InControl.InputManager.SetActiveDevice(pad);
             // The mapper keeps its last frame in statics: two frames make its reading fresh.
             Engine.Frame();
             ControllerInputMapper.GetConfirmButtonDown();
@@ -71,6 +72,7 @@ namespace Tests
             go.SetActive(true);
             InputDevice pad = new InputDevice("Pad");
             InControl.InputManager.AttachDevice(pad);
+            InControl.InputManager.SetActiveDevice(pad);
             pad.Direction.SetValue(1f, 0f);
             pad.RightTrigger.SetValue(1f);
             Assert.Equal(1f, input.GetTorqueAxis());

@@ -108,6 +108,34 @@ namespace Tests
             NoExceptions();
         }
 
+        [Fact]
+        public void TheKeyboardAlonePlaysFromTheTitleToTheEndOfALevel()
+        {
+            Start("wait 12");
+            Assert.Contains("label Instruction: Press A to start\\nPress B to quit", Screen());
+            Do("press RightArrow", "wait 0.5");
+            Assert.Equal(GameKeyboardProfile.NAME, InControl.InputManager.ActiveDevice.Name);
+            Assert.DoesNotContain("label Instruction:", Screen());
+
+            Do("press Return", "wait 1", "press RightArrow", "wait 0.5");
+            Assert.Contains("label Label: Music On", Screen());
+            Do("press LeftArrow", "wait 0.5");
+            Assert.Contains("label Label: Play", Screen());
+
+            Do(ToFirstLevel.Skip(2).ToArray());
+            Assert.Equal("Rolling", LevelManager.Instance.CurrentLevel.name);
+            Do("key down RightArrow", "wait 1", "key up RightArrow");
+            Assert.True(Body.angularVelocity.z < -5f, "the right arrow spins the ball clockwise: " + Body.angularVelocity);
+            Assert.True(Timer.Running);
+            Do("key down UpArrow", "frames 15", "key up UpArrow");
+            Assert.InRange(Ball.transform.localScale.x, 1.5f, 2.5f);
+            Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("growCounter"));
+
+            Do("contact End", "wait 1.5");
+            Assert.True(new LevelInfo { name = "Rolling" }.Completed);
+            Assert.Contains("label Label: Next", Screen());
+        }
+
         // ---- 12. control schemes ----
 
         [Fact]
@@ -348,9 +376,9 @@ namespace Tests
             Assert.Equal(LevelInfo.AwardType.Gold, saved.Award);
 
             // The wheel: next, restart, unlock the full game (unpaid), levels.
-            Do("pad Direction 1 0", "pad Direction 0 0", "wait 0.5", "pad Direction 1 0", "pad Direction 0 0", "wait 0.5");
+            Do("press RightArrow", "wait 0.5", "press RightArrow", "wait 0.5");
             Assert.Contains("label Label: Unlock Full\\nGame", Screen());
-            Do("pad Direction -1 0", "pad Direction 0 0", "wait 0.5", "pad Direction -1 0", "pad Direction 0 0", "wait 0.5");
+            Do("press LeftArrow", "wait 0.5", "press LeftArrow", "wait 0.5");
             Assert.Contains("label Label: Next", Screen());
 
             // Next: the second level's start splash, then the level.
@@ -364,7 +392,7 @@ namespace Tests
             Assert.False(LevelManager.Instance.IsLevelPauzed);
 
             // Levels: the level select, focused on the level just played.
-            Do("contact End", "wait 1.5", "pad Direction -1 0", "pad Direction 0 0", "wait 0.5", "press Return", "wait 1");
+            Do("contact End", "wait 1.5", "press LeftArrow", "wait 0.5", "press Return", "wait 1");
             Assert.Null(UnityEngine.Object.FindObjectOfType<InGameCompletedMenu>());
             Assert.True(UnityEngine.Object.FindObjectOfType<LevelSelectMenu>() != null);
             Assert.Contains("label Title: Growing", Screen());
@@ -599,7 +627,7 @@ namespace Tests
             // In the completed menu (limits 5, 10, 15): the first time is kept, a slower one is not,
             // a faster one is, and the medal follows the kept time.
             Action<float> complete = seconds => { Do("contact End"); SetElapsed(seconds); Do("wait 1.5"); };
-            Action restart = () => Do("pad Direction 1 0", "pad Direction 0 0", "wait 0.5", "press Return", "wait 1");
+            Action restart = () => Do("press RightArrow", "wait 0.5", "press Return", "wait 1");
             LevelInfo rolling = new LevelInfo { name = "Rolling" };
             Do("device Keyboard");
             complete(12f);
