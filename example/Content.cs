@@ -48,7 +48,7 @@ namespace Example
             ContentPack pack = Engine.Asset(() =>
             {
                 GameObject go = Go("bonuspack");
-                LevelCollection bonus = Levels(go, "Bonus", "Bonus", LevelCollection.Identifier.DLC, 19f,
+                LevelCollection bonus = Levels(go, "Bonus", "Bonus", LevelCollection.Identifier.DLC, 226, 4, 19f,
                     "226", "Bonus Round", "227", "Encore", "228", "Extra Time", "229", "Victory Lap");
                 return Pack(go, "Bonus Levels", false, null, bonus);
             });
@@ -75,20 +75,20 @@ namespace Example
         static ContentPack MainPack(GameObject parent)
         {
             GameObject go = Go("mainpack", parent);
-            // Numbers count through the 150 levels of the full game (25 a collection) and are ones
-            // GooglePlayMaster keeps a leaderboard id for.
+            // Numbers count through the 150 levels of the full game (25 a collection); the named ones
+            // are ones GooglePlayMaster keeps a leaderboard id for.
             ContentPack pack = Pack(go, "Original Levels", true, Image("StoreSplashMain"),
-                Levels(go, "LevelPack1", "Level Pack 1", LevelCollection.Identifier.LevelPack1, 10f,
+                Levels(go, "LevelPack1", "Level Pack 1", LevelCollection.Identifier.LevelPack1, 1, 25, 10f,
                     "8", "Downhill", "11", "Stepping Stones", "12", "Seesaw", "15", "The Gap"),
-                Levels(go, "LevelPack2", "Level Pack 2", LevelCollection.Identifier.LevelPack2, 11f,
+                Levels(go, "LevelPack2", "Level Pack 2", LevelCollection.Identifier.LevelPack2, 26, 25, 11f,
                     "30", "Lift Off", "32", "Tight Squeeze", "35", "Windmill", "37", "Updraft"),
-                Levels(go, "LevelPack3", "Level Pack 3", LevelCollection.Identifier.LevelPack3, 12f,
+                Levels(go, "LevelPack3", "Level Pack 3", LevelCollection.Identifier.LevelPack3, 51, 25, 12f,
                     "54", "Spike Pit", "56", "Long Way Down", "59", "Portal Hop", "60", "Cloud Nine"),
-                Levels(go, "LevelPack4", "Level Pack 4", LevelCollection.Identifier.LevelPack4, 13f,
+                Levels(go, "LevelPack4", "Level Pack 4", LevelCollection.Identifier.LevelPack4, 76, 25, 13f,
                     "78", "Zigzag", "79", "Half Pipe", "83", "Counterweight", "85", "Free Fall"),
-                Levels(go, "LevelPack5", "Level Pack 5", LevelCollection.Identifier.LevelPack5, 14f,
+                Levels(go, "LevelPack5", "Level Pack 5", LevelCollection.Identifier.LevelPack5, 101, 25, 14f,
                     "102", "Elevator", "105", "Crosswind", "106", "Tunnel Vision", "109", "Balance"),
-                Levels(go, "LevelPack6", "Level Pack 6", LevelCollection.Identifier.LevelPack6, 15f,
+                Levels(go, "LevelPack6", "Level Pack 6", LevelCollection.Identifier.LevelPack6, 126, 25, 15f,
                     "126", "Grand Tour", "128", "Switchback", "129", "Slingshot", "132", "Summit"));
             pack.description = "All 150 levels of the full game.";
             return pack;
@@ -98,25 +98,28 @@ namespace Example
         {
             GameObject go = Go("dlcpack", parent);
             ContentPack pack = Pack(go, "Irresistible Levels", true, Image("StoreSplashDLC"),
-                Levels(go, "Impeccaball", "Impeccaball", LevelCollection.Identifier.ImpeccaballPack, 16f,
+                Levels(go, "Impeccaball", "Impeccaball", LevelCollection.Identifier.ImpeccaballPack, 151, 25, 16f,
                     "151", "Precision", "152", "Needle", "153", "Hairline", "154", "Pinpoint"),
-                Levels(go, "Incrediball", "Incrediball", LevelCollection.Identifier.IncrediballPack, 17f,
+                Levels(go, "Incrediball", "Incrediball", LevelCollection.Identifier.IncrediballPack, 176, 25, 17f,
                     "176", "Loop", "177", "Overdrive", "178", "Afterburner", "179", "Rebound"),
-                Levels(go, "Impossiball", "Impossiball", LevelCollection.Identifier.ImpossiballPack, 18f,
+                Levels(go, "Impossiball", "Impossiball", LevelCollection.Identifier.ImpossiballPack, 201, 25, 18f,
                     "201", "Nightmare", "202", "Last Stand", "203", "No Return", "204", "Endgame"));
             pack.description = "75 extra levels.";
             return pack;
         }
 
-        /// <summary>A collection without start splashes; numberAndName alternates a level's number and
-        /// name. Gold times start at gold and grow by one second a level, level lengths by two units.</summary>
-        static LevelCollection Levels(GameObject pack, string name, string title, LevelCollection.Identifier id, float gold, params string[] numberAndName)
+        /// <summary>A collection of count levels without start splashes, numbered on from first;
+        /// numberAndName alternates a level's number and name, a level not named is called "Level" and
+        /// its number. Gold times start at gold and grow by one second a level, level lengths by two units.</summary>
+        static LevelCollection Levels(GameObject pack, string name, string title, LevelCollection.Identifier id, int first, int count, float gold, params string[] numberAndName)
         {
             List<LevelInfo> levels = new List<LevelInfo>();
-            for (int i = 0; i < numberAndName.Length; i += 2)
+            for (int i = 0; i < count; i++)
             {
-                string levelName = numberAndName[i + 1];
-                levels.Add(Level(numberAndName[i], levelName, gold + i / 2, LevelPrefab("Level " + levelName, gold + i)));
+                string number = (first + i).ToString();
+                int named = Array.IndexOf(numberAndName, number);
+                string levelName = named >= 0 ? numberAndName[named + 1] : "Level " + number;
+                levels.Add(Level(number, levelName, gold + i, LevelPrefab("Level " + number, gold + 2 * i)));
             }
             return Collection(pack, name, title, id, new Texture[0], levels.ToArray());
         }
@@ -245,6 +248,7 @@ namespace Example
                 Spike(level);
                 SizeLimit(level);
                 FadeText(level);
+                Sign(level);
                 Airship(level);
                 Motor(level);
                 Clouds(level, camera.transform);
@@ -328,6 +332,8 @@ namespace Example
                 p.shapeTrail = shapeTrail;
             });
             Add<PlayerAudio>(ball);
+            // On, logging when a developer sets doLogging (a long entry every physics step).
+            Add<LogAllRigidbodyInformation>(ball);
             Add<PlayerParticleTrails>(ball, t => t.particleSystems = new[] { trail });
             Add<PlayerSpinner>(ball, s => s.spinner = spinner);
 
@@ -478,6 +484,15 @@ namespace Example
                 Add<FadeColliderScript>(t);
             }
             Add<FadeScript>(go, f => { f.fadeOutText = false; f.timeScale = 0f; });
+        }
+
+        /// <summary>A sign whose text follows the language.</summary>
+        static void Sign(GameObject level)
+        {
+            GameObject go = Go("Controls Sign", level);
+            go.transform.localPosition = new Vector3(-3f, 4f, 0f);
+            Add<TextMesh>(go);
+            Add<Localizer>(go, l => l.stringKey = Key.Controls);
         }
 
         static void Airship(GameObject level)

@@ -1,7 +1,6 @@
 // The "main" scene's managers, cameras, in-game menus and the screens nothing opens, built as the
-// editor's scene would hold them. Objects that call DontDestroyOnLoad (
-// TouchControlLimiter, the debug object's SettingsManager) are roots of their own, since the engine
-// keeps a whole root alive.
+// editor's scene would hold them. Objects that call DontDestroyOnLoad (TouchControlLimiter, the
+// settings' SettingsManager) are roots of their own, since the engine keeps a whole root alive.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,7 +22,7 @@ namespace Example
             Add<iO_SocialComponent>(Go("iO_SocialComponent", m.root));
             m.steamCloud = Add<SteamCloud>(Go("SteamCloud", m.root));
             m.gameStore = Add<GameStore>(Go("GameStore", m.root));
-            BuildDebugTools();
+            BuildDebugTools(m.root);
             BuildCameras(m);
 
             m.inGameButtons = BuildInGameButtons(m);
@@ -203,26 +202,26 @@ namespace Example
             Add<SwipeControls>(go, s => s.helpOverlay = Image("help_swipe"));
             foreach (ControlScheme scheme in go.GetComponents<ControlScheme>())
                 scheme.enabled = scheme is StandardControlScheme || scheme is TouchButtons;
-            // TestControlsGUI lists the schemes on its own object; a developer turns it on.
-            Add<TestControlsGUI>(go, t => t.enabled = false);
+            // TestControlsGUI lists the schemes on its own object; its buttons turn one on alone.
+            Add<TestControlsGUI>(go);
             return Add<iO.InputManager>(go);
         }
 
-        /// <summary>Settings and developer overlays. The settings run; the overlays that draw or
-        /// wipe saved data are off until a developer (or a test) turns them on.</summary>
-        static void BuildDebugTools()
+        /// <summary>Settings and the developer overlays, on as in a development scene: the FPS label, the
+        /// resolution, the last log lines, the stopwatch and the ~ wipe of saved data. (The ball's
+        /// LogAllRigidbodyInformation is on each level's ball.)</summary>
+        static void BuildDebugTools(GameObject parent)
         {
-            GameObject go = Go("Debug");
-            Add<TargetFramerate>(go, t => t.targetFramerate = 60);
-            Add<SettingsManager>(go, s => Set(s, "drawFPS", false));
+            GameObject settings = Go("Settings");
+            Add<TargetFramerate>(settings, t => t.targetFramerate = 60);
+            Add<SettingsManager>(settings);
+            GameObject go = Go("Debug", parent);
             Add<GUIText>(go);
             Add<HUDRES>(go);
-            Add<Rigidbody>(go, r => { r.isKinematic = true; r.useGravity = false; });
-            Add<LogAllRigidbodyInformation>(go, l => { l.doLogging = false; l.enabled = false; });
-            Add<SteamLogger>(go, l => l.enabled = false);
-            Add<playerPrefsDebug>(go, p => { p.debug = true; p.enabled = false; });
-            Add<playerprefsDebugger>(go, p => p.enabled = false);
-            Add<Stopwatch>(go, s => s.enabled = false);
+            Add<SteamLogger>(go);
+            Add<playerPrefsDebug>(go, p => p.debug = true);
+            Add<playerprefsDebugger>(go);
+            Add<Stopwatch>(go);
         }
 
         /// <summary>The scene's own cameras: the UI camera, which carries the scene's one AudioListener,

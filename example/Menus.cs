@@ -156,6 +156,7 @@ namespace Example
             Add<GestureInput>(go);
             Wheel(menu, itemButton);
             menu.labelTransform = MainLabel(menu).transform;
+            Add<StringLocalizer>(MainLabel(menu).gameObject, l => l.stringKey = Key.Play);
             menu.menuTrack = menuTrack;
             return menu;
         }
@@ -168,6 +169,9 @@ namespace Example
             Add<GamepadInput>(go);
             menu.preferredMusicTrack = menuTrack;
             Texture("Splash Texture", go);
+            // The heading, found by name by WidgetManager while the splash shows.
+            Add<LocalizeWidget>(Label("ControlsInstructionText", go).gameObject, w => w.stringKey = Key.Controls);
+            Add<WidgetManager>(go);
             Set(menu, "backButton", TouchButton("Back Button", go, "back_button").gameObject);
             return menu;
         }
@@ -195,6 +199,8 @@ namespace Example
             Wheel(menu, itemButton);
             menu.titleLabel = MainLabel(menu);
             menu.captionLabel = Label("Caption", menu.mainButton);
+            // A heading in the UI's Text.
+            Add<SmartLocalization.Editor.LocalizedText>(Add<UnityEngine.UI.Text>(Go("Levels Heading", go)).gameObject, t => t.localizedKey = "Localization." + Key.Levels);
             // Shown by Enable when the touch device is in use.
             menu.backButton = BackButton(go, backButtons, false).gameObject;
             menu.preferredMusicTrack = menuTrack;

@@ -64,13 +64,15 @@ namespace Example
                     UnityEngine.Input.SetKey(Key(w[1]), false); Frames(1);
                     break;
                 case "touch":
-                    UnityEngine.Input.SetTouch(int.Parse(w[1]), (TouchPhase)Enum.Parse(typeof(TouchPhase), w[2], true), new Vector2(F(w[3]), F(w[4])));
+                    TouchPhase phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), w[2], true);
+                    UnityEngine.Input.SetTouch(int.Parse(w[1]), phase, new Vector2(F(w[3]), F(w[4])));
+                    // The engine also gives the first finger as the mouse.
+                    if (UnityEngine.Input.GetTouch(0).fingerId == int.Parse(w[1]) && phase != TouchPhase.Stationary)
+                        Mouse(phase == TouchPhase.Began ? EventType.MouseDown : phase == TouchPhase.Moved ? EventType.MouseDrag : EventType.MouseUp, F(w[3]), Screen.height - F(w[4]));
                     Frames(1);
                     break;
                 case "mouse":
-                    EventType type = w[1] == "down" ? EventType.MouseDown : w[1] == "drag" ? EventType.MouseDrag : EventType.MouseUp;
-                    UnityEngine.Input.mousePosition = new Vector3(F(w[2]), Screen.height - F(w[3]), 0f);
-                    UnityEngine.Event.Queue(type, new Vector2(F(w[2]), F(w[3])));
+                    Mouse(w[1] == "down" ? EventType.MouseDown : w[1] == "drag" ? EventType.MouseDrag : EventType.MouseUp, F(w[2]), F(w[3]));
                     Frames(1);
                     break;
                 case "tilt":
@@ -80,7 +82,7 @@ namespace Example
                 case "device": Device(rest); Frames(1); break;
                 case "pad": Pad(w); Frames(1); break;
                 case "click": Click(rest); Frames(1); break;
-                case "contact": Contact(rest); Frames(1); break;
+                case "contact": case "leave": Contact(rest, w[0]); Frames(1); break;
                 case "show": Console.Write(Show()); break;
                 case "quit": return false;
                 default: Console.WriteLine("unknown command: " + line); break;
@@ -90,6 +92,13 @@ namespace Example
 
         private static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
         private static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
+
+        /// <summary>A mouse event at GUI pixels (y down) for the next frame's OnGUI.</summary>
+        private static void Mouse(EventType type, float x, float y)
+        {
+            UnityEngine.Input.mousePosition = new Vector3(x, Screen.height - y, 0f);
+            UnityEngine.Event.Queue(type, new Vector2(x, y));
+        }
 
         private static void Device(string name)
         {
@@ -119,32 +128,34 @@ namespace Example
             else GUI.Click(name);
         }
 
-        /// <summary>The contact between the ball and the named object, sent to both sides as the engine sends it.</summary>
-        public static void Contact(string name)
+        /// <summary>The contact between the ball and the named object beginning ("contact") or ending
+        /// ("leave"), sent to both sides as the engine sends it.</summary>
+        public static void Contact(string name, string command)
         {
             GameObject ball = GameObject.FindGameObjectWithTag("Player");
             GameObject other = GameObject.Find(name);
-            if (ball == null || other == null) { Console.WriteLine("contact: no " + (ball == null ? "ball" : name)); return; }
+            Collider otherCollider = other != null ? other.GetComponentInChildren<Collider>() : null;
+            if (ball == null || otherCollider == null) { Console.WriteLine(command + ": no " + (ball == null ? "ball" : other == null ? name : "collider on " + name)); return; }
             Collider ballCollider = ball.GetComponentInChildren<Collider>();
-            Collider otherCollider = other.GetComponentInChildren<Collider>();
             Rigidbody body = ball.GetComponent<Rigidbody>();
-            if (otherCollider != null && otherCollider.isTrigger)
+            string phase = command == "leave" ? "Exit" : "Enter";
+            if (otherCollider.isTrigger)
             {
-                other.SendMessage("OnTriggerEnter", ballCollider, SendMessageOptions.DontRequireReceiver);
-                ball.SendMessage("OnTriggerEnter", otherCollider, SendMessageOptions.DontRequireReceiver);
+                other.SendMessage("OnTrigger" + phase, ballCollider, SendMessageOptions.DontRequireReceiver);
+                ball.SendMessage("OnTrigger" + phase, otherCollider, SendMessageOptions.DontRequireReceiver);
             }
             else
             {
                 Vector3 v = body != null ? body.velocity : Vector3.zero;
                 Vector3 normal = (ball.transform.position - other.transform.position).normalized;
                 ContactPoint[] contacts = { new ContactPoint { point = ball.transform.position - normal * 0.5f, normal = normal, thisCollider = ballCollider, otherCollider = otherCollider } };
-                other.SendMessage("OnCollisionEnter", new Collision { collider = ballCollider, relativeVelocity = v, contacts = contacts }, SendMessageOptions.DontRequireReceiver);
-                ball.SendMessage("OnCollisionEnter", new Collision { collider = otherCollider, relativeVelocity = -v, contacts = contacts }, SendMessageOptions.DontRequireReceiver);
+                other.SendMessage("OnCollision" + phase, new Collision { collider = ballCollider, relativeVelocity = v, contacts = contacts }, SendMessageOptions.DontRequireReceiver);
+                ball.SendMessage("OnCollision" + phase, new Collision { collider = otherCollider, relativeVelocity = -v, contacts = contacts }, SendMessageOptions.DontRequireReceiver);
             }
         }
 
-        /// <summary>The screen: each active label, sprite and texture in hierarchy order, then the IMGUI
-        /// labels and buttons of the last frame.</summary>
+        /// <summary>The screen: each active label, sprite, texture and text (TextMesh, UI Text, GUIText) in
+        /// hierarchy order, then the IMGUI labels and buttons of the last frame.</summary>
         public static string Show()
         {
             StringBuilder b = new StringBuilder();
@@ -165,8 +176,17 @@ namespace Example
                 else if (w is UITexture x && x.mainTexture != null) b.AppendLine("texture " + t.name + ": " + x.mainTexture.name);
             }
             TextMesh mesh = t.GetComponent<TextMesh>();
-            if (mesh != null && !string.IsNullOrEmpty(mesh.text)) b.AppendLine("text " + t.name + ": " + mesh.text.Replace("\n", "\\n"));
+            if (mesh != null && mesh.color.a > 0f) Text(t, mesh.text, b);
+            UnityEngine.UI.Text ui = t.GetComponent<UnityEngine.UI.Text>();
+            if (ui != null && ui.enabled) Text(t, ui.text, b);
+            GUIText gui = t.GetComponent<GUIText>();
+            if (gui != null && gui.enabled) Text(t, gui.text, b);
             foreach (Transform child in t) Print(child, b);
+        }
+
+        private static void Text(Transform t, string text, StringBuilder b)
+        {
+            if (!string.IsNullOrEmpty(text)) b.AppendLine("text " + t.name + ": " + text.Replace("\n", "\\n"));
         }
     }
 }

@@ -91,9 +91,9 @@ public class StringLocalizer : MonoBehaviour {
 	 * @param thisLanguageManager is the instance of the languagemanager that is currently being used in the scene
 	 */
 	private void OnLanguageChanged(SmartLocalization.LanguageManager thisLanguageManager) {
-		SetStringKey();
 		//Update the text when the language gets changed
 		if(text != null) {
+			SetStringKey();
 			text =  thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(stringKey));
 		}
 	}

@@ -299,6 +299,23 @@ namespace Tests
             Assert.Equal("English", WheelLabel());
             Confirm();
             Assert.Equal("Svenska", WheelLabel());
+            Assert.DoesNotContain("Exception:", Log.ToString());
+
+            // Each localisation component of the scene follows: the controls splash's heading
+            // (LocalizeWidget), the level packs' heading (LocalizedText), the first level's sign
+            // (Localizer) and the main menu's StringLocalizer.
+            Assert.Equal("Kontroller", UnityEngine.Object.FindObjectOfType<StringLocalizer>().TranslateString("Controls"));
+            Previous();
+            Previous();
+            Previous();
+            Confirm();
+            Assert.Equal(new[] { "Kontroller" }, Shown("label ControlsInstructionText: "));
+            Do("press Escape", "wait 1");
+            Next();
+            Confirm();
+            Assert.Equal(new[] { "Banor" }, Shown("text Levels Heading: "));
+            Confirm();
+            Assert.Equal(new[] { "Kontroller" }, Shown("text Controls Sign: "));
 
             Restart("device Pad", "wait 12");
             Assert.Equal("sv", PlayerPrefs.GetString("Language"));

@@ -26,12 +26,16 @@ namespace Tests
             Assert.Contains("label Caption: Completed 1/4", screen);
             Assert.Equal(1, Count(screen, "sprite Image: lock_icon"));
 
+            // The paid packs' captions count the levels their collections hold.
+            LevelManager manager = LevelManager.Instance;
             Next();
             Assert.Contains("label Label: Original\\nLevels", Screen());
             Assert.Contains("label Caption: Completed 1/150", Screen());
+            Assert.Equal(150, Enumerable.Range(1, 6).Sum(i => manager.GetLevelCollection(i).Length));
             Next();
             Assert.Contains("label Label: Irresistible\\nLevels", Screen());
             Assert.Contains("label Caption: Completed 0/75", Screen());
+            Assert.Equal(75, Enumerable.Range(7, 3).Sum(i => manager.GetLevelCollection(i).Length));
 
             Previous();
             LevelPackMenu packs = UnityEngine.Object.FindObjectOfType<LevelPackMenu>();
@@ -61,7 +65,7 @@ namespace Tests
             Assert.True(packs.levelGroupMenu.gameObject.activeSelf);
             string screen = Screen();
             Assert.Contains("label Label: Level Pack 1", screen);
-            Assert.Contains("label Caption: Completed 1/4", screen);
+            Assert.Contains("label Caption: Completed 1/25", screen);
             Assert.Contains("label Label: [ffffff]Level Pack 6", screen);
             Assert.Equal(0, Count(screen, "lock_icon"));
             BackButtonColor back = packs.levelGroupMenu.backButton.GetComponent<BackButtonColor>();
@@ -81,7 +85,7 @@ namespace Tests
             Do("press Return", "wait 0.5");
             screen = Screen();
             Assert.Contains("label Label: Impeccaball\\nLevels", screen);
-            Assert.Contains("label Caption: Completed 0/4", screen);
+            Assert.Contains("label Caption: Completed 0/25", screen);
             Assert.Equal(3, Count(screen, "sprite Image: lock_icon"));
             Assert.Equal(back.red, backSprite.color);
             NoExceptions();

@@ -115,8 +115,6 @@ namespace Tests
         {
             StartFirstLevel();
             iO.InputManager input = iO.InputManager.Instance;
-            input.GetComponent<TestControlsGUI>().enabled = true;
-            Do("frames 1");
             string current = null;
             Action<string> use = scheme =>
             {
@@ -199,6 +197,11 @@ namespace Tests
             Do("mouse up 85 677", "mouse down 1237 606");
             answers(0f, 1f, 0f);
             Do("mouse up 1237 606");
+            answers(0f, 0f, 0f);
+            // A touch is also the mouse: the arrow is let go when the touch ends.
+            Do("touch 0 Began 85 43", "frames 5");
+            answers(1f, 0f, 0f);
+            Do("touch 0 Ended 85 43");
             answers(0f, 0f, 0f);
 
             // Left and right buttons 180 pixels wide along the bottom from x 20; both held brake;
@@ -472,32 +475,37 @@ namespace Tests
             Assert.True(airship.position.x > airshipX + 1f, "the airship flies on");
             Assert.Equal(0f, airship.position.y);
 
-            // Fade text: in by its first trigger, out by its second.
+            // Fade text: in by its first trigger, out by its second; shown only while not clear.
             TextMesh hint = Named("Hint").GetComponent<TextMesh>();
             Assert.Equal(0f, hint.color.a);
+            Assert.DoesNotContain("text Hint: ", Screen());
             Do("contact TriggerFadeIn", "wait 0.5");
             Assert.InRange(hint.color.a, 0.4f, 0.6f);
+            Assert.Contains("text Hint: Hold up to grow, down to shrink", Screen());
             Do("contact TriggerFadeOut", "wait 0.25");
             Assert.InRange(hint.color.a, 0.15f, 0.35f);
 
             // Portal: leaving A puts the ball at B, the camera moves along; leaving B right after
-            // arriving does nothing, leaving it again goes back to A.
-            Collider ball = Ball.GetComponent<Collider>();
+            // arriving does nothing, leaving it again goes back to A. (A frame runs after each.)
             Transform camera = Camera.main.transform;
+            Func<string, float> off = portal => Vector3.Distance(Named(portal).transform.position, Ball.transform.position);
+            Body.velocity = Vector3.zero;
             Vector3 cameraBefore = camera.position, ballBefore = Ball.transform.position;
-            Named("Portal A").SendMessage("OnTriggerExit", ball);
-            Assert.Equal(Named("Portal B").transform.position, Ball.transform.position);
-            Assert.Equal(cameraBefore.x + (Ball.transform.position.x - ballBefore.x), camera.position.x, 3);
-            Named("Portal B").SendMessage("OnTriggerExit", ball);
-            Assert.Equal(Named("Portal B").transform.position, Ball.transform.position);
-            Named("Portal B").SendMessage("OnTriggerExit", ball);
-            Assert.Equal(Named("Portal A").transform.position, Ball.transform.position);
+            Do("contact Portal A", "leave Portal A");
+            Assert.InRange(off("Portal B"), 0f, 0.1f);
+            Assert.Equal(cameraBefore.x + (Ball.transform.position.x - ballBefore.x), camera.position.x, 1);
+            Do("leave Portal B");
+            Assert.InRange(off("Portal B"), 0f, 0.1f);
+            Do("leave Portal B");
+            Assert.InRange(off("Portal A"), 0f, 0.1f);
+            // An object without a collider has no contact.
+            Do("contact Motor");
 
             // Booster pushes along its right; the force area lifts.
             Body.velocity = Vector3.zero;
             Do("contact Booster", "wait 0.5");
             Assert.InRange(Body.velocity.x, 9f, 11f);
-            Named("Booster").SendMessage("OnCollisionExit", new Collision { collider = ball });
+            Do("leave Booster");
             Body.velocity = Vector3.zero;
             Do("wait 0.5");
             float falling = Body.velocity.y;
@@ -505,13 +513,12 @@ namespace Tests
             Body.velocity = Vector3.zero;
             Do("contact Force Area", "wait 0.5");
             Assert.True(Body.velocity.y > 0f, "the force area lifts: " + Body.velocity);
-            Named("Force Area").SendMessage("OnTriggerExit", ball);
+            Do("leave Force Area");
 
             // Size limit: growth stops at 1.48 inside, goes on outside.
             Do("contact Size Limit", "pad RightStickY 1", "wait 1");
             Assert.Equal(1.48f, Ball.transform.localScale.x, 3);
-            Named("Size Limit").SendMessage("OnTriggerExit", Ball.GetComponent<Collider>());
-            Do("wait 0.5", "pad RightStickY 0");
+            Do("leave Size Limit", "wait 0.5", "pad RightStickY 0");
             Assert.True(Ball.transform.localScale.x > 2f);
 
             // The camera follows the ball far to the right; a cloud left more than 400 behind
@@ -574,6 +581,10 @@ namespace Tests
             Assert.Null(Loop("Rotor"));
             Do("wait 1");
             Assert.Empty(Playing().Where(clip => !clip.StartsWith("SM_")));
+
+            // Each Play shows in the output with its clip, from the music at the start on.
+            foreach (string clip in new[] { "SM_Title_theme", "growLoop", "shrinkLoop", "rollLoop" })
+                Assert.Contains("Audio: play " + clip + "\n", Log.ToString());
             NoExceptions();
         }
 

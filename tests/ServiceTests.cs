@@ -51,6 +51,12 @@ namespace Tests
 
         bool Shows(string line) { return Screen().Split('\n').Contains(line); }
 
+        /// <summary>The shown lines that start with the prefix, the prefix removed.</summary>
+        List<string> Shown(string prefix)
+        {
+            return Screen().Split('\n').Where(l => l.StartsWith(prefix)).Select(l => l.Substring(prefix.Length)).ToList();
+        }
+
         bool Logged(string line) { return Log.ToString().Split('\n').Select(l => l.TrimEnd('\r')).Contains(line); }
 
         int CountLogged(string line) { return Log.ToString().Split('\n').Count(l => l.TrimEnd('\r') == line); }
@@ -173,6 +179,15 @@ namespace Tests
             Assert.True(Logged(Reported("iO.ach25Medals")));
             Assert.True(Logged(GooglePlayUnlock("YOUR_GPGS_ACHIEVEMENT_Ew")));
             Assert.False(Logged(Reported("iO.ach50Medals")));
+
+            // 150 gold medals; a medal on each of a DLC set's 25 levels.
+            foreach (LevelInfo level in levels.Take(150)) level.Award = LevelInfo.AwardType.Gold;
+            foreach (LevelInfo level in LevelManager.Instance.GetLevelCollection(8).levels) level.Award = LevelInfo.AwardType.Bronze;
+            Log.Clear();
+            Start("wait 12");
+            Assert.True(Logged(Reported("iO.ach150GoldMedals")));
+            Assert.True(Logged(Reported("iO.achIncrediballSet")));
+            Assert.False(Logged(Reported("iO.achImpeccaballSet")));
         }
 
         // ---- 21 leaderboards and social ----
@@ -393,107 +408,84 @@ namespace Tests
         public void SettingsAndReadoutOverlaysShowWhatTheEngineReports()
         {
             Application.targetFrameRate = -1;
-            Start("wait 12");
-            GameObject debug = GameObject.Find("Debug");
+            Start(ToLevelSelect);
             Assert.Equal(60, Application.targetFrameRate);
             Assert.Equal(1, QualitySettings.vSyncCount);
 
-            SettingsManager settings = debug.GetComponent<SettingsManager>();
-            Scenes.Set(settings, "drawFPS", true);
-            Scenes.Set(settings, "drawDebug", true);
-            Do("wait 1");
-            Assert.InRange(float.Parse(Engine.GuiLines.Single(l => l.StartsWith("FPS: ")).Substring(5)), 59.5f, 60.5f);
-            Assert.Contains(Engine.GuiLines, l => l.Contains("Platform:\t\tLinuxPlayer") && l.Contains("Loaded Level:\tmain"));
-
-            GUIText resolution = debug.GetComponent<GUIText>();
-            Assert.Equal("1280x720", resolution.text);
+            // On in the scene: the FPS label, the resolution, the stopwatch and the last log lines.
+            Assert.InRange(float.Parse(Shown("gui FPS: ").Single()), 59.5f, 60.5f);
+            Assert.True(Shows("gui [Start]") && Shows("gui [Stop]") && Shows("gui [Reset]"));
+            Assert.True(Shows("text Debug: 1280x720"));
             int width = UnityEngine.Screen.width;
             try
             {
                 UnityEngine.Screen.width = 1024;
                 Do("frames 1");
-                Assert.Equal("1024x720", resolution.text);
+                Assert.True(Shows("text Debug: 1024x720"));
             }
             finally
             {
                 UnityEngine.Screen.width = width;
             }
+            Scenes.Set(GameObject.Find("Settings").GetComponent<SettingsManager>(), "drawDebug", true);
+            Do("frames 1");
+            Assert.Contains(Engine.GuiLines, l => l.Contains("Platform:\t\tLinuxPlayer") && l.Contains("Loaded Level:\tmain"));
 
-            Stopwatch watch = debug.GetComponent<Stopwatch>();
-            watch.enabled = true;
+            Do("click Stop");
+            TimeSpan stopped = TimeSpan.Parse(StopwatchShows());
+            Assert.True(stopped.TotalSeconds > 1);
             Do("wait 1");
-            Assert.InRange(TimeSpan.Parse(StopwatchShows()).TotalSeconds, 0.95, 1.05);
-            Do("click Stop", "wait 1");
-            Assert.InRange(TimeSpan.Parse(StopwatchShows()).TotalSeconds, 0.95, 1.05);
+            Assert.Equal(stopped, TimeSpan.Parse(StopwatchShows()));
             Do("click Reset", "click Start", "wait 0.5");
             Assert.InRange(TimeSpan.Parse(StopwatchShows()).TotalSeconds, 0.45, 0.6);
-            watch.enabled = false;
 
-            SteamLogger logger = debug.GetComponent<SteamLogger>();
-            logger.enabled = true;
-            try
-            {
-                for (int i = 1; i <= 7; i++) Debug.Log("note " + i);
-                Do("frames 1");
-                string[] shown = Engine.GuiLines.Where(l => l.Contains(" - ")).Select(l => l.Substring(l.IndexOf(" - ") + 3)).ToArray();
-                Assert.Equal(new[] { "note 3", "note 4", "note 5", "note 6", "note 7" }, shown);
-            }
-            finally
-            {
-                logger.enabled = false;
-            }
+            for (int i = 1; i <= 7; i++) Debug.Log("note " + i);
+            Do("frames 1");
+            string[] shown = Shown("gui ").Where(l => l.Contains(" - ")).Select(l => l.Substring(l.IndexOf(" - ") + 3)).ToArray();
+            Assert.Equal(new[] { "note 3", "note 4", "note 5", "note 6", "note 7" }, shown);
 
-            LogAllRigidbodyInformation bodyLog = debug.GetComponent<LogAllRigidbodyInformation>();
+            // The ball's body logs while a developer sets doLogging.
+            Rigidbody body = GameObject.FindGameObjectWithTag("Player").GetComponent<Rigidbody>();
+            LogAllRigidbodyInformation bodyLog = body.GetComponent<LogAllRigidbodyInformation>();
+            Assert.True(bodyLog.enabled);
             bodyLog.doLogging = true;
-            bodyLog.enabled = true;
             Log.Clear();
             Do("frames 3");
-            bodyLog.enabled = false;
+            bodyLog.doLogging = false;
             Assert.Equal(3, Regex.Matches(Log.ToString(), "Rigidbody Values:").Count);
-            Assert.Contains("mass:     \t1", Log.ToString());
+            Assert.Contains("Constrnt: \t" + body.constraints, Log.ToString());
         }
 
         [Fact]
         public void DeveloperSwitchesWipeSavedDataAndTurnOnOneControlScheme()
         {
-            Start("wait 12");
-            GameObject debug = GameObject.Find("Debug");
+            Start(ToLevelSelect);
+            Do(IntoFirstLevel);
             LevelInfo rolling = Level(0, 0);
-            rolling.Played = true;
-
-            playerPrefsDebug wipe = debug.GetComponent<playerPrefsDebug>();
-            wipe.enabled = true;
-            Do("frames 1");
-            Assert.Contains("press ~ to delete playerprefs", Engine.GuiLines);
-            Do("press BackQuote");
-            Assert.False(rolling.Played);
-            Assert.Contains("deleted playerprefs, press ~ to refresh\nrestart the game to see changes", Engine.GuiLines);
-            rolling.Played = true;
-            Do("press BackQuote");
             Assert.True(rolling.Played);
-            Assert.Contains("press ~ to delete playerprefs", Engine.GuiLines);
-            wipe.enabled = false;
 
-            playerprefsDebugger wiper = debug.GetComponent<playerprefsDebugger>();
-            wiper.enabled = true;
-            Do("frames 1");
-            Assert.Contains("Press ~ to delete playerprefs", Engine.GuiLines);
+            // Both debuggers wipe on ~ (one as it goes down, one as it comes up); the next ~ only re-arms them.
+            Assert.True(Shows("gui press ~ to delete playerprefs") && Shows("gui Press ~ to delete playerprefs"));
             Do("press BackQuote");
             Assert.False(rolling.Played);
             Assert.True(Logged("Delete PlayerPrefs"));
-            Assert.Contains("Playerprefs deleted. Press ~ to refresh or restart the game to see results", Engine.GuiLines);
-            wiper.enabled = false;
+            Assert.Contains("deleted playerprefs, press ~ to refresh\nrestart the game to see changes", Engine.GuiLines);
+            Assert.True(Shows("gui Playerprefs deleted. Press ~ to refresh or restart the game to see results"));
+            rolling.Played = true;
+            Do("press BackQuote");
+            Assert.True(rolling.Played);
+            Assert.True(Shows("gui press ~ to delete playerprefs") && Shows("gui Press ~ to delete playerprefs"));
 
+            // TestControlsGUI: a scheme's button turns it on alone, and it then drives the ball.
             iO.InputManager input = iO.InputManager.Instance;
-            input.GetComponent<TestControlsGUI>().enabled = true;
-            Do("frames 1");
-            Assert.All(input.currentControlSchemes, s => Assert.Contains("[" + s.GetType().Name + "]", Engine.GuiLines));
-            Do("click TouchKeysControlScheme", "device Gamepad", "pad RightTrigger 1");
+            Rigidbody ball = GameObject.FindGameObjectWithTag("Player").GetComponent<Rigidbody>();
+            Assert.All(input.currentControlSchemes, s => Assert.True(Shows("gui [" + s.GetType().Name + "]")));
+            Do("click TouchKeysControlScheme", "device Gamepad", "pad RightTrigger 1", "wait 0.5");
             Assert.Equal(new[] { "TouchKeysControlScheme" }, input.currentControlSchemes.Where(s => s.enabled).Select(s => s.GetType().Name));
-            Assert.Equal(0f, input.GetTorqueAxis());
-            Do("click StandardControlScheme");
+            Assert.Equal(0f, ball.angularVelocity.z);
+            Do("click StandardControlScheme", "wait 0.5");
             Assert.Equal(new[] { "StandardControlScheme" }, input.currentControlSchemes.Where(s => s.enabled).Select(s => s.GetType().Name));
-            Assert.Equal(1f, input.GetTorqueAxis());
+            Assert.True(ball.angularVelocity.z < -1f);
         }
 
         // ---- screens nothing opens ----

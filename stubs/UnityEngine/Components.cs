@@ -344,7 +344,7 @@ namespace UnityEngine
 
         private void Awake() { if (playOnAwake && clip != null) Play(); }
 
-        public void Play() { playing = true; startTime = Time.realtimeSinceStartup; }
+        public void Play() { playing = true; startTime = Time.realtimeSinceStartup; if (clip != null) Debug.Log("Audio: play " + clip.name); }
         public void Play(ulong delay) { Play(); }
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
