@@ -72,6 +72,7 @@ public class LevelSelectMenu : MonoBehaviour
 
 		UIEventListener.Get(levelSelectUpButton.gameObject).onPress = OnLevelSelectUpPressed;
 		UIEventListener.Get(levelSelectDownButton.gameObject).onPress = OnLevelSelectDownPressed;
+		UIEventListener.Get(storeButton.gameObject).onPress = OnStore;
 		
 		SetPreviewCameraBasedOnWidth();
 		

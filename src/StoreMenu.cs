@@ -78,6 +78,8 @@ public class StoreMenu : MonoBehaviour {
   {
     Debug.Log(pack.name);
     NGUITools.SetActive(gameObject, true);
+    buying = false;
+    title.text = pack.title;
     CheckStore(pack);
 	
 	if(pack.storeSplash != null){

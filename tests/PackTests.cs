@@ -35,10 +35,13 @@ namespace Tests
 
             Previous();
             LevelPackMenu packs = UnityEngine.Object.FindObjectOfType<LevelPackMenu>();
+            packs.storeMenu.buying = true; // a purchase still pending from an earlier visit
             Do("press Return", "wait 0.5");
             Assert.True(packs.storeMenu.gameObject.activeSelf);
             Assert.False(packs.gameObject.activeSelf);
             Assert.Contains("texture Store Splash: store_splash_main_en", Screen());
+            Assert.Contains("label Title: Original Levels", Screen());
+            Assert.False(packs.storeMenu.buying);
 
             Do("press Escape", "wait 0.5");
             Assert.False(packs.storeMenu.gameObject.activeSelf);
@@ -124,7 +127,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PlayInALockedCollectionOpensTheStore()
+        public void PlayOrUnlockInALockedCollectionOpensTheStore()
         {
             ToPacks();
             LevelPackMenu packs = UnityEngine.Object.FindObjectOfType<LevelPackMenu>();
@@ -139,6 +142,13 @@ namespace Tests
             Assert.True(packs.storeMenu.gameObject.activeSelf);
             Assert.Contains("label Title: Irresistible Levels", Screen());
             Assert.False(LevelManager.Instance.CurrentLevel.Played);
+
+            // The level select's Unlock button opens it too.
+            Do("press Escape", "wait 0.5", "press Return", "wait 0.5", "press Return", "wait 0.5");
+            Assert.True(packs.levelSelectMenu.gameObject.activeSelf);
+            Do("click Store Button", "wait 0.5");
+            Assert.False(packs.levelSelectMenu.gameObject.activeSelf);
+            Assert.True(packs.storeMenu.gameObject.activeSelf);
             NoExceptions();
         }
 
