@@ -42,12 +42,8 @@ public class MusicManager: MonoBehaviour {
         inactiveAudio.volume = 0f;
         inactiveAudio.loop = loop;
         // Mute: 0 plays music, 1 stops it, 2 silences all audio through AudioListener. At startup
-        // a saved 2 comes back as 1 and anything else as 0.
-        if (Mute == 2) {
-            Mute = 1;
-        } else {
-            Mute = 0;
-        }
+        // the saved value is applied as saved.
+        Mute = Mute;
     }
 
     public int Mute {

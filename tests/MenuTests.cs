@@ -267,6 +267,13 @@ namespace Tests
                 Assert.Equal(volumes[i], AudioListener.volume);
                 Assert.Equal(playing[i], sources.Any(s => s.isPlaying));
             }
+
+            // The next start applies the setting as saved.
+            Confirm();
+            Restart("device Pad", "wait 12", "press Return", "wait 1");
+            Next();
+            Assert.Equal("Effects Only", WheelLabel());
+            Assert.DoesNotContain(MusicManager.Instance.GetComponents<AudioSource>(), s => s.isPlaying);
         }
 
         // ---- 5 language ----
@@ -361,17 +368,14 @@ namespace Tests
             Assert.Contains(sources, s => s.isPlaying && s.clip == clip);
         }
 
-        [Theory]
-        [InlineData(2, 1)]
-        [InlineData(1, 0)]
-        public void ASavedSoundOffStartsAsEffectsOnlyAndAnythingElseAsMusicOn(int saved, int expected)
+        [Fact]
+        public void ASavedSoundOffStartsWithAllAudioSilenced()
         {
-            PlayerPrefs.SetInt(MuteKey, saved);
-            AudioListener.volume = 0f;
+            PlayerPrefs.SetInt(MuteKey, 2);
+            AudioListener.volume = 1f;
             MusicManager music = NewMusicManager(AudioClip.Create("theme", 60f));
-            Assert.Equal(expected, music.Mute);
-            Assert.Equal(expected, PlayerPrefs.GetInt(MuteKey, -1));
-            Assert.Equal(1f, AudioListener.volume);
+            Assert.Equal(2, music.Mute);
+            Assert.Equal(0f, AudioListener.volume);
         }
 
         [Fact]
