@@ -76,6 +76,7 @@ public class MainMenu : RotatingMenu
 		if (thisLanguageManager.NumberOfSupportedLanguages > 0)
 		{
 			availableLanguages = thisLanguageManager.GetSupportedLanguages();
+			languageCounter = availableLanguages.FindIndex(c => c.languageCode == thisLanguageManager.CurrentlyLoadedCulture.languageCode);
 		}
 
 		GameObject playButton = AddItemButton(string.Empty, normalItemSprite, OnItemClick, playIconSprite);

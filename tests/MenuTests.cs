@@ -286,10 +286,8 @@ namespace Tests
             Next();
             Assert.Equal("English", WheelLabel());
 
-            // Languages go in file order (en, sv) from a counter that starts past the first, so
-            // Swedish comes within two presses.
-            for (int i = 0; i < 2 && WheelLabel() != "Svenska"; i++)
-                Confirm();
+            // Languages go in file order (en, sv) from the loaded one.
+            Confirm();
             Assert.Equal("Svenska", WheelLabel());
             Assert.Equal("sv", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
             Next();
