@@ -25,6 +25,7 @@ public class TitleMenu : RotatingMenu {
 
     protected override void OnEnable() {
         base.OnEnable();
+        lastInputProfile = null;
         StartCoroutine(UpdateSplash());
     }
 

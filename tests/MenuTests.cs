@@ -305,6 +305,10 @@ namespace Tests
             Confirm();
             Assert.Equal("Svenska", WheelLabel());
 
+            // Back on the title, its instruction is in the new language.
+            Do("press Escape", "wait 1");
+            Assert.Equal(new[] { "Tryck A för att starta\\nTryck B för att avsluta" }, Shown("label Instruction: "));
+
             Restart("device Pad", "wait 12");
             Assert.Equal("sv", PlayerPrefs.GetString("Language"));
             Assert.Equal(new[] { "Tryck A för att starta\\nTryck B för att avsluta" }, Shown("label Instruction: "));
