@@ -217,9 +217,9 @@ public class SteamCloud : MonoBehaviour {
                             duplicates[number] = tempList;
                         }
                         else {
-                            // The server line held in uniques is dropped here, so this list holds
-                            // only the client line and it is applied below.
+                            // The line held in uniques is kept, so both lines are compared below.
                             tempList = new List<string>();
+                            tempList.Add(uniques[number]);
                             tempList.Add(item);
                             duplicates.Add(number, tempList);
                         }
@@ -274,13 +274,13 @@ public class SteamCloud : MonoBehaviour {
                     float dataOnePartsf = float.Parse(dataOneParts[5]);
                     float dataTwoPartsf = float.Parse(dataTwoParts[5]);
 
-                    // The larger best time wins, e.g. 12.5 over 10. Equal times write nothing.
-                    if (dataOnePartsf < dataTwoPartsf)
+                    // The better line wins (see Beats), e.g. 10 over 12.5. Equal times write nothing.
+                    if (Beats(dataTwoParts, dataOneParts))
                     {
                         setPrefs(dataTwoParts);
                         Debug.Log("Server higher: " + dataTwoPartsf + " over " + dataOnePartsf);
                     }
-                    else if (dataOnePartsf > dataTwoPartsf)
+                    else if (Beats(dataOneParts, dataTwoParts))
                     {
                         setPrefs(dataOneParts);
                         Debug.Log("Client higher: " + dataOnePartsf + " over " + dataTwoPartsf);
@@ -292,8 +292,8 @@ public class SteamCloud : MonoBehaviour {
     }
 
     /// <summary>
-    /// Resolves each server line against the values prefs hold for that level name. The larger best
-    /// time wins. Equal times leave prefs untouched.
+    /// Resolves each server line against the values prefs hold for that level name. The better line
+    /// wins (see Beats). Equal times leave prefs untouched.
     /// </summary>
     private void CheckPlayerPrefs(String inputServer) {
         String[] parts = inputServer.Split('\n');
@@ -307,7 +307,7 @@ public class SteamCloud : MonoBehaviour {
             if (!data.SequenceEqual(prefParts)) {
                 float dataTime = float.Parse(data[5]);
                 float prefTime = float.Parse(prefParts[5]);
-                if (dataTime > prefTime)
+                if (Beats(data, prefParts))
                 {
                     // When the server line wins, it is stored as both played and completed.
                     if (data[2] == "False" || data[3] == "False")
@@ -317,7 +317,7 @@ public class SteamCloud : MonoBehaviour {
                     setPrefs(data);
                     Debug.Log("Server higher: " + prefTime + " over " + dataTime);
                 }
-                else if (dataTime < prefTime)
+                else if (Beats(prefParts, data))
                 {
                     if (prefParts[2] == "False" || prefParts[3] == "False")
                     {
@@ -330,6 +330,16 @@ public class SteamCloud : MonoBehaviour {
             
             
         }
+    }
+
+    /// <summary>
+    /// A line beats the other when it is completed with a non-zero best time lower than the other's,
+    /// as InGameCompletedMenu.UpdateBestTime keeps a new time. Its award comes with it.
+    /// </summary>
+    private static bool Beats(String[] line, String[] other) {
+        float time = float.Parse(line[5]);
+        float otherTime = float.Parse(other[5]);
+        return Boolean.Parse(line[3]) && time != 0f && (!Boolean.Parse(other[3]) || otherTime == 0f || time < otherTime);
     }
 
     /// <summary>

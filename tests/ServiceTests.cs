@@ -239,14 +239,17 @@ namespace Tests
             Assert.Contains("2_Growing_True_True_Silver_9.5", lines);
             Assert.Contains("4_Braking_False_False_None_0", lines);
 
+            // At the next start a level only the cloud completed is taken, and a better cloud time wins.
             Engine.Shutdown();
-            File.WriteAllText(CloudFile, cloud.Replace("4_Braking_False_False_None_0", "4_Braking_True_True_Bronze_20"));
+            File.WriteAllText(CloudFile, cloud.Replace("4_Braking_False_False_None_0", "4_Braking_True_True_Bronze_20")
+                .Replace("1_Rolling_True_True_Gold_" + Level(0, 0).BestTime, "1_Rolling_True_True_Gold_0.8"));
             Start("wait 12");
             LevelInfo braking = Level(0, 3);
             Assert.True(braking.Played && braking.Completed);
             Assert.Equal(LevelInfo.AwardType.Bronze, braking.Award);
             Assert.Equal(20f, braking.BestTime);
             Assert.Equal(LevelInfo.AwardType.Gold, Level(0, 0).Award);
+            Assert.Equal(0.8f, Level(0, 0).BestTime);
         }
 
         [Fact]
@@ -264,15 +267,15 @@ namespace Tests
             Assert.Equal(LevelInfo.AwardType.Gold, l[0].Award);
             Assert.Equal(4f, l[0].BestTime);
 
-            // Equal saves: each line against the progress, the larger best time wins.
+            // Equal saves: each line against the progress, the lower best time wins with its award.
             Log.Clear();
             string same = line(l[0], true, true, "Silver", 6f) + line(l[1], true, true, "Bronze", 2f);
             cloud.applySave(true, same, same);
             Assert.True(Logged("Cloud: Equal files, all is well!"));
-            Assert.Equal(LevelInfo.AwardType.Silver, l[0].Award);
-            Assert.Equal(6f, l[0].BestTime);
-            Assert.Equal(LevelInfo.AwardType.Gold, l[1].Award);
-            Assert.Equal(8f, l[1].BestTime);
+            Assert.Equal(LevelInfo.AwardType.Gold, l[0].Award);
+            Assert.Equal(4f, l[0].BestTime);
+            Assert.Equal(LevelInfo.AwardType.Bronze, l[1].Award);
+            Assert.Equal(2f, l[1].BestTime);
 
             // Lines in one save only are applied; unplayed lines are skipped.
             cloud.applySave(true, line(l[2], true, true, "Bronze", 9f), line(l[3], true, false, "None", 7f) + line(l[4], false, true, "Gold", 1f));
@@ -282,19 +285,23 @@ namespace Tests
             Assert.False(l[4].Played || l[4].Completed);
             Assert.Equal(LevelInfo.AwardType.None, l[4].Award);
 
-            // A level in both saves once each: the local line is applied.
-            cloud.applySave(true, line(l[5], true, true, "Gold", 5f), line(l[5], true, true, "Silver", 7f));
+            // A level in both saves once each: the better line is applied, the cloud's here; a line not
+            // completed, with no time, loses.
+            cloud.applySave(true, line(l[5], true, true, "Silver", 7f) + line(l[9], true, false, "None", 0f),
+                line(l[5], true, true, "Gold", 5f) + line(l[9], true, true, "Bronze", 20f));
             Assert.Equal(LevelInfo.AwardType.Gold, l[5].Award);
             Assert.Equal(5f, l[5].BestTime);
+            Assert.True(l[9].Completed);
+            Assert.Equal(20f, l[9].BestTime);
 
-            // A level repeated in both saves: the later lines are compared, the larger best time wins.
+            // A level repeated in both saves: the later lines are compared, the lower best time wins.
             cloud.applySave(true,
                 line(l[6], true, true, "Silver", 11f) + line(l[6], true, true, "Gold", 12.5f) + line(l[7], true, true, "Bronze", 9f) + line(l[7], true, true, "Silver", 12.5f),
                 line(l[6], true, true, "Bronze", 8f) + line(l[6], true, true, "Silver", 10f) + line(l[7], true, true, "Bronze", 8f) + line(l[7], true, true, "Gold", 14f));
-            Assert.Equal(LevelInfo.AwardType.Gold, l[6].Award);
-            Assert.Equal(12.5f, l[6].BestTime);
-            Assert.Equal(LevelInfo.AwardType.Gold, l[7].Award);
-            Assert.Equal(14f, l[7].BestTime);
+            Assert.Equal(LevelInfo.AwardType.Silver, l[6].Award);
+            Assert.Equal(10f, l[6].BestTime);
+            Assert.Equal(LevelInfo.AwardType.Silver, l[7].Award);
+            Assert.Equal(12.5f, l[7].BestTime);
 
             // The local line matching the cloud's repeated line: both agree, nothing is written.
             cloud.applySave(true, line(l[8], true, true, "Gold", 3f), line(l[8], true, true, "Gold", 2f) + line(l[8], true, true, "Gold", 3f));
