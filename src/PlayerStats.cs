@@ -50,34 +50,67 @@ public class PlayerStats : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets each achievement's value from the saved progress: completed levels per collection,
-    /// medal counts and the grow and shrink counters the Player saves.
+    /// Sets each achievement's value from the saved progress, counted as AchievementManager counts:
+    /// completed levels per collection, medals outside the tutorials (silver or better for the silver
+    /// medals, any medal for the bronze ones) and the grow and shrink counters the Player saves.
     /// </summary>
     public void UpdateAllAchievements()
     {
         int gold = 0, silver = 0, bronze = 0;
-        foreach (ContentPack pack in LevelManager.Instance.content)
+        LevelManager levelManager = LevelManager.Instance;
+        for (int i = 0; i < levelManager.GetLevelCollectionCount(); i++)
         {
-            foreach (LevelCollection collection in pack.levelcollections)
+            LevelCollection collection = levelManager.GetLevelCollection(i);
+            switch (collection.identifier)
             {
-                switch (collection.identifier)
+                case LevelCollection.Identifier.Tutorials:
+                    GetAchievement(AchievementKey.completeTrials).Value = collection.Progress;
+                    break;
+                case LevelCollection.Identifier.LevelPack1:
+                    GetAchievement(AchievementKey.completeLevelsPack1).Value = collection.Progress;
+                    break;
+                case LevelCollection.Identifier.LevelPack2:
+                    GetAchievement(AchievementKey.completeLevelsPack2).Value = collection.Progress;
+                    break;
+                case LevelCollection.Identifier.LevelPack3:
+                    GetAchievement(AchievementKey.completeLevelsPack3).Value = collection.Progress;
+                    break;
+                case LevelCollection.Identifier.LevelPack4:
+                    GetAchievement(AchievementKey.completeLevelsPack4).Value = collection.Progress;
+                    break;
+                case LevelCollection.Identifier.LevelPack5:
+                    GetAchievement(AchievementKey.completeLevelsPack5).Value = collection.Progress;
+                    break;
+                case LevelCollection.Identifier.LevelPack6:
+                    GetAchievement(AchievementKey.completeLevelsPack6).Value = collection.Progress;
+                    break;
+                case LevelCollection.Identifier.ImpeccaballPack:
+                    GetAchievement(AchievementKey.completeLevelsDLC1).Value = collection.Progress;
+                    break;
+                case LevelCollection.Identifier.IncrediballPack:
+                    GetAchievement(AchievementKey.completeLevelsDLC2).Value = collection.Progress;
+                    break;
+                case LevelCollection.Identifier.ImpossiballPack:
+                    GetAchievement(AchievementKey.completeLevelsDLC3).Value = collection.Progress;
+                    break;
+            }
+            if (collection.name == "Tutorials")
+            {
+                continue;
+            }
+            foreach (LevelInfo level in collection.levels)
+            {
+                if (level.Award == LevelInfo.AwardType.Gold)
                 {
-                    case LevelCollection.Identifier.Tutorials: GetAchievement(AchievementKey.completeTrials).Value = collection.Progress; break;
-                    case LevelCollection.Identifier.LevelPack1: GetAchievement(AchievementKey.completeLevelsPack1).Value = collection.Progress; break;
-                    case LevelCollection.Identifier.LevelPack2: GetAchievement(AchievementKey.completeLevelsPack2).Value = collection.Progress; break;
-                    case LevelCollection.Identifier.LevelPack3: GetAchievement(AchievementKey.completeLevelsPack3).Value = collection.Progress; break;
-                    case LevelCollection.Identifier.LevelPack4: GetAchievement(AchievementKey.completeLevelsPack4).Value = collection.Progress; break;
-                    case LevelCollection.Identifier.LevelPack5: GetAchievement(AchievementKey.completeLevelsPack5).Value = collection.Progress; break;
-                    case LevelCollection.Identifier.LevelPack6: GetAchievement(AchievementKey.completeLevelsPack6).Value = collection.Progress; break;
-                    case LevelCollection.Identifier.ImpeccaballPack: GetAchievement(AchievementKey.completeLevelsDLC1).Value = collection.Progress; break;
-                    case LevelCollection.Identifier.IncrediballPack: GetAchievement(AchievementKey.completeLevelsDLC2).Value = collection.Progress; break;
-                    case LevelCollection.Identifier.ImpossiballPack: GetAchievement(AchievementKey.completeLevelsDLC3).Value = collection.Progress; break;
+                    gold++;
                 }
-                foreach (LevelInfo level in collection.levels)
+                else if (level.Award == LevelInfo.AwardType.Silver)
                 {
-                    if (level.Award == LevelInfo.AwardType.Gold) gold++;
-                    else if (level.Award == LevelInfo.AwardType.Silver) silver++;
-                    else if (level.Award == LevelInfo.AwardType.Bronze) bronze++;
+                    silver++;
+                }
+                else if (level.Award == LevelInfo.AwardType.Bronze)
+                {
+                    bronze++;
                 }
             }
         }
@@ -85,8 +118,8 @@ public class PlayerStats : MonoBehaviour
         GetAchievement(AchievementKey.totalGoldMedals1).Value = gold;
         GetAchievement(AchievementKey.totalGoldMedals10).Value = gold;
         GetAchievement(AchievementKey.totalGoldMedals150).Value = gold;
-        GetAchievement(AchievementKey.totalSilverMedals150).Value = silver;
-        GetAchievement(AchievementKey.totalBronzeMedals150).Value = bronze;
+        GetAchievement(AchievementKey.totalSilverMedals150).Value = gold + silver;
+        GetAchievement(AchievementKey.totalBronzeMedals150).Value = gold + silver + bronze;
         GetAchievement(AchievementKey.totalMedals25).Value = gold + silver + bronze;
         GetAchievement(AchievementKey.totalMedals50).Value = gold + silver + bronze;
         GetAchievement(AchievementKey.totalMedals100).Value = gold + silver + bronze;

@@ -98,6 +98,8 @@ namespace Tests
             for (int i = 1; i < tutorials.Length; i++)
                 tutorials[i].Played = tutorials[i].Completed = true;
             Level(1, 0).Award = LevelInfo.AwardType.Gold;
+            Level(1, 1).Award = LevelInfo.AwardType.Silver;
+            LevelManager.Instance.levelCollections.Single(c => c.name == "Bonus").levels[0].Award = LevelInfo.AwardType.Bronze;
             UnityEngine.PlayerPrefs.SetInt("growCounter", 99);
 
             Log.Clear();
@@ -116,7 +118,11 @@ namespace Tests
             PlayerStats stats = PlayerStats.Instance;
             Assert.Equal(4, stats.GetAchievement(AchievementKey.completeTrials).Value);
             Assert.True(stats.GetAchievement(AchievementKey.totalGoldMedals1).completed);
-            Assert.Equal(2, stats.GetAchievement(AchievementKey.totalGoldMedals10).Value);
+            // Medals count outside the tutorials, the downloaded pack's too: silver or better for
+            // the silver medals, any for the bronze ones.
+            Assert.Equal(1, stats.GetAchievement(AchievementKey.totalGoldMedals10).Value);
+            Assert.Equal(2, stats.GetAchievement(AchievementKey.totalSilverMedals150).Value);
+            Assert.Equal(3, stats.GetAchievement(AchievementKey.totalBronzeMedals150).Value);
             Assert.Equal(100, stats.GetAchievement(AchievementKey.timesExpanded1000).Value);
 
             ContentPack full = LevelManager.Instance.mainContent;
@@ -509,6 +515,7 @@ namespace Tests
         public void AchievementScreenShowsProgressAndItsResetScreenWipesTheSaveAfterTwoConfirms()
         {
             new LevelInfo { name = "Rolling" }.Award = LevelInfo.AwardType.Gold;
+            new LevelInfo { name = "Downhill" }.Award = LevelInfo.AwardType.Gold;
             Start("wait 12", "press Return", "wait 1");
             AchievementMenu achievements = InUi<AchievementMenu>();
             ResetMenu reset = InUi<ResetMenu>();
