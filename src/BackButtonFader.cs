@@ -12,7 +12,7 @@ public class BackButtonFader : MonoBehaviour
     static bool lastKnownInputTouch = true;
     static bool isUpdatingSprites = false;
 
-    static bool enableComponent = false;
+    static bool enableComponent = true;
 
 	// Use this for initialization
 	void Start ()

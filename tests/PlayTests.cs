@@ -311,6 +311,7 @@ namespace Tests
             Assert.Contains("retry_icon", Screen());
             Assert.Equal(1f, splashBack.Find("Background").GetComponent<UISlicedSprite>().alpha);
             Assert.True(splashBack.GetComponent<BoxCollider>().enabled);
+            Assert.All(backButtons, b => Assert.Equal(0.74f, b.color.a));
             NoExceptions();
         }
 
