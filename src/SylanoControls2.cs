@@ -94,5 +94,7 @@ public class SylanoControls2 : ControlScheme
         DrawHelpOverlay();
         leftButton.OnGUI();
         rightButton.OnGUI();
+        topButton.OnGUI();
+        bottomButton.OnGUI();
     }
 }

@@ -214,6 +214,8 @@ namespace Tests
 
             // Left, right, grow and shrink buttons along the bottom from x 20.
             use("SylanoControls2");
+            Assert.Contains("gui texture arrow_grow", Screen());
+            Assert.Contains("gui texture arrow_shrink", Screen());
             Do("touch 1 Began 310 110");
             answers(1f, 0f, 0f);
             Do("touch 2 Began 510 110");

@@ -123,7 +123,7 @@ namespace UnityEngine
 
         public static void Box(Rect position, string text) { Record(text); }
         public static void Box(Rect position, string text, GUIStyle style) { Record(text); }
-        public static void Box(Rect position, GUIContent content, GUIStyle style) { Record(content?.text); }
+        public static void Box(Rect position, GUIContent content, GUIStyle style) { Record(content?.text ?? (content?.image != null ? "texture " + content.image.name : null)); }
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Button(content?.text ?? content?.image?.name ?? string.Empty); }
         public static void DrawTexture(Rect position, Texture image) { DrawTexture(position, image, ScaleMode.StretchToFill, true); }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image, scaleMode, true); }
