@@ -150,8 +150,9 @@ public class InGameCompletedMenu : RotatingMenu
 		silverTimeLabel.text = string.Format(timeLimitFormat, level.timeLimitSilver);
 		bronzeTimeLabel.text = string.Format(timeLimitFormat, level.timeLimitBronze);
 		this.UpdateBestTime();
-		if (SteamCloud.GetInstance() != null)
+		if(SteamCloud.GetInstance() != null) {
 			SteamCloud.GetInstance().writeToSystem();
+		}
 	}
 	
 	

@@ -88,11 +88,9 @@ public class SplashMenu : MonoBehaviour {
     ToggleTouch();
   }
   
-  private void changeToMainMusic()
-  {
+  private void changeToMainMusic(){
     MusicManager manager = MusicManager.Instance;
-    if (manager != null && preferredMusicTrack != null)
-    {
+    if(manager != null && preferredMusicTrack != null){
       manager.Play(preferredMusicTrack);
     }
   }
