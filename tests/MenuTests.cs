@@ -267,6 +267,13 @@ namespace Tests
                 Assert.Equal(volumes[i], AudioListener.volume);
                 Assert.Equal(playing[i], sources.Any(s => s.isPlaying));
             }
+
+            // The next start applies the setting as saved.
+            Confirm();
+            Restart("device Pad", "wait 12", "press Return", "wait 1");
+            Next();
+            Assert.Equal("Effects Only", WheelLabel());
+            Assert.DoesNotContain(MusicManager.Instance.GetComponents<AudioSource>(), s => s.isPlaying);
         }
 
         // ---- 5 language ----
@@ -279,10 +286,8 @@ namespace Tests
             Next();
             Assert.Equal("English", WheelLabel());
 
-            // Languages go in file order (en, sv) from a counter that starts past the first, so
-            // Swedish comes within two presses.
-            for (int i = 0; i < 2 && WheelLabel() != "Svenska"; i++)
-                Confirm();
+            // Languages go in file order (en, sv) from the loaded one.
+            Confirm();
             Assert.Equal("Svenska", WheelLabel());
             Assert.Equal("sv", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
             Next();
@@ -316,6 +321,10 @@ namespace Tests
             Assert.Equal(new[] { "Banor" }, Shown("text Levels Heading: "));
             Confirm();
             Assert.Equal(new[] { "Kontroller" }, Shown("text Controls Sign: "));
+
+            // Back on the title, its instruction is in the new language.
+            Do("press Escape", "wait 1");
+            Assert.Equal(new[] { "Tryck A för att starta\\nTryck B för att avsluta" }, Shown("label Instruction: "));
 
             Restart("device Pad", "wait 12");
             Assert.Equal("sv", PlayerPrefs.GetString("Language"));
@@ -378,17 +387,14 @@ namespace Tests
             Assert.Contains(sources, s => s.isPlaying && s.clip == clip);
         }
 
-        [Theory]
-        [InlineData(2, 1)]
-        [InlineData(1, 0)]
-        public void ASavedSoundOffStartsAsEffectsOnlyAndAnythingElseAsMusicOn(int saved, int expected)
+        [Fact]
+        public void ASavedSoundOffStartsWithAllAudioSilenced()
         {
-            PlayerPrefs.SetInt(MuteKey, saved);
-            AudioListener.volume = 0f;
+            PlayerPrefs.SetInt(MuteKey, 2);
+            AudioListener.volume = 1f;
             MusicManager music = NewMusicManager(AudioClip.Create("theme", 60f));
-            Assert.Equal(expected, music.Mute);
-            Assert.Equal(expected, PlayerPrefs.GetInt(MuteKey, -1));
-            Assert.Equal(1f, AudioListener.volume);
+            Assert.Equal(2, music.Mute);
+            Assert.Equal(0f, AudioListener.volume);
         }
 
         [Fact]

@@ -245,6 +245,8 @@ namespace Tests
 
             // Left, right, grow and shrink buttons along the bottom from x 20.
             use("SylanoControls2");
+            Assert.Contains("gui texture arrow_grow", Screen());
+            Assert.Contains("gui texture arrow_shrink", Screen());
             Do("touch 1 Began 310 110");
             answers(1f, 0f, 0f);
             Do("touch 2 Began 510 110");
@@ -342,6 +344,7 @@ namespace Tests
             Assert.Contains("retry_icon", Screen());
             Assert.Equal(1f, splashBack.Find("Background").GetComponent<UISlicedSprite>().alpha);
             Assert.True(splashBack.GetComponent<BoxCollider>().enabled);
+            Assert.All(backButtons, b => Assert.Equal(0.74f, b.color.a));
             NoExceptions();
         }
 
