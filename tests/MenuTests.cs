@@ -323,7 +323,7 @@ namespace Tests
             Assert.Equal(new[] { "Kontroller" }, Shown("text Controls Sign: "));
 
             // Back on the title, its instruction is in the new language.
-            Do("press Escape", "wait 1");
+            Do("press Escape", "wait 1", "press Escape", "wait 1", "press Escape", "wait 1", "press Escape", "wait 1");
             Assert.Equal(new[] { "Tryck A för att starta\\nTryck B för att avsluta" }, Shown("label Instruction: "));
 
             Restart("device Pad", "wait 12");
