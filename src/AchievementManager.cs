@@ -116,7 +116,7 @@ public class AchievementManager : MonoBehaviour {
 
     void CheckLevelCollection(LevelCollection levelCollection){
         if(levelCollection.Completed){
-            if(levelCollection.identifier != LevelCollection.Identifier.Unknown){
+            if(levelPackLeaderboardId.ContainsKey(levelCollection.identifier)){
                 iO.Social.SubmitAchievementProgress(levelPackLeaderboardId[levelCollection.identifier], 1f);
                 GooglePlayMaster.UnlockAchievement(levelPackGooglePlayLeaderboardId[levelCollection.identifier]);
             }else{

@@ -118,7 +118,14 @@ namespace Tests
             Assert.True(Logged(Reported("iO.achExpand100Times")));
             Assert.True(Logged(GooglePlayUnlock("YOUR_GPGS_ACHIEVEMENT_Gw")));
 
+            // A completed collection without a leaderboard (the downloaded one, held as content) is logged.
+            LevelCollection bonus = LevelManager.Instance.levelCollections.Single(c => c.name == "Bonus");
+            LevelManager.Instance.content.Add(bonus.GetComponentInParent<ContentPack>());
+            foreach (LevelInfo level in bonus.levels)
+                level.Played = level.Completed = true;
             Do(RollToTheEnd);
+            Assert.True(Logged("Error: [Error] No leaderboard availible for the current level set!"));
+            Assert.DoesNotContain("Exception", Log.ToString());
             Assert.True(Logged(Reported("iO.achCompleteTrial")));
             Assert.True(Logged(GooglePlayUnlock("YOUR_GPGS_ACHIEVEMENT_AA")));
             PlayerStats stats = PlayerStats.Instance;
