@@ -64,20 +64,23 @@ namespace Tests
         [Fact]
         public void InputSumsOnlyEnabledSchemesAndClampsTheTorque()
         {
+            // Two schemes reading the same pad: each gives the stick's value.
             GameObject go = new GameObject("Input");
             go.SetActive(false);
             StandardControlScheme a = go.AddComponent<StandardControlScheme>();
-            TouchKeysControlScheme b = go.AddComponent<TouchKeysControlScheme>();
+            go.AddComponent<StandardControlScheme>();
             iO.InputManager input = go.AddComponent<iO.InputManager>();
             go.SetActive(true);
             InputDevice pad = new InputDevice("Pad");
             InControl.InputManager.AttachDevice(pad);
             InControl.InputManager.SetActiveDevice(pad);
-            pad.Direction.SetValue(1f, 0f);
-            pad.RightTrigger.SetValue(1f);
-            Assert.Equal(1f, input.GetTorqueAxis());
+            pad.Direction.SetValue(-0.25f, 0f);
+            Assert.Equal(-0.5f, input.GetTorqueAxis());
             a.enabled = false;
-            Assert.Equal(0f, input.GetTorqueAxis());
+            Assert.Equal(-0.25f, input.GetTorqueAxis());
+            a.enabled = true;
+            pad.Direction.SetValue(-1f, 0f);
+            Assert.Equal(-1f, input.GetTorqueAxis());
         }
     }
 }

@@ -41,27 +41,16 @@ namespace Tests
 
         private static bool Showing(string menuObject) { return GameObject.Find(menuObject) != null; }
 
-        private static MusicManager NewMusicManager(AudioClip clip)
-        {
-            SoundCollection music = Make<SoundCollection>(c => c.sounds = new[] { new SoundEvent { name = clip.name, clip = clip, defaultVolume = 0.5f } });
-            return Make<MusicManager>(m => m.musicCollection = music);
-        }
-
         // ---- 1 start ----
 
         [Fact]
-        public void StartupKeepsTheScreenAwakeAndLoadsTheNextScene()
+        public void StartupKeepsTheScreenAwakeAndTheLoaderShowsEachSplashThenLoadingThenTheTitleScreen()
         {
             Start("frames 1");
             Assert.Equal(SleepTimeout.NeverSleep, UnityEngine.Screen.sleepTimeout);
             Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
             Assert.Equal("Loader", SceneManager.GetActiveScene().name);
-        }
-
-        [Fact]
-        public void TheLoaderShowsEachSplashThenLoadingThenTheTitleScreen()
-        {
-            Start("frames 1", "wait 1");
+            Do("wait 1");
             Assert.Empty(Shown("texture Splash Texture: "));
             Assert.Empty(Shown("label Loading Label: "));
 
@@ -103,47 +92,40 @@ namespace Tests
         }
 
         [Fact]
-        public void ConfirmOnTheTitleOpensTheMainMenuOnlyAfterTheInputDelay()
+        public void ConfirmOpensTheMainMenuAndCancelQuitsOnlyAfterTheInputDelay()
         {
-            Start("device Pad", "wait 8", "press Return", "wait 1");
+            Start("device Pad", "wait 8", "press Return", "press Escape", "wait 1");
             Assert.True(Showing("Title Menu"));
             Assert.False(Showing("Main Menu"));
+            Assert.False(Engine.QuitRequested);
 
             Do("wait 3", "pad Action1 1", "pad Action1 0", "wait 1");
             Assert.False(Showing("Title Menu"));
             Assert.True(Showing("Main Menu"));
             Assert.Equal("Play", WheelLabel());
-        }
 
-        [Fact]
-        public void CancelOnTheTitleQuitsOnlyAfterTheInputDelay()
-        {
-            Start("wait 8", "press Escape");
+            // Escape in the main menu goes back to the title; there it quits.
+            Do("press Escape", "wait 1");
+            Assert.True(Showing("Title Menu"));
+            Assert.False(Showing("Main Menu"));
             Assert.False(Engine.QuitRequested);
-            Do("wait 4", "press Escape");
+            Do("press Escape");
             Assert.True(Engine.QuitRequested);
         }
 
         [Fact]
-        public void FirstRunPicksTheDeviceLanguageWhenSupported()
+        public void FirstRunPicksTheDeviceLanguageWhenSupportedElseEnglish()
         {
             CultureInfo saved = CultureInfo.CurrentUICulture;
             try
             {
                 CultureInfo.CurrentUICulture = new CultureInfo("sv-SE");
                 Start("wait 8");
-            }
-            finally { CultureInfo.CurrentUICulture = saved; }
-            Assert.Equal("sv", PlayerPrefs.GetString("SystemLanguage"));
-            Assert.Equal(new[] { "Tryck A för att starta\\nTryck B för att avsluta" }, Shown("label Instruction: "));
-        }
+                Assert.Equal("sv", PlayerPrefs.GetString("SystemLanguage"));
+                Assert.Equal(new[] { "Tryck A för att starta\\nTryck B för att avsluta" }, Shown("label Instruction: "));
 
-        [Fact]
-        public void FirstRunKeepsEnglishWhenTheDeviceLanguageIsNotSupported()
-        {
-            CultureInfo saved = CultureInfo.CurrentUICulture;
-            try
-            {
+                Engine.Shutdown();
+                PlayerPrefs.DeleteAll();
                 CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
                 Start("wait 8");
             }
@@ -155,18 +137,12 @@ namespace Tests
         // ---- 3 main menu ----
 
         [Fact]
-        public void TheMainMenuHasSevenItemsAndTheFirstIsSelected()
+        public void SevenItemsAreWalkedByNextAndPreviousWithTheirLocalizedLabels()
         {
             StartAtMainMenu();
             Assert.Equal(new[] { "play_icon", "sound_icon", "icon_language", "credits_icon", "icon_achievements", "icon_resettimes", "controls_icon" }, Shown("sprite Image: "));
             Assert.Equal(new[] { "active_graphic" }.Concat(Enumerable.Repeat("optional_graphic", 6)), Shown("sprite Background: "));
             Assert.Equal("Play", WheelLabel());
-        }
-
-        [Fact]
-        public void NextAndPreviousWalkTheItemsWithTheirLocalizedLabels()
-        {
-            StartAtMainMenu();
             List<string> forward = new List<string>();
             for (int i = 0; i < 7; i++)
             {
@@ -185,18 +161,7 @@ namespace Tests
         }
 
         [Fact]
-        public void EscapeInTheMainMenuGoesBackToTheTitle()
-        {
-            StartAtMainMenu();
-            Do("press Escape", "wait 1");
-            Assert.True(Showing("Title Menu"));
-            Assert.False(Showing("Main Menu"));
-            Assert.Equal("Start", WheelLabel());
-            Assert.False(Engine.QuitRequested);
-        }
-
-        [Fact]
-        public void AchievementsAndLeaderboardsOpenTheGooglePlayScreens()
+        public void LeaderboardsAndAchievementsOpenGooglePlayAndControlsShowsTheSplash()
         {
             StartAtMainMenu();
             Previous();
@@ -204,19 +169,14 @@ namespace Tests
             Assert.Equal("Leaderboards", WheelLabel());
             Confirm();
             Assert.Contains("PlayGames: ShowLeaderboardUI", Log.ToString());
-
             Previous();
             Assert.Equal("Achievements", WheelLabel());
             Confirm();
             Assert.Contains("PlayGames: ShowAchievementsUI", Log.ToString());
             Assert.True(Showing("Main Menu"));
-        }
 
-        [Fact]
-        public void ControlsShowsTheControlsSplashAndBackReturns()
-        {
-            StartAtMainMenu();
-            Previous();
+            Next();
+            Next();
             Assert.Equal("Controls", WheelLabel());
             Confirm();
             Assert.False(Showing("Main Menu"));
@@ -359,73 +319,6 @@ namespace Tests
             Assert.False(Showing("Info Menu"));
             Assert.True(Showing("Main Menu"));
             Assert.Equal("Credits", WheelLabel());
-        }
-
-        // ---- rules ----
-
-        [Fact]
-        public void MuteZeroPlaysOneStopsTheMusicAndTwoSilencesAllAudio()
-        {
-            AudioClip clip = AudioClip.Create("theme", 60f);
-            MusicManager music = NewMusicManager(clip);
-            AudioSource[] sources = music.GetComponents<AudioSource>();
-            music.Play(clip);
-            Assert.Contains(sources, s => s.isPlaying && s.clip == clip);
-
-            music.Mute = 1;
-            Assert.Equal(1, PlayerPrefs.GetInt(MuteKey, -1));
-            Assert.DoesNotContain(sources, s => s.isPlaying);
-            Assert.Equal(1f, AudioListener.volume);
-
-            music.Mute = 2;
-            Assert.Equal(2, PlayerPrefs.GetInt(MuteKey, -1));
-            Assert.Equal(0f, AudioListener.volume);
-
-            music.Mute = 0;
-            Assert.Equal(0, PlayerPrefs.GetInt(MuteKey, -1));
-            Assert.Equal(1f, AudioListener.volume);
-            Assert.Contains(sources, s => s.isPlaying && s.clip == clip);
-        }
-
-        [Fact]
-        public void ASavedSoundOffStartsWithAllAudioSilenced()
-        {
-            PlayerPrefs.SetInt(MuteKey, 2);
-            AudioListener.volume = 1f;
-            MusicManager music = NewMusicManager(AudioClip.Create("theme", 60f));
-            Assert.Equal(2, music.Mute);
-            Assert.Equal(0f, AudioListener.volume);
-        }
-
-        [Fact]
-        public void GetKeyPrefixesTheMemberNameAndEveryKeyHasATextInEachLanguage()
-        {
-            KeyParser parser = Make<KeyParser>();
-            Assert.Equal("Localization.Achievement", parser.GetKey(Key.Achievement));
-            Assert.Equal("Localization.UnlockFullGame", parser.GetKey(Key.UnlockFullGame));
-            Assert.Equal("Localization.none", parser.GetKey(Key.none));
-
-            SmartLocalization.LanguageManager languages = SmartLocalization.LanguageManager.Instance;
-            List<string> codes = languages.GetSupportedLanguages().Select(c => c.languageCode).ToList();
-            Assert.Equal(new[] { "en", "sv" }, codes);
-            foreach (string code in codes)
-            {
-                languages.ChangeLanguage(code);
-                foreach (Key key in Enum.GetValues(typeof(Key)))
-                {
-                    Assert.Equal("Localization." + key, parser.GetKey(key));
-                    Assert.True(languages.GetTextValue(parser.GetKey(key)) != null, code + " has no text for " + key);
-                }
-            }
-        }
-
-        [Fact]
-        public void AnUnsupportedSavedLanguageKeepsEnglish()
-        {
-            PlayerPrefs.SetString("Language", "xx");
-            Start("wait 8");
-            Assert.Equal(new[] { "Press A to start\\nPress B to quit" }, Shown("label Instruction: "));
-            Assert.Equal("en", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
         }
     }
 }

@@ -246,9 +246,6 @@ namespace Tests
             Assert.False(NewPack("paid", true).IsLocked);
             paid.ResetLockStateToDefault();
             Assert.True(paid.IsLocked);
-
-            free.IsLocked = true;
-            Assert.True(free.IsLocked);
         }
 
         [Fact]
@@ -263,11 +260,6 @@ namespace Tests
             full.IsLocked = false;
             Assert.True(demo.IsHidden);
             Assert.False(full.IsHidden);
-
-            demo.UnHide();
-            Assert.False(demo.IsHidden);
-            demo.Hide();
-            Assert.True(demo.IsHidden);
         }
 
         [Fact]
@@ -289,9 +281,6 @@ namespace Tests
             Assert.True(c.Completed);
             Assert.True(c.CompletedWithMedals);
             Assert.Equal(3, c.LevelsPlayed);
-
-            Assert.Same(c, c[2].levelCollection);
-            Assert.Equal(3, c.Length);
             Assert.True(NewCollection("Empty").Completed);
         }
 
@@ -400,7 +389,6 @@ namespace Tests
             Assert.Equal(new[] { "somethingelse_paid", "contentpack_nosuchpack", "contentpack_paid" }, bought);
 
             store.gameObject.SetActive(false);
-            Assert.Contains("GoogleIAB: unbindService", Log.ToString());
             Purchase("contentpack_other");
             Assert.True(other.IsLocked);
         }

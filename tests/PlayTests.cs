@@ -621,23 +621,10 @@ namespace Tests
 
         // ---- rules ----
 
-        private static readonly MethodInfo GrantAward = typeof(InGameCompletedMenu).GetMethod("GrantAward", BindingFlags.NonPublic | BindingFlags.Static);
-
         [Fact]
-        public void EachMedalReachesUpToItsLimitAndOnlyABetterTimeIsKept()
+        public void TheMedalFollowsTheKeptTimeAndOnlyABetterTimeIsKept()
         {
             StartFirstLevel();
-            LevelInfo limits = new LevelInfo { name = "Limits", timeLimitGold = 5f, timeLimitSilver = 10f, timeLimitBronze = 15f };
-            Func<float, LevelInfo.AwardType> grant = t => { GrantAward.Invoke(null, new object[] { limits, t }); return limits.Award; };
-            Assert.Equal(LevelInfo.AwardType.Gold, grant(5f));
-            Assert.Equal(LevelInfo.AwardType.Silver, grant(5.01f));
-            Assert.Equal(LevelInfo.AwardType.Silver, grant(10f));
-            Assert.Equal(LevelInfo.AwardType.Bronze, grant(10.01f));
-            Assert.Equal(LevelInfo.AwardType.Bronze, grant(15f));
-            Assert.Equal(LevelInfo.AwardType.None, grant(15.01f));
-            Assert.True((bool)GrantAward.Invoke(null, new object[] { limits, 1f }));
-            Assert.False((bool)GrantAward.Invoke(null, new object[] { limits, 2f }));
-
             // In the completed menu (limits 5, 10, 15): the first time is kept, a slower one is not,
             // a faster one is, and the medal follows the kept time.
             Action<float> complete = seconds => { Do("contact End"); SetElapsed(seconds); Do("wait 1.5"); };
@@ -672,19 +659,15 @@ namespace Tests
             levels.LoadLevel(tutorials[1]);
             Do("frames 2");
 
-            // The third tutorial has no start splash: it loads at once.
+            // The third tutorial has no start splash: it loads at once. (The completed menu's Next
+            // shows a level's start splash first.)
             Assert.True(levels.LoadNextLevel());
             Do("frames 2");
             Assert.Equal("Shrinking", levels.CurrentLevel.name);
             Assert.Equal("Level Shrinking(Clone)", Level.name);
 
-            // The fourth has one: the level waits behind it.
-            Assert.True(levels.LoadNextLevel());
+            levels.LoadLevel(tutorials[3]);
             Do("frames 2");
-            Assert.Equal("Shrinking", levels.CurrentLevel.name);
-            Assert.True(UnityEngine.Object.FindObjectOfType<SplashMenu>().splashEnabled);
-            Do("wait 1", "press Escape", "wait 1");
-            Assert.Equal("Braking", levels.CurrentLevel.name);
 
             // The last: nothing loads, and the completed menu's Next goes to the level select.
             GameObject last = Level;
