@@ -6,15 +6,12 @@ using UnityEngine;
 public class UIWidget : MonoBehaviour
 {
     public Color color = Color.white;
-    public int depth;
 
     public float alpha
     {
         get { return color.a; }
         set { color.a = value; }
     }
-
-    public virtual void MakePixelPerfect() { }
 }
 
 public class UILabel : UIWidget
@@ -82,14 +79,11 @@ public static class NGUITools
 
 public class TweenScale : MonoBehaviour
 {
-    public Vector3 to;
-
     /// <summary>Scales the object to the target; the stand-in does not animate, the scale is set at once.</summary>
     public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
     {
         TweenScale tween = go.GetComponent<TweenScale>();
         if (tween == null) tween = go.AddComponent<TweenScale>();
-        tween.to = scale;
         go.transform.localScale = scale;
         return tween;
     }

@@ -62,7 +62,7 @@ namespace SmartLocalization
 
         public static bool HasInstance
         {
-            get { return Instance != null; }
+            get { return instance != null; }
         }
 
         private static string Folder

@@ -32,7 +32,6 @@ namespace UnityEngine
         public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
         public void AddForce(Vector3 f, ForceMode mode) { Apply(ref velocity, ref force, f, mode); }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-        public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
         public void AddTorque(Vector3 t, ForceMode mode) { Apply(ref angularVelocity, ref torque, t, mode); }
         public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddTorque(new Vector3(x, y, z), mode); }
 
@@ -74,20 +73,19 @@ namespace UnityEngine
 
     public class PhysicMaterial : Object
     {
-        public float bounciness, dynamicFriction = 0.6f, staticFriction = 0.6f;
+        public float bounciness;
     }
 
     public class Collider : Component
     {
         public bool enabled = true, isTrigger;
-        public PhysicMaterial material, sharedMaterial;
+        public PhysicMaterial material;
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
     }
 
-    public class SphereCollider : Collider { public float radius = 0.5f; public Vector3 center; }
-    public class BoxCollider : Collider { public Vector3 size = Vector3.one, center; }
-    public class CapsuleCollider : Collider { public float radius = 0.5f, height = 2f; public Vector3 center; }
-    public class MeshCollider : Collider { public Mesh sharedMesh; public bool convex; }
+    public class BoxCollider : Collider { public Vector3 size = Vector3.one; }
+    public class CapsuleCollider : Collider { public float radius = 0.5f, height = 2f; }
+    public class MeshCollider : Collider { public Mesh sharedMesh; }
 
     public struct ContactPoint
     {
@@ -106,18 +104,9 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
-    public struct RaycastHit
-    {
-        public Vector3 point, normal;
-        public float distance;
-        public Collider collider;
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-    }
-
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity) { hit = new RaycastHit(); return false; }
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity) { return false; }
         public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { }
     }
@@ -132,12 +121,7 @@ namespace UnityEngine
     public class Texture : Object
     {
         public int width, height;
-        public FilterMode filterMode;
-        public TextureWrapMode wrapMode;
     }
-
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture2D : Texture
     {
@@ -151,26 +135,21 @@ namespace UnityEngine
         public Color color = Color.white;
         public Texture mainTexture;
         public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
-        public int renderQueue;
 
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
 
         public void SetColor(string property, Color value) { if (property == "_Color") color = value; properties[property] = value; }
-        public Color GetColor(string property) { return property == "_Color" ? color : properties.TryGetValue(property, out object v) ? (Color)v : Color.clear; }
         public void SetFloat(string property, float value) { properties[property] = value; }
         public void SetVector(string property, Vector4 value) { properties[property] = value; }
         public float GetFloat(string property) { return properties.TryGetValue(property, out object v) ? (float)v : 0f; }
-        public void SetTexture(string property, Texture value) { if (property == "_MainTex") mainTexture = value; properties[property] = value; }
         public void SetTextureOffset(string property, Vector2 value) { if (property == "_MainTex") mainTextureOffset = value; properties[property + "_ST"] = value; }
         public void SetTextureScale(string property, Vector2 value) { if (property == "_MainTex") mainTextureScale = value; }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true, castShadows, receiveShadows;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
+        public bool enabled = true;
         private Material shared;
         private bool instanced;
 
@@ -185,24 +164,22 @@ namespace UnityEngine
             set { shared = value; instanced = true; }
         }
         public Material sharedMaterial { get { return shared; } set { shared = value; instanced = false; } }
-        public Material[] materials { get { return material == null ? new Material[0] : new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
+        public Material[] materials { get { return material == null ? new Material[0] : new[] { material }; } }
     }
 
     public class MeshRenderer : Renderer { }
 
     public class TrailRenderer : Renderer
     {
-        public float time = 5f, startWidth = 1f, endWidth = 1f;
+        public float time = 5f;
     }
 
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
         public int[] triangles = new int[0];
-        public Vector2[] uv = new Vector2[0], uv2 = new Vector2[0];
+        public Vector2[] uv = new Vector2[0];
         public Color[] colors = new Color[0];
-        public Vector4[] tangents = new Vector4[0];
-        public int vertexCount { get { return vertices.Length; } }
 
         public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; colors = new Color[0]; }
         public void RecalculateNormals()
@@ -225,9 +202,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public Color backgroundColor = Color.black;
-        public float orthographicSize = 5f, fieldOfView = 60f, depth, nearClipPlane = 0.3f, farClipPlane = 1000f, aspect = 16f / 9f;
+        public float orthographicSize = 5f, fieldOfView = 60f, depth;
         public bool orthographic;
-        public int cullingMask = -1;
         public Rect rect = new Rect(0, 0, 1, 1);
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
@@ -258,31 +234,20 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
     }
 
-    public class Light : Behaviour
-    {
-        public Color color = Color.white;
-        public float intensity = 1f, range = 10f;
-    }
-
     public class TextMesh : Component
     {
         public string text;
         public Color color = Color.white;
-        public float characterSize = 1f;
-        public int fontSize;
     }
 
     public class GUIText : Behaviour
     {
         public string text;
-        public Material material;
-        public Color color = Color.white;
     }
 
     public class AudioListener : Behaviour
     {
         public static float volume = 1f;
-        public static bool pause;
     }
 
     public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
@@ -298,16 +263,24 @@ namespace UnityEngine
         public static bool softVegetation, realtimeReflectionProbes, billboardsFaceCameraPosition;
         public static ShadowProjection shadowProjection;
         public static BlendWeights blendWeights;
-        public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
         public static int GetQualityLevel() { return level; }
     }
 
-    /// <summary>Held only for Gizmos (editor drawing, which the stand-in never does).</summary>
-    public struct Matrix4x4 { }
+    /// <summary>A transform's matrix by its columns, held for Gizmos (editor drawing, which the stand-in never does).</summary>
+    public struct Matrix4x4
+    {
+        private Vector4 column0, column1, column2, column3;
+
+        public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
+        {
+            this.column0 = column0; this.column1 = column1; this.column2 = column2; this.column3 = column3;
+        }
+
+        public Vector4 GetColumn(int index) { return index == 0 ? column0 : index == 1 ? column1 : index == 2 ? column2 : column3; }
+    }
 
     public static class Gizmos
     {
-        public static Color color;
         public static Matrix4x4 matrix;
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
@@ -317,7 +290,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length;
-        public int samples, frequency = 44100;
 
         /// <summary>A silent clip of the given length in seconds.</summary>
         public static AudioClip Create(string name, float length) { return new AudioClip { name = name, length = length }; }
@@ -326,9 +298,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f, time, panStereo, spatialBlend, minDistance = 1f, maxDistance = 500f;
-        public bool loop, mute, playOnAwake = true, ignoreListenerPause;
-        public int priority = 128;
+        public float volume = 1f, pitch = 1f;
+        public bool loop, mute;
         private bool playing;
         private float startTime;
 
@@ -342,22 +313,19 @@ namespace UnityEngine
             }
         }
 
-        private void Awake() { if (playOnAwake && clip != null) Play(); }
+        private void Awake() { if (clip != null) Play(); }
 
         public void Play() { playing = true; startTime = Time.realtimeSinceStartup; if (clip != null) Debug.Log("Audio: play " + clip.name); }
-        public void Play(ulong delay) { Play(); }
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
-        public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { if (oneShot != null) Debug.Log("Audio: one shot " + oneShot.name); }
+        public void PlayOneShot(AudioClip oneShot) { if (oneShot != null) Debug.Log("Audio: one shot " + oneShot.name); }
     }
 
     // ---- particles ----
 
     public class ParticleSystem : Component
     {
-        public bool loop = true, playOnAwake = true, enableEmission = true;
-        public float startSize = 1f, startLifetime = 5f, startSpeed = 5f, emissionRate = 10f, duration = 5f, startRotation, gravityModifier, playbackSpeed = 1f;
+        public bool playOnAwake = true, enableEmission = true;
+        public float startSize = 1f, startLifetime = 5f, emissionRate = 10f, startRotation;
         public Color startColor = Color.white;
         public int maxParticles = 1000;
         private bool playing;
@@ -366,15 +334,11 @@ namespace UnityEngine
         public struct MainModule
         {
             internal ParticleSystem system;
-            public bool loop { get { return system.loop; } set { system.loop = value; } }
             public MinMaxCurve startSize { get { return system.startSize; } set { system.startSize = value.constant; } }
             public MinMaxCurve startLifetime { get { return system.startLifetime; } set { system.startLifetime = value.constant; } }
-            public MinMaxCurve startSpeed { get { return system.startSpeed; } set { system.startSpeed = value.constant; } }
-            public MinMaxGradient startColor { get { return system.startColor; } set { system.startColor = value.color; } }
-            public float duration { get { return system.duration; } }
+            public MinMaxGradient startColor { get { return system.startColor; } }
             public MinMaxCurve startRotation { get { return system.startRotation; } set { system.startRotation = value.constant; } }
             public bool playOnAwake { get { return system.playOnAwake; } set { system.playOnAwake = value; } }
-            public int maxParticles { get { return system.maxParticles; } set { system.maxParticles = value; } }
         }
 
         public struct EmissionModule
@@ -382,14 +346,12 @@ namespace UnityEngine
             internal ParticleSystem system;
             public bool enabled { get { return system.enableEmission; } set { system.enableEmission = value; } }
             public MinMaxCurve rateOverTime { get { return system.emissionRate; } set { system.emissionRate = value.constant; } }
-            public MinMaxCurve rate { get { return system.emissionRate; } set { system.emissionRate = value.constant; } }
         }
 
         public struct MinMaxCurve
         {
-            public float constant, constantMin, constantMax;
-            public MinMaxCurve(float value) { constant = constantMin = constantMax = value; }
-            public MinMaxCurve(float min, float max) { constant = max; constantMin = min; constantMax = max; }
+            public float constant;
+            public MinMaxCurve(float value) { constant = value; }
             public static implicit operator MinMaxCurve(float value) { return new MinMaxCurve(value); }
         }
 
@@ -415,16 +377,9 @@ namespace UnityEngine
         public MainModule main { get { return new MainModule { system = this }; } }
         public EmissionModule emission { get { return new EmissionModule { system = this }; } }
         public bool isPlaying { get { return playing; } }
-        public int particleCount { get { return count; } }
 
         private void Awake() { if (playOnAwake) playing = true; }
-        public void Play() { Play(true); }
         public void Play(bool withChildren) { playing = true; }
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren) { playing = false; }
-        public void Pause() { playing = false; }
-        public void Clear() { Clear(true); }
-        public void Clear(bool withChildren) { count = 0; }
         public void Emit(int n) { count = Math.Min(maxParticles, count + n); }
         public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color color) { Emit(1); }
     }
@@ -433,24 +388,14 @@ namespace UnityEngine
 
     public class ParticleEmitter : Component
     {
-        public bool emit = true, useWorldSpace = true, enabled = true;
         public float minSize = 0.1f, maxSize = 0.1f, minEnergy = 3f, maxEnergy = 3f, minEmission = 50f, maxEmission = 50f;
-        public Vector3 localVelocity, worldVelocity, rndVelocity;
-        public int particleCount { get; private set; }
-        public void Emit() { particleCount++; }
-        public void Emit(int count) { particleCount += count; }
+        public Vector3 localVelocity, rndVelocity;
     }
 
     public class ParticleAnimator : Component
     {
-        public bool autodestruct, doesAnimateColor;
-        public Color[] colorAnimation = new Color[5];
-        public float sizeGrow, damping = 1f;
-        public Vector3 force, rndForce;
+        public float damping = 1f;
     }
 
-    public class ParticleRenderer : Renderer
-    {
-        public float lengthScale = 2f, velocityScale;
-    }
+    public class ParticleRenderer : Renderer { }
 }

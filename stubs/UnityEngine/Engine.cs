@@ -229,7 +229,6 @@ namespace UnityEngine
             if (y is WaitForSeconds) return Time.time >= c.until;
             if (y is AsyncOperation op) return op.isDone;
             if (y is Coroutine other) return other.done;
-            if (y is WWW www) return www.isDone;
             return true;
         }
 
@@ -247,9 +246,9 @@ namespace UnityEngine
             invokes.Add(new ScheduledCall { target = target, method = method, time = Time.time + delay });
         }
 
-        internal static void CancelInvoke(MonoBehaviour target, string method)
+        internal static void CancelInvoke(MonoBehaviour target)
         {
-            invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
+            invokes.RemoveAll(i => i.target == (object)target);
         }
 
         internal static bool IsInvoking(MonoBehaviour target, string method)
@@ -332,7 +331,7 @@ namespace UnityEngine
 
         private static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
         {
-            GameObject go = new GameObject(true) { name = source.name, tag = source.tag, layer = source.layer, activeFlag = source.activeFlag };
+            GameObject go = new GameObject(true) { name = source.name, tag = source.tag, activeFlag = source.activeFlag };
             map[source] = go;
             foreach (Component c in source.components)
             {
@@ -449,9 +448,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -460,7 +457,7 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }

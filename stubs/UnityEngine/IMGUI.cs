@@ -57,9 +57,8 @@ namespace UnityEngine
     {
         public float fixedWidth, fixedHeight;
         public RectOffset margin = new RectOffset();
-        public GUIStyleState normal = new GUIStyleState(), active = new GUIStyleState(), hover = new GUIStyleState();
+        public GUIStyleState normal = new GUIStyleState(), active = new GUIStyleState();
         public int fontSize;
-        public bool wordWrap;
         public GUIStyle() { }
     }
 
@@ -74,7 +73,7 @@ namespace UnityEngine
 
     public class GUISkin : Object
     {
-        public GUIStyle label = new GUIStyle(), button = new GUIStyle(), box = new GUIStyle();
+        public GUIStyle label = new GUIStyle();
     }
 
     public class GUILayoutOption { }
@@ -84,14 +83,9 @@ namespace UnityEngine
         private static readonly HashSet<string> clicks = new HashSet<string>();
         private static bool recording;
         public static Color color = Color.white;
-        public static GUISkin skin = new GUISkin();
-        public static int depth;
 
         /// <summary>Host: the next button drawn with this text answers true once.</summary>
         public static void Click(string text) { clicks.Add(text); }
-
-        /// <summary>Host: true when a button with this text was drawn in the last frame.</summary>
-        public static bool HasButton(string text) { return Engine.GuiLines.Contains("[" + text + "]"); }
 
         internal static void RunPasses()
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms) and
+// Stand-in for the Unity engine's Social API (UnityEngine.Social) and
 // the UI Text component: progress reports are logged and answered with success.
 using System;
 
@@ -14,12 +14,10 @@ namespace UnityEngine
     }
 }
 
+// Holds the namespace that a script names in a using directive; nothing of it is called.
 namespace UnityEngine.SocialPlatforms
 {
-    public interface ILocalUser
-    {
-        bool authenticated { get; }
-    }
+    public interface ILocalUser { }
 }
 
 namespace UnityEngine.UI

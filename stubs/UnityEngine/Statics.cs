@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float time, deltaTime, realtimeSinceStartup, timeSinceLevelLoad, unscaledDeltaTime;
+        public static float time, deltaTime, realtimeSinceStartup, timeSinceLevelLoad;
         public static float fixedDeltaTime = Engine.FrameTime;
         public static float timeScale = 1f;
         public static int frameCount;
@@ -19,14 +19,13 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = deltaTime = realtimeSinceStartup = timeSinceLevelLoad = unscaledDeltaTime = levelLoadTime = 0f;
+            time = deltaTime = realtimeSinceStartup = timeSinceLevelLoad = levelLoadTime = 0f;
             fixedDeltaTime = Engine.FrameTime; timeScale = 1f; frameCount = 0;
         }
 
         internal static void BeginFrame()
         {
             frameCount++;
-            unscaledDeltaTime = Engine.FrameTime;
             realtimeSinceStartup += Engine.FrameTime;
             deltaTime = Engine.FrameTime * timeScale;
             time += deltaTime;
@@ -51,8 +50,6 @@ namespace UnityEngine
         public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public float deltaTime;
-        public int tapCount;
         public TouchPhase phase;
     }
 
@@ -61,8 +58,6 @@ namespace UnityEngine
         public bool enabled;
         public float updateInterval = 0.1f;
         public Vector3 gravity = new Vector3(0f, -1f, 0f);
-        public Vector3 userAcceleration;
-        public Quaternion attitude = Quaternion.identity;
     }
 
     public static class Input
@@ -88,9 +83,8 @@ namespace UnityEngine
         public static void SetTouch(int fingerId, TouchPhase phase, Vector2 position)
         {
             int i = touchList.FindIndex(t => t.fingerId == fingerId);
-            Touch touch = i >= 0 ? touchList[i] : new Touch { fingerId = fingerId, position = position, tapCount = 1 };
+            Touch touch = i >= 0 ? touchList[i] : new Touch { fingerId = fingerId, position = position };
             touch.deltaPosition = position - touch.position;
-            touch.deltaTime = Engine.FrameTime;
             touch.position = position;
             touch.phase = phase;
             if (i >= 0) touchList[i] = touch; else touchList.Add(touch);
@@ -122,7 +116,7 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
+        public int width, height;
     }
 
     public static class SleepTimeout
@@ -136,7 +130,7 @@ namespace UnityEngine
         public static int width = 1280, height = 720;
         public static float dpi = 96f;
         public static int sleepTimeout = SleepTimeout.SystemSetting;
-        public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
     }
 
     public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
@@ -184,7 +178,6 @@ namespace UnityEngine
         public static void LogError(object message) { Application.Log("Error: " + message, LogType.Error); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Application.Log("Exception: " + exception, LogType.Exception); }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
     }
 
@@ -275,7 +268,7 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public bool allowSceneActivation = true;
         public float progress;
@@ -286,7 +279,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text;
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(text ?? string.Empty); } }
         public TextAsset(string text) { this.text = text; }
     }
 
@@ -319,23 +311,17 @@ namespace UnityEngine
 
     }
 
-    /// <summary>Reads file:// URLs only; the bundle is the one the host registered for that file.</summary>
-    public class WWW : IDisposable
+    /// <summary>Reads file:// URLs only, done at once; the bundle is the one the host registered for that file.</summary>
+    public class WWW
     {
-        public readonly string url;
-        public string error;
-        public bool isDone = true;
         private readonly string path;
 
         public WWW(string url)
         {
-            this.url = url;
             path = url.StartsWith("file://") ? url.Substring(7) : url;
-            if (!File.Exists(path)) error = "Couldn't open file " + path;
         }
 
         public AssetBundle assetBundle { get { return AssetBundle.ForFile(path); } }
-        public void Dispose() { }
     }
 }
 
@@ -345,7 +331,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name;
         public int buildIndex;
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager
