@@ -274,6 +274,21 @@ namespace Tests
             Next();
             Assert.Equal("Effects Only", WheelLabel());
             Assert.DoesNotContain(MusicManager.Instance.GetComponents<AudioSource>(), s => s.isPlaying);
+
+            // In a level the playlist takes over: the title theme fades out, and a second before
+            // each track ends the next one fades in over it.
+            Confirm();
+            Confirm();
+            Previous();
+            Do("press Return", "wait 1", "press Return", "wait 1", "press Return", "wait 1", "press Escape", "wait 2");
+            sources = MusicManager.Instance.GetComponents<AudioSource>();
+            AudioSource track = sources.Single(s => s.volume > 0f);
+            Assert.StartsWith("SM_Level_theme_", track.clip.name);
+            Do("wait " + track.clip.length);
+            AudioSource next = sources.Single(s => s.volume > 0f);
+            Assert.StartsWith("SM_Level_theme_", next.clip.name);
+            Assert.NotEqual(track.clip, next.clip);
+            Assert.True(next.isPlaying);
         }
 
         // ---- 5 language ----
@@ -349,12 +364,21 @@ namespace Tests
             Assert.Equal(credits, UnityEngine.Object.FindObjectOfType<InfoMenu>().infoLabel.text);
             Assert.Contains("label Credits Label: Credits\\n", Screen());
 
+            // Next scrolls the text up, previous back down; the menu opens at the top again.
+            Transform panel = UnityEngine.Object.FindObjectOfType<InfoMenu>().panel.transform;
+            Next();
+            Next();
+            Assert.Equal(100f, panel.localPosition.y, 3);
+            Previous();
+            Assert.Equal(50f, panel.localPosition.y, 3);
+
             Do("press Escape", "wait 1");
             Assert.False(Showing("Info Menu"));
             Assert.Equal("Credits", WheelLabel());
 
             Confirm();
             Assert.True(Showing("Info Menu"));
+            Assert.Equal(0f, panel.localPosition.y);
             Do("click Back Button", "wait 1");
             Assert.False(Showing("Info Menu"));
             Assert.True(Showing("Main Menu"));

@@ -114,6 +114,11 @@ namespace Tests
             Assert.Equal("Level Growing(Clone)", LevelManager.Instance.currentLevelRoot.name);
             Previous();
             Assert.Equal("Level Rolling(Clone)", LevelManager.Instance.currentLevelRoot.name);
+            // A swipe down moves on, a swipe up back.
+            Do("touch 1 Began 640 360", "touch 1 Moved 640 235", "touch 1 Ended 640 235", "wait 0.3");
+            Assert.Equal("Level Growing(Clone)", LevelManager.Instance.currentLevelRoot.name);
+            Do("touch 1 Began 640 360", "touch 1 Moved 640 485", "touch 1 Ended 640 485", "wait 0.3");
+            Assert.Equal("Level Rolling(Clone)", LevelManager.Instance.currentLevelRoot.name);
 
             // The first tutorial level has a start splash: the level loads once it is dismissed.
             LevelInfo rolling = LevelManager.Instance.CurrentLevel;

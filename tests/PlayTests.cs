@@ -451,6 +451,21 @@ namespace Tests
             level = Level;
             Do("pad Action4 1", "pad Action4 0");
             Assert.NotSame(level, Level);
+
+            // The wheel's Next loads the next level behind its start splash; Levels opens the level
+            // select on the level played.
+            Do("wait 1", "click Pauze Button", "wait 0.5", "press LeftArrow", "wait 0.5");
+            Assert.Contains("label Label: Next", Screen());
+            Do("press Return", "wait 1");
+            Assert.True(SplashMenu.isEnabled);
+            Do("press Escape", "wait 2");
+            Assert.Equal("Growing", LevelManager.Instance.CurrentLevel.name);
+            Assert.False(LevelManager.Instance.IsLevelPauzed);
+            Do("click Pauze Button", "wait 0.5", "press RightArrow", "wait 0.5");
+            Assert.Contains("label Label: Levels", Screen());
+            Do("press Return", "wait 1");
+            Assert.True(UnityEngine.Object.FindObjectOfType<LevelSelectMenu>() != null);
+            Assert.Contains("playbutton_action_graphic" + Environment.NewLine + "label Number: 2", Screen());
             NoExceptions();
         }
 
@@ -566,6 +581,32 @@ namespace Tests
                 Assert.True(moved > 0f && moved % 600f == 0f, clouds[i].name + " wraps by 600: " + clouds[i].position);
                 Assert.InRange(clouds[i].position.x, camera.position.x - 400f, camera.position.x + 200f);
             }
+
+            // The camera zooms with the ball's size; the body tints with its size and blends with its spin.
+            Material look = Ball.transform.Find("Body").GetComponent<Renderer>().material;
+            Assert.Equal(8f * Ball.transform.localScale.x, Camera.main.orthographicSize, 1);
+            Assert.Equal(1f - Ball.Scale, look.color.g, 3);
+            Do("pad RightTrigger 1", "wait 0.5", "pad RightTrigger 0");
+            Assert.True(Ball.AngularVelocity > 0f);
+            Assert.Equal(Ball.AngularVelocity, look.GetFloat("_BlendWeight"));
+
+            // The sign steps through its UV cells, the beacon through its frames.
+            Material sign = Named("Sign").GetComponent<Renderer>().material, beacon = Named("Beacon").GetComponent<Renderer>().material;
+            Vector2 cell = sign.mainTextureOffset;
+            Texture frame = beacon.mainTexture;
+            Do("wait 0.3");
+            Assert.NotEqual(cell, sign.mainTextureOffset);
+            Assert.NotEqual(frame, beacon.mainTexture);
+
+            // The end shakes the camera off the ball, which it holds flattened on itself for a
+            // second, then shrinks away.
+            Player ball = Ball;
+            Do("contact End", "wait 0.1");
+            Assert.Equal(Named("End").transform.position, ball.transform.position);
+            Assert.Equal(new Vector3(1f, 0.5f, 1f), ball.transform.localScale);
+            Assert.NotEqual((Vector2)ball.transform.position, (Vector2)camera.position);
+            Do("wait 2");
+            Assert.False(ball.gameObject.activeSelf);
             NoExceptions();
         }
 

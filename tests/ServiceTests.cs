@@ -151,8 +151,16 @@ namespace Tests
             foreach (LevelInfo level in LevelsAfterTheTutorials().Take(10))
                 level.Played = level.Completed = true;
             Log.Clear();
-            Start("wait 12");
+            Start(ToLevelSelect);
             Assert.True(Logged(Reported("iO.achPlay10Levels")));
+
+            // A completed level checks the count again.
+            foreach (LevelInfo level in LevelsAfterTheTutorials().Skip(10).Take(15))
+                level.Played = level.Completed = true;
+            Do(IntoFirstLevel);
+            Assert.False(Logged(Reported("iO.achPlay25Levels")));
+            Do(RollToTheEnd);
+            Assert.True(Logged(Reported("iO.achPlay25Levels")));
         }
 
         [Fact]
