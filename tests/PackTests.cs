@@ -119,6 +119,16 @@ namespace Tests
             Assert.Equal("Level Growing(Clone)", LevelManager.Instance.currentLevelRoot.name);
             Do("touch 1 Began 640 360", "touch 1 Moved 640 485", "touch 1 Ended 640 485", "wait 0.3");
             Assert.Equal("Level Rolling(Clone)", LevelManager.Instance.currentLevelRoot.name);
+            // The up and down buttons move while NGUI holds them pressed.
+            foreach (string button in new[] { "Up Button", "Down Button" })
+            {
+                GameObject held = GameObject.Find(button);
+                held.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                Do("frames 1");
+                held.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+                Do("wait 0.3");
+                Assert.Equal(button == "Up Button" ? "Level Growing(Clone)" : "Level Rolling(Clone)", LevelManager.Instance.currentLevelRoot.name);
+            }
 
             // The first tutorial level has a start splash: the level loads once it is dismissed.
             LevelInfo rolling = LevelManager.Instance.CurrentLevel;
