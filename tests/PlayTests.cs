@@ -354,7 +354,7 @@ namespace Tests
         public void TheEndStopsBallAndTimerAndTheCompletedMenuShowsTimeMedalAndWhatsNext()
         {
             StartFirstLevel();
-            Do("device Keyboard", "pad RightTrigger 1", "wait 1", "pad RightTrigger 0", "contact End");
+            Do("key down RightArrow", "wait 1", "key up RightArrow", "contact End");
             float time = Timer.Elapsed;
             Vector3 stopped = Ball.transform.position;
             Assert.True(Body.isKinematic);
@@ -411,7 +411,7 @@ namespace Tests
         public void PausingStopsPhysicsAndTimerAndShowsTheLimitsAndRorYRestarts()
         {
             StartFirstLevel();
-            Do("device Keyboard", "pad RightTrigger 1", "wait 1", "pad RightTrigger 0", "click Pauze Button");
+            Do("key down RightArrow", "wait 1", "key up RightArrow", "click Pauze Button");
             Assert.True(LevelManager.Instance.IsLevelPauzed);
             float time = Timer.Elapsed;
             Vector3 at = Ball.transform.position;
@@ -618,25 +618,25 @@ namespace Tests
             StartFirstLevel();
             Assert.NotNull(Loop("Rotor"));
 
-            Do("device Keyboard", "pad RightStickY 1");
+            Do("key down UpArrow");
             Assert.Contains("startGrow", Listen(0.3f));
             Assert.Null(Loop("growLoop"));
             Do("wait 0.3");
             Assert.NotNull(Loop("growLoop"));
-            Do("pad RightStickY 0");
+            Do("key up UpArrow");
             Assert.Contains("stopGrow", Listen(0.1f));
             Assert.Null(Loop("growLoop"));
 
-            Do("wait 0.5", "pad RightStickY -1");
+            Do("wait 0.5", "key down DownArrow");
             Assert.Contains("startShrink", Listen(0.3f));
             Do("wait 0.3");
             Assert.NotNull(Loop("shrinkLoop"));
-            Do("pad RightStickY 0");
+            Do("key up DownArrow");
             Assert.Contains("stopShrink", Listen(0.1f));
             Assert.Null(Loop("shrinkLoop"));
 
             // Rolling: the start clip, then the loop fading in to its volume; a whole turn plays 360sound.
-            Do("wait 0.5", "pad RightTrigger 1");
+            Do("wait 0.5", "key down RightArrow");
             HashSet<string> heard = Listen(1.5f);
             Assert.Contains("rollStart", heard);
             Assert.Contains("360sound", heard);
@@ -647,7 +647,7 @@ namespace Tests
             Assert.Equal(0.5f, Loop("rollLoop").volume);
 
             // Pausing: only the music plays on once the pause click has sounded.
-            Do("click Pauze Button");
+            Do("key up RightArrow", "click Pauze Button");
             Assert.Contains("Pause", Playing());
             Assert.Null(Loop("rollLoop"));
             Assert.Null(Loop("Rotor"));
