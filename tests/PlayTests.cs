@@ -159,6 +159,7 @@ namespace Tests
             use("StandardControlScheme");
             Do("device Gamepad", "pad Direction 1 0", "pad RightStickY -1");
             answers(1f, -1f, 0f);
+            Assert.True(Body.angularVelocity.z < 0f, "the scheme turned on drives the ball");
             Do("pad Direction 0 0", "pad RightStickY 0");
 
             // Touch schemes: screen pixels 1280 x 720, y up; sticks and swipes span 125 pixels.
