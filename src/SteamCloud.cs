@@ -42,7 +42,8 @@ public class SteamCloud : MonoBehaviour {
     /// </summary>
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 
 	void Awake ()
@@ -321,7 +322,7 @@ public class SteamCloud : MonoBehaviour {
                 {
                     if (prefParts[2] == "False" || prefParts[3] == "False")
                     {
-                        data[2] = data[3] = "True";
+                        prefParts[2] = prefParts[3] = "True";
                     }
                     setPrefs(prefParts);
                     Debug.Log("Prefs higher: " + prefTime +  " over " + dataTime);
