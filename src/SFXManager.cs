@@ -194,6 +194,7 @@ public class SFXManager :MonoBehaviour {
         foreach (KeyValuePair<string, AudioSource> item in audioSources) {
             AudioSource value = item.Value;
             value.Stop();
+            Destroy(value);
         }
         audioSources.Clear();
     }
