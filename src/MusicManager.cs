@@ -160,8 +160,8 @@ public class MusicManager: MonoBehaviour {
         System.Random rng = new System.Random();
         int n = playlist.Count;
         while (n > 1) {
-            // k is always below the slot being filled, so every pass swaps two different clips.
-            int k = rng.Next(n - 1);
+            // k may be the slot being filled itself, so a clip can stay where it is.
+            int k = rng.Next(n);
             n--;
             AudioClip value = playlist[k];
             playlist[k] = playlist[n];
