@@ -89,6 +89,7 @@ public class SecurePlayerPrefs
         SHA256 sha = SHA256.Create();
         byte[] value = Encoding.UTF8.GetBytes(saltedString);
         byte[] hashedValue = sha.ComputeHash(value);
+        sha.Clear();
         // A 32-byte SHA-256 digest becomes a 44-character Base64 string.
         string hashedStringValue = Convert.ToBase64String(hashedValue);
         return hashedStringValue;
