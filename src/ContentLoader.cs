@@ -40,9 +40,13 @@ public class ContentLoader : MonoBehaviour {
         WWW request = new WWW(path);
         yield return request;
         AssetBundle bundle = request.assetBundle;
+        request.Dispose();
 
         ContentPack pack = bundle != null ? bundle.mainAsset as ContentPack : null;
         if (pack == null) {
+            if (bundle != null) {
+                bundle.Unload(true);
+            }
             Debug.LogError(string.Format("AssetBundle at path '{0}' does not contain a ContentPack as main asset!", path));
             yield break;
         }

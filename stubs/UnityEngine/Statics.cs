@@ -309,6 +309,8 @@ namespace UnityEngine
             return File.Exists(path) && registered.TryGetValue(Path.GetFileName(path), out AssetBundle b) ? b : null;
         }
 
+        public void Unload(bool unloadAllLoadedObjects) { }
+
     }
 
     /// <summary>Reads file:// URLs only, done at once; the bundle is the one the host registered for that file.</summary>
@@ -322,6 +324,8 @@ namespace UnityEngine
         }
 
         public AssetBundle assetBundle { get { return AssetBundle.ForFile(path); } }
+
+        public void Dispose() { }
     }
 }
 
