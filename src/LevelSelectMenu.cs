@@ -117,7 +117,6 @@ public class LevelSelectMenu : MonoBehaviour
 		
 		if(this.selection >= items.Count){
 			this.selection = 0;
-			selection = 0;
 		}
 		
 		items[this.selection].UnFocus();
@@ -215,7 +214,7 @@ public class LevelSelectMenu : MonoBehaviour
 	{
 		for(int i = -2; i<items.Count; i++)
 		{
-			int s = (Selection - 2 + i + items.Count) % items.Count;
+			int s = ((Selection - 2 + i) % items.Count + items.Count) % items.Count;
 			LevelSelectMenuItem item = items[s];
 			NGUITools.SetActive(item.gameObject, true);
 			item.transform.localPosition = itemOrigin.localPosition+deltaPos*(i-2+t);

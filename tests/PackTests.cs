@@ -142,6 +142,12 @@ namespace Tests
             Assert.True(rolling.Played);
             Assert.Same(rolling, LevelManager.Instance.CurrentLevel);
             Assert.Contains("sprite Background: pauze_icon", Screen());
+
+            // A collection of fewer than four levels lists each of them.
+            rolling.levelCollection.levels.RemoveAt(3);
+            packs.levelSelectMenu.Enable(rolling.levelCollection, 0);
+            Do("wait 0.5");
+            Assert.Equal(3, Count(Screen(), "label Number: "));
             NoExceptions();
         }
 
