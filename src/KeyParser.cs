@@ -43,6 +43,7 @@ public class KeyParser : MonoBehaviour {
 			Debug.LogError("It looks like there are two KeyParser in this scene. This should not happen!");
 			Debug.Log("Destroying Gameobject. There can only be 1 instance of KeyParser at a time!");
 			Destroy(this.gameObject);
+			enabled = false;
 			return;
 		}
 		

@@ -23,7 +23,9 @@ public class LocalizeWidget : MonoBehaviour
 		if(SmartLocalization.LanguageManager.HasInstance) {
 			SmartLocalization.LanguageManager.Instance.OnChangeLanguage += OnLanguageChanged;
 		}
-		this.Translate();
+		if(label != null) {
+			this.Translate();
+		}
 	}
 	
 	/**

@@ -279,6 +279,11 @@ namespace Tests
             Assert.Equal("English", WheelLabel());
             Confirm();
             Assert.Equal("Svenska", WheelLabel());
+            // A second KeyParser, as when its scene loads again, goes without a fault; so does a
+            // LocalizeWidget on a widget that is no label.
+            new GameObject("KeyParser Again").AddComponent<KeyParser>();
+            Make<LocalizeWidget>(w => w.stringKey = Key.Controls);
+            Do("frames 1");
             Assert.DoesNotContain("Exception:", Log.ToString());
 
             // Each localisation component of the scene follows: the controls splash's heading
