@@ -49,8 +49,7 @@ public class ControlsSelectionMenu : MonoBehaviour
 			UIEventListener.Get(itemButtons[i].gameObject).onClick = OnItemButton;
 			FocusButton(iO.InputManager.Instance.PreferredControlScheme);
 		}
-		
-		OnEnable();
+		selection = iO.InputManager.Instance.PreferredControlScheme;
 	}
 
 	void Update() {

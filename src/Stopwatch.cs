@@ -30,6 +30,7 @@ public class Stopwatch : MonoBehaviour
 	public void Reset()
 	{
 		time = 0;
+		span = TimeSpan.Zero;
 	}
 	
 	void OnGUI()

@@ -461,7 +461,9 @@ namespace Tests
             Assert.True(stopped.TotalSeconds > 1);
             Do("wait 1");
             Assert.Equal(stopped, TimeSpan.Parse(StopwatchShows()));
-            Do("click Reset", "click Start", "wait 0.5");
+            Do("click Reset", "frames 1");
+            Assert.Equal(TimeSpan.Zero, TimeSpan.Parse(StopwatchShows()));
+            Do("click Start", "wait 0.5");
             Assert.InRange(TimeSpan.Parse(StopwatchShows()).TotalSeconds, 0.45, 0.6);
 
             for (int i = 1; i <= 7; i++) Debug.Log("note " + i);
@@ -557,7 +559,9 @@ namespace Tests
             ControlsSelectionMenu menu = InUi<ControlsSelectionMenu>();
             NGUITools.SetActive(menu.mainMenu.gameObject, false);
             NGUITools.SetActive(menu.gameObject, true);
+            GameObject controlsLevel = LevelManager.Instance.currentLevelRoot;
             Do("wait 1");
+            Assert.Same(controlsLevel, LevelManager.Instance.currentLevelRoot); // loaded once
             ControlScheme[] schemes = iO.InputManager.Instance.currentControlSchemes;
             List<GameObject> items = menu.transform.Find("Items").Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf).ToList();
             Assert.Equal(schemes.Length, items.Count);
