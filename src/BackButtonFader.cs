@@ -7,10 +7,10 @@ public class BackButtonFader : MonoBehaviour
     static float alphaChannel = 0.74f;
     static float alphaMax = alphaChannel;
 
-    static Color rgba;
+    Color rgba;
 
-    static bool lastKnownInputTouch = true;
-    static bool isUpdatingSprites = false;
+    bool lastKnownInputTouch = true;
+    bool isUpdatingSprites = false;
 
     static bool enableComponent = true;
 

@@ -12,6 +12,10 @@ public class ButtonFadeOnInputScheme : MonoBehaviour {
        boxCollider = GetComponentInParent<BoxCollider>();
     }
 
+    void OnDestroy () {
+       InControl.InputManager.OnActiveDeviceChanged -= OnActiveDeviceChanged;
+    }
+
     void OnActiveDeviceChanged (InputDevice device) {
         if(device.Name == TouchProfile.NAME || device.Name == GameKeyboardProfile.NAME)
         {

@@ -40,7 +40,7 @@ public class FadeScript : MonoBehaviour {
 	void Update () 
 	{
         // Once a trigger sets fade, it stays true in this class, so the alpha keeps changing every
-        // frame.
+        // frame until it reaches 0 or 1.
         if(fade)
         {
             if(fadeOutText)
@@ -85,7 +85,7 @@ public class FadeScript : MonoBehaviour {
 
     /// <summary>
     /// A negative value is seconds for a full fade: -2 adds 0.5 per second. A positive value is a
-    /// rate: 2 reaches full in 0.5 s. Alpha is not clamped.
+    /// rate: 2 reaches full in 0.5 s. Alpha is clamped to 0..1.
     /// </summary>
     void fadeInAlpha(TextMesh textMesh, float timeScale)
     {
@@ -100,6 +100,7 @@ public class FadeScript : MonoBehaviour {
             tempColor.a += Time.deltaTime * timeScale;
         }
 
+        tempColor.a = Mathf.Clamp01(tempColor.a);
         textMesh.color = tempColor;
     }
 
@@ -108,11 +109,12 @@ public class FadeScript : MonoBehaviour {
         Color tempColor = textMesh.color;
         tempColor.a += Time.deltaTime;
 
+        tempColor.a = Mathf.Clamp01(tempColor.a);
         textMesh.color = tempColor;
     }
 
     /// <summary>
-    /// Same rule as fadeInAlpha, subtracting. Alpha can go below 0.
+    /// Same rule as fadeInAlpha, subtracting. Alpha does not go below 0.
     /// </summary>
     void fadeOutAlpha(TextMesh textMesh, float timeScale)
     {
@@ -127,6 +129,7 @@ public class FadeScript : MonoBehaviour {
             tempColor.a -= Time.deltaTime * timeScale;
         }
 
+        tempColor.a = Mathf.Clamp01(tempColor.a);
         textMesh.color = tempColor;
     }
 
@@ -135,6 +138,7 @@ public class FadeScript : MonoBehaviour {
         Color tempColor = textMesh.color;
         tempColor.a -= Time.deltaTime;
 
+        tempColor.a = Mathf.Clamp01(tempColor.a);
         textMesh.color = tempColor;
     }
 }

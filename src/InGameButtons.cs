@@ -25,6 +25,11 @@ public class InGameButtons : MonoBehaviour {
         OnActiveDeviceChanged(null);
     }
 
+    private void OnDestroy() {
+        InControl.InputManager.OnActiveDeviceChanged -= OnActiveDeviceChanged;
+        InControl.InputManager.OnDeviceDetached -= OnActiveDeviceChanged;
+    }
+
     // Update is called once per frame
     private void Update() {
         if (Input.GetKeyDown(KeyCode.R) || Input.GetKeyDown(KeyCode.Joystick1Button3) || ControllerInputMapper.GetYButton()) {

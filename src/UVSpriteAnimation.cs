@@ -66,7 +66,7 @@ public class UVSpriteAnimation : MonoBehaviour {
 				elapsedTime = elapsedTime - (1.0f/frameRate);
 				index++;
 				int r = index % numberOfSpritesHorizontal;
-				int c = numberOfSpritesVertical - index/numberOfSpritesVertical;
+				int c = numberOfSpritesVertical - (index/numberOfSpritesHorizontal) % numberOfSpritesVertical;
 				offset = new Vector2((float)r/numberOfSpritesHorizontal, (float)(c)/numberOfSpritesVertical);
 				material.SetTextureOffset ("_MainTex", offset);
 			}

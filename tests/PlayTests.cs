@@ -346,6 +346,12 @@ namespace Tests
             Assert.Equal(1f, splashBack.Find("Background").GetComponent<UISlicedSprite>().alpha);
             Assert.True(splashBack.GetComponent<BoxCollider>().enabled);
             Assert.All(backButtons, b => Assert.Equal(0.74f, b.color.a));
+
+            // A destroyed touch-only button hears the device no more.
+            ButtonFadeOnInputScheme fader = splashBack.GetComponent<ButtonFadeOnInputScheme>();
+            UnityEngine.Object.DestroyImmediate(fader);
+            Delegate heard = (Delegate)typeof(InControl.InputManager).GetField("OnActiveDeviceChanged", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.DoesNotContain(heard.GetInvocationList(), h => ReferenceEquals(h.Target, fader));
             NoExceptions();
         }
 
@@ -531,6 +537,9 @@ namespace Tests
             Assert.Contains("text Hint: Hold up to grow, down to shrink", Screen());
             Do("contact TriggerFadeOut", "wait 0.25");
             Assert.InRange(hint.color.a, 0.15f, 0.35f);
+            // Faded out it stays clear, so fading in again takes as long.
+            Do("wait 1", "contact TriggerFadeIn", "wait 0.5");
+            Assert.InRange(hint.color.a, 0.4f, 0.6f);
 
             // Portal: leaving A puts the ball at B, the camera moves along; leaving B right after
             // arriving does nothing, leaving it again goes back to A. (A frame runs after each.)
@@ -598,6 +607,16 @@ namespace Tests
             Do("wait 0.3");
             Assert.NotEqual(cell, sign.mainTextureOffset);
             Assert.NotEqual(frame, beacon.mainTexture);
+            // On a sheet of four columns and two rows, eight steps show the eight cells.
+            Named("Sign").GetComponent<UVSpriteAnimation>().numberOfSpritesHorizontal = 4;
+            HashSet<Vector2> cells = new HashSet<Vector2>();
+            for (int step = 0; step < 8; step++)
+            {
+                for (cell = sign.mainTextureOffset; cell.Equals(sign.mainTextureOffset); ) Do("frames 1");
+                cells.Add(sign.mainTextureOffset);
+            }
+            Assert.Equal(8, cells.Count);
+            Assert.All(cells, c => Assert.InRange(c.y, 0f, 1f));
 
             // The end shakes the camera off the ball, which it holds flattened on itself for a
             // second, then shrinks away.
