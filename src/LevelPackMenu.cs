@@ -245,7 +245,7 @@ public class LevelPackMenu : RotatingMenu
 		{
 			sprite = lockedItemSprite;
 		}
-		if (selection == 2) {
+		else if (selection == 2) {
 			sprite = lockedItemSprite;
 		}
 		else if (selection == 1 && levels.identifier == LevelCollection.Identifier.Demo)

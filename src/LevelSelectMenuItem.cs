@@ -28,7 +28,7 @@ public class LevelSelectMenuItem : MonoBehaviour
 	
 	void Update()
 	{
-		float dt = lastRealTime - Time.realtimeSinceStartup;
+		float dt = Time.realtimeSinceStartup - lastRealTime;
 		if(!focused)
 		{
 			innerWheel.Rotate(0, 0, innerWheelRotationSpeed * dt, Space.Self);
@@ -39,6 +39,7 @@ public class LevelSelectMenuItem : MonoBehaviour
 	public void Init(LevelSelectMenu parent)
 	{
 		this.parent = parent;
+		lastRealTime = Time.realtimeSinceStartup;
 		if(dlc){
 			focusedMainButtonSprite = "halfcircle_dlc";
 			unfocusedMainButtonSprite = "halfcircle_dlc";

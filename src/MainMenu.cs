@@ -55,6 +55,7 @@ public class MainMenu : RotatingMenu
 	protected override void OnEnable()
 	{
 		base.OnEnable();
+		LanguageManager.Instance.OnChangeLanguage += OnLanguageChanged;
 	}
 	
 	public void Enable()
@@ -111,8 +112,6 @@ public class MainMenu : RotatingMenu
 		UIEventListener.Get(button.gameObject).onClick += new UIEventListener.VoidDelegate(OnMainButtonClick);		
 
 		Select(0);
-		
-		LanguageManager.Instance.OnChangeLanguage += OnLanguageChanged;
 		
 		Invoke("EnableInput", inputDelay);
 	}

@@ -42,7 +42,7 @@ public abstract class RotatingMenu : MonoBehaviour {
     }
     
     protected virtual void Update() {
-        float deltaRealTime = lastRealTime - Time.realtimeSinceStartup;
+        float deltaRealTime = Time.realtimeSinceStartup - lastRealTime;
         innerWheel.Rotate(0, 0, innerWheelRotationSpeed * deltaRealTime, Space.World);
         lastRealTime = Time.realtimeSinceStartup;
     }
