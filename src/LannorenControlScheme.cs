@@ -136,6 +136,8 @@ public class LannorenControlScheme : ControlScheme
                     return Mathf.Clamp( delta, -1f, 1f );
 				}
             }
+        } else {
+            anchorId = -1337;
         }
         
         return 0;

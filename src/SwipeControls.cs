@@ -24,7 +24,8 @@ public class SwipeControls : ControlScheme
 
 	private void OnEnable()
 	{
-		swipeArea = Screen.dpi * swipeAreaInInches;
+		if (Screen.dpi != 0)
+			swipeArea = Screen.dpi * swipeAreaInInches;
 		touches.Clear();
 	}
 

@@ -36,7 +36,8 @@ public class SylanoControls : ControlScheme
 
         rightButton = new TouchButton( rightButtonRect, right, style );
 
-        swipeArea = Screen.dpi * swipeAreaInInches;
+        if ( Screen.dpi != 0 )
+            swipeArea = Screen.dpi * swipeAreaInInches;
 
         touches.Clear();
     }

@@ -37,6 +37,7 @@ public class TouchButton
 
     public void Update()
     {
+        lastFrame = currentFrame;
         currentFrame = false;
        
         for(int i = 0; i < Input.touchCount; i++)

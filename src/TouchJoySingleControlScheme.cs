@@ -53,6 +53,13 @@ public class TouchJoySingleControlScheme : ControlScheme
         }
     }
 
+    private void OnEnable()
+    {
+        finger = -1;
+        torque = 0;
+        scale = 0;
+    }
+
     private void OnGUI()
     {
         DrawHelpOverlay();

@@ -126,15 +126,17 @@ public class TouchJoyTwinControlScheme : ControlScheme {
 				if(isLeft (touch)) {
 					if (leftFinger == -1)  {
 						leftFinger = touch.fingerId;
+						leftPos = touch.position;
 						if (!fixedPosition) {
-							leftOrigin = leftPos = touch.position;
+							leftOrigin = leftPos;
 						}
 					}
 				} else {
 					if (rightFinger == -1) {
 						rightFinger = touch.fingerId;
+						rightPos = touch.position;
 						if (!fixedPosition) {
-							rightOrigin = rightPos = touch.position;
+							rightOrigin = rightPos;
 						}
 					}
 				}

@@ -65,6 +65,15 @@ public class TouchSidesControlScheme : ControlScheme {
 		if (leftFinger != -1 && rightFinger != -1) brake = 1;
 	}
 	
+	void OnEnable()
+	{
+		leftFinger = -1;
+		rightFinger = -1;
+		torque = 0;
+		scale = 0;
+		brake = 0;
+	}
+	
 	void OnGUI() {
 		
 		DrawHelpOverlay();

@@ -129,7 +129,7 @@ public class TouchSidesSwipeControlScheme : ControlScheme {
 						rightOrigin = rightPos = prevRightPos = touch.position;
 					}
 				}
-			} else if (touch.phase == TouchPhase.Moved) {
+			} else if (touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary) {
 				if(touch.fingerId == leftFinger) {
 					prevLeftPos = leftPos;
 					leftPos = touch.position;

@@ -155,6 +155,15 @@ namespace Tests
                 current + ": torque " + torque.ToString("0.00") + ", scale " + scale.ToString("0.00") + ", brake " + brake.ToString("0.00");
             Action<float, float, float> answers = (torque, scale, brake) =>
                 Assert.Equal(axes(torque, scale, brake), axes(input.GetTorqueAxis(), input.GetScaleAxis(), input.GetBrakeAxis()));
+            // Turned off while fingers are down and on again after they are lifted, a scheme has let go.
+            Action<string[]> liftedWhileOff = lifts =>
+            {
+                string scheme = current;
+                use("StandardControlScheme");
+                Do(lifts);
+                use(scheme);
+                answers(0f, 0f, 0f);
+            };
 
             use("StandardControlScheme");
             Do("device Gamepad", "pad Direction 1 0", "pad RightStickY -1");
@@ -168,11 +177,14 @@ namespace Tests
             answers(1f, 1f, 0f);
             Do("touch 2 Began 200 360");
             answers(0f, 1f, 1f);
-            Do("touch 1 Ended 1000 485", "touch 2 Ended 200 360");
+            liftedWhileOff(new[] { "touch 1 Ended 1000 485", "touch 2 Ended 200 360" });
 
             use("TouchSidesSwipeControlScheme");
             Do("touch 1 Began 200 360", "touch 1 Moved 200 420");
             answers(-1f, 1f, 0f);
+            // Held still after the swipe, it stops scaling.
+            Do("frames 1");
+            answers(-1f, 0f, 0f);
             Do("touch 1 Ended 200 420");
 
             use("TouchJoySingleControlScheme");
@@ -180,7 +192,7 @@ namespace Tests
             answers(1f, 0f, 0f);
             Do("touch 1 Moved 640 235");
             answers(0f, -1f, 0f);
-            Do("touch 1 Ended 640 235");
+            liftedWhileOff(new[] { "touch 1 Ended 640 235" });
 
             use("TouchJoyDualControlScheme");
             Do("touch 1 Began 200 360", "touch 1 Moved 75 360", "touch 2 Began 1000 360", "touch 2 Moved 1000 485");
@@ -191,7 +203,10 @@ namespace Tests
             use("TouchJoyTwinControlScheme");
             Do("touch 1 Began 145 360", "touch 1 Moved 270 360", "touch 2 Began 1135 360", "touch 2 Moved 1135 485");
             answers(1f, 1f, 0f);
-            Do("touch 1 Ended 270 360", "touch 2 Ended 1135 485");
+            // A new touch on a stick counts from where it lands.
+            Do("touch 1 Ended 270 360", "touch 2 Ended 1135 485", "touch 1 Began 145 360");
+            answers(0f, 0f, 0f);
+            Do("touch 1 Ended 145 360");
 
             // Four keys in the bottom right corner: up above down, right of it the right key.
             use("TouchKeysControlScheme");
@@ -217,7 +232,10 @@ namespace Tests
             answers(1f, 0f, 0f);
             Do("touch 2 Began 200 360", "touch 2 Moved 200 540");
             answers(1f, 0.5f, 0f);
-            Do("touch 1 Ended 1100 360", "touch 2 Ended 200 540");
+            // All fingers lifted, a finger on the old anchor's side only rolls.
+            Do("touch 1 Ended 1100 360", "touch 2 Ended 200 540", "frames 1", "touch 2 Began 200 540");
+            answers(-1f, 0f, 0f);
+            Do("touch 2 Ended 200 540");
 
             // On-screen arrows (IMGUI, y down): right at the bottom left, grow at the bottom right.
             use("TouchButtons");
@@ -263,6 +281,24 @@ namespace Tests
             answers(1f, 1f, 0f);
             Do("touch 1 Ended 784 504");
             answers(0f, 0f, 0f);
+
+            // A device that reports no dpi: swipes are measured against the default area.
+            float dpi = UnityEngine.Screen.dpi;
+            UnityEngine.Screen.dpi = 0f;
+            try
+            {
+                foreach (string scheme in new[] { "SylanoControls", "SwipeControls" })
+                {
+                    use(scheme);
+                    Do("touch 1 Began 640 360");
+                    answers(0f, 0f, 0f);
+                    Do("touch 1 Ended 640 360");
+                }
+            }
+            finally
+            {
+                UnityEngine.Screen.dpi = dpi;
+            }
             NoExceptions();
         }
 
