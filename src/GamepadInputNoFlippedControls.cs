@@ -15,6 +15,7 @@ public class GamepadInputNoFlippedControls : MonoBehaviour {
 
 	float prev_h;
 	float prev_v;
+	float prev_lv;
 
 	float repeatDelay = 0.2f;
 	
@@ -45,9 +46,9 @@ public class GamepadInputNoFlippedControls : MonoBehaviour {
 				Invoke ("Left", 0);
 			}
 			
-			if (rawv > 0.5f && rawv > prev_v || lv > 0.5f && lv > prev_v || u) {
+			if (rawv > 0.5f && rawv > prev_v || lv > 0.5f && lv > prev_lv || u) {
 				Invoke ("Up", 0);
-			} else if (rawv < -0.5f && rawv < prev_v || lv < -0.5f && lv < prev_v || d) {
+			} else if (rawv < -0.5f && rawv < prev_v || lv < -0.5f && lv < prev_lv || d) {
 				Invoke ("Down", 0);
 			}
 			
@@ -62,6 +63,7 @@ public class GamepadInputNoFlippedControls : MonoBehaviour {
 
 		prev_h = h;
 		prev_v = rawv;
+		prev_lv = lv;
 
 		if(yButton) {
 			Invoke (restartButton, 0);

@@ -143,16 +143,16 @@ public class TiltControlScheme : ControlScheme
 
     private void Start()
     {
-        OnEnabled();
+        OnEnable();
     }
 
-    private void OnEnabled()
+    private void OnEnable()
     {
         Input.gyro.enabled = true;
         currentOrientation = Input.deviceOrientation;
     }
 
-    private void OnDisabled()
+    private void OnDisable()
     {
         Input.gyro.enabled = false;
     }

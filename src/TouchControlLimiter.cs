@@ -6,6 +6,7 @@ public class TouchControlLimiter : MonoBehaviour {
     #region private vars
 
     private bool isUsingController = false;
+    private int limitedControllers = 0;
 
     [Tooltip("Not case-sensitive")]
     public List<string> ControllersToLimit;
@@ -41,6 +42,7 @@ public class TouchControlLimiter : MonoBehaviour {
     void OnDeviceAttached(InControl.InputDevice obj) {
         foreach (string item in ControllersToLimit) {
             if (obj.Name.ToLower().Contains(item.ToLower())) {
+                limitedControllers++;
                 isUsingController = true;
             }
         }
@@ -49,7 +51,7 @@ public class TouchControlLimiter : MonoBehaviour {
     void OnDeviceDetached(InControl.InputDevice obj) {
         foreach (string item in ControllersToLimit) {
             if (obj.Name.ToLower().Contains(item.ToLower())) {
-                isUsingController = false;
+                isUsingController = --limitedControllers > 0;
             }
         }
     }
