@@ -11,7 +11,7 @@ public class Motor : MonoBehaviour {
 	
 	private void Awake()
 	{
-		// The sound starts only in Awake. Re-enabling through UnPauze does not restart it.
+		// The sound starts in Awake and again in UnPauze, after OnDisable has stopped it.
 		if(SFXManager.Instance != null)
 			SFXManager.Instance.PlaySound("Rotor");
 	}
@@ -35,5 +35,7 @@ public class Motor : MonoBehaviour {
 	public void UnPauze()
 	{
 		this.enabled = true;
+		if(SFXManager.Instance != null)
+			SFXManager.Instance.PlaySound("Rotor");
 	}
 }

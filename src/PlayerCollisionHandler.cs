@@ -111,7 +111,7 @@ public class PlayerCollisionHandler : MonoBehaviour
 
             case lineName:
                 difference = GetCollisionVelocity(opponent);
-                volume = Mathf.Lerp(0f, maxVelocity, difference) / 100f;
+                volume = Mathf.Lerp(0f, maxVelocity, difference / maxVelocity) / 100f;
                 if (SFXManager.Instance != null)
                 {
                     SFXManager.Instance.PlayOneTime("Bounce", volume, 1f);

@@ -87,7 +87,8 @@ public class Portal : MonoBehaviour {
 			// Acts as a wall
 			timeSinceLastInteraction = 0.0f;
 			GameObject go = other.gameObject;
-			go.GetComponent<Rigidbody>().velocity = -go.GetComponent<Rigidbody>().velocity;
+			if(go.GetComponent<Rigidbody>())
+				go.GetComponent<Rigidbody>().velocity = -go.GetComponent<Rigidbody>().velocity;
 		}
 	}
 	

@@ -5,8 +5,8 @@ public class Util
 {
     public static int Mod(int lh, int rh)
     {
-        // Adding rh first wraps negative lh down to -rh: Mod(-1, 4) = 3.
-        return ((lh + rh) % rh);
+        // Wraps any lh into 0..rh-1: Mod(-1, 4) = 3, Mod(-5, 4) = 3.
+        return ((lh % rh) + rh) % rh;
     }
 
     public static Vector3 SmoothStep(Vector3 from, Vector3 to, float t)
