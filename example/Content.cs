@@ -410,8 +410,6 @@ namespace Example
         {
             GameObject go = Go("Booster", level);
             go.transform.localPosition = new Vector3(30f, -1f, 0f);
-            // Booster only takes contacts while it has a Rigidbody of its own.
-            Add<Rigidbody>(go, b => { b.isKinematic = true; b.useGravity = false; });
             Add<BoxCollider>(go, c => c.size = new Vector3(4f, 0.5f, 1f));
             Add<Booster>(go, b => { b.force = 20f; b.forceMode = ForceMode.Acceleration; });
         }
@@ -423,7 +421,6 @@ namespace Example
             go.transform.localScale = new Vector3(6f, 10f, 1f);
             Add<BoxCollider>(go, c => c.isTrigger = true);
             GameObject wind = Go("Wind", go);
-            Add<ParticleSystem>(wind);
             Add<ParticleEmitter>(wind, e => { e.localVelocity = new Vector3(0f, 0f, 5f); e.rndVelocity = new Vector3(0f, 0f, 1f); });
             Add<ParticleAnimator>(wind, a => a.damping = 0.5f);
             Add<ParticleRenderer>(wind, r => r.sharedMaterial = LevelMaterial("wind"));

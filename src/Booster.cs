@@ -9,8 +9,7 @@ public class Booster : MonoBehaviour {
 	public ForceMode forceMode;
 	
 	void OnCollisionEnter(Collision collision){
-		// Tests this object's Rigidbody, not the other object's.
-		if(GetComponent<Rigidbody>()){
+		if(collision.rigidbody){
 			target = collision.rigidbody;
 		}
 	}

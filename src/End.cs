@@ -50,11 +50,13 @@ public class End : MonoBehaviour
 				SFXManager.Instance.PlayOneTime("End");
 			
 			if(LevelManager.Instance != null)
+			{
 				didInvokeEnd = true;
-			
-			// CompleteLevel runs after delay seconds unless a cancel press in Update skips it
-			// first.
-			LevelManager.Instance.Invoke("CompleteLevel", delay);
+				
+				// CompleteLevel runs after delay seconds unless a cancel press in Update skips it
+				// first.
+				LevelManager.Instance.Invoke("CompleteLevel", delay);
+			}
 			
 			if(LevelTimer.Instance != null)
 				LevelTimer.Instance.Stop();

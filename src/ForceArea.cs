@@ -134,7 +134,7 @@ public class ForceArea : MonoBehaviour {
 		foreach(Rigidbody target in targets)
 		{
 			if(target.tag == "Player" && player.Died)
-				return;
+				continue;
 				
 			// Force is added only below maxSpeed, so the stream stops pushing fast bodies but does
 			// not slow them.
@@ -200,7 +200,7 @@ public class ForceArea : MonoBehaviour {
 		int counter = 0;
 		foreach(Transform pst in forceParticleSystems)
 		{
-			if (pst && pst.GetComponent<ParticleSystem>() != null)
+			if (pst && pst.GetComponent<ParticleEmitter>() != null)
 			{
 				ParticleEmitter fcParticleSystem = pst.GetComponent<ParticleEmitter>();
 				

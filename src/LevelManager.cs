@@ -130,8 +130,9 @@ public class LevelManager : MonoBehaviour
         if (preview != null)
         {
             preview.GetComponent<Camera>().enabled = false;
-            // GameObject.Find searches every active object in the scene for the name "End".
-            GameObject newStars = (GameObject)Instantiate(stars, GameObject.Find("End").transform.position, Quaternion.identity);
+            // The new level's own object named "End": the old level root still exists until the end
+            // of the frame.
+            GameObject newStars = (GameObject)Instantiate(stars, currentLevelRoot.GetComponentsInChildren<Transform>().First(t => t.name == "End").position, Quaternion.identity);
             newStars.name = "Stars";
             newStars.transform.parent = currentLevelRoot.transform;
         }

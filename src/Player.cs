@@ -757,7 +757,6 @@ public class Player : MonoBehaviour
         foreach (GameObject go in destroyObjects)
         {
             Destroy(go, 10f);
-            return false;
         }
         return true;
     }

@@ -37,7 +37,7 @@ public class PlayerBounceThingy : MonoBehaviour
         if (delta.magnitude > maxDistance)// distance limit
         {
             delta = delta.normalized * maxDistance;
-            position = parentPosition + delta;
+            position = parentPosition - delta;
         }
         velocity = (1 - friction) * velocity;//friction
         acceleration = springConstant * delta;

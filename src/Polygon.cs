@@ -212,12 +212,12 @@ public class Polygon : ICloneable
 
 
 
-        // The loop is capped at 100 clips so it always ends. oneEars[0] throws when no ear is
-        // left, and Shape.UpdateMesh catches that.
+        // The loop is capped at one clip per vertex so it always ends. oneEars[0] throws when no
+        // ear is left, and Shape.UpdateMesh catches that.
         int tester = 0;
         while(polyIndexList.Count > 2){
             tester++;
-            if(tester > 100){
+            if(tester > verts.Length){
                 break;
             }
 

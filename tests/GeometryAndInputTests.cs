@@ -19,6 +19,9 @@ namespace Tests
             Assert.Equal(s, Util.Bezier3(s, st, et, e, 0f));
             Assert.Equal(e, Util.Bezier3(s, st, et, e, 1f));
             Assert.Equal(new Vector2(0.5f, 0.75f), Util.Bezier3(s, st, et, e, 0.5f));
+            Expandaball.Path path = new Expandaball.Path();
+            Assert.Equal(0, path.InsertPoint(Vector3.one));
+            Assert.Equal(1, path.Length);
         }
 
         [Fact]
@@ -37,6 +40,11 @@ namespace Tests
                 Assert.False(centre.x > 1f && centre.y > 1f, "a triangle lies in the notch");
             }
             Assert.Equal(3f, area, 3);
+
+            // A round outline of 150 points gives 148 triangles.
+            Vector2[] circle = Enumerable.Range(0, 150).Select(i => new Vector2(Mathf.Cos(i * Mathf.PI / 75f), Mathf.Sin(i * Mathf.PI / 75f))).ToArray();
+            Polygon.EarClipping(new Polygon(circle), out verts, out tris);
+            Assert.Equal(148 * 3, tris.Length);
         }
 
         [Fact]

@@ -395,6 +395,7 @@ namespace Tests
             Do("press Escape", "wait 2");
             Assert.Equal("Growing", LevelManager.Instance.CurrentLevel.name);
             Assert.Equal("Level Growing(Clone)", Level.name);
+            Assert.Equal(Level.transform.Find("End").position, Level.transform.Find("Stars").position);
             Assert.False(UnityEngine.Object.FindObjectOfType<InGameCompletedMenu>() != null, "the cancel that closes the splash completes the new level");
             Assert.False(LevelManager.Instance.IsLevelPauzed);
 
@@ -404,6 +405,12 @@ namespace Tests
             Assert.True(UnityEngine.Object.FindObjectOfType<LevelSelectMenu>() != null);
             Assert.Contains("label Title: Growing", Screen());
             NoExceptions();
+
+            // Without a level manager the end still stops the timer.
+            Do("press Return", "wait 1", "press Escape", "wait 2");
+            typeof(LevelManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Do("key down RightArrow", "wait 0.5", "key up RightArrow", "contact End");
+            Assert.False(Timer.Running);
         }
 
         // ---- 14. pause, resume, restart ----
@@ -501,6 +508,13 @@ namespace Tests
             Assert.False(manager != null, "the scene was reloaded");
             Assert.Null(UnityEngine.Object.FindObjectOfType<Player>());
             Assert.True(UnityEngine.Object.FindObjectOfType<TitleMenu>() != null);
+
+            // Without a level manager a death reloads the scene.
+            Do(ToFirstLevel);
+            UnityEngine.Object.DestroyImmediate(LevelManager.Instance);
+            Do("contact Vangnet", "wait 2.1");
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Player>());
+            Assert.True(UnityEngine.Object.FindObjectOfType<TitleMenu>() != null);
         }
 
         // ---- 16. level objects ----
@@ -562,8 +576,11 @@ namespace Tests
             Assert.True(Body.velocity.y > 0f, "the force area lifts: " + Body.velocity);
             Do("leave Force Area");
 
-            // Size limit: growth stops at 1.48 inside, goes on outside.
+            // Size limit: growth stops at 1.48 inside, goes on outside. The wind's particles grow along.
+            ParticleEmitter wind = Named("Wind").GetComponent<ParticleEmitter>();
+            float windSize = wind.maxSize;
             Do("contact Size Limit", "pad RightStickY 1", "wait 1");
+            Assert.NotEqual(windSize, wind.maxSize);
             Assert.Equal(1.48f, Ball.transform.localScale.x, 3);
             Do("leave Size Limit", "wait 0.5", "pad RightStickY 0");
             Assert.True(Ball.transform.localScale.x > 2f);
@@ -572,6 +589,8 @@ namespace Tests
             // moves 600 on.
             Body.velocity = Vector3.zero;
             Ball.transform.position = new Vector3(1000f, 1f, 0f);
+            Do("frames 1");
+            Assert.InRange(Ball.transform.Find("Bounce").position.x, 997f, 1000f);
             Transform[] clouds = { Named("Cloud 1").transform, Named("Cloud 2").transform };
             float[] from = clouds.Select(c => c.position.x).ToArray();
             Do("wait 1");

@@ -40,7 +40,7 @@ namespace Expandaball {
 				}
 			}
 
-			index = (index + 1) % points.Length;
+			index = points.Length > 0 ? (index + 1) % points.Length : 0;
 			InsertPoint(index, position);
 
 			return index;
