@@ -214,7 +214,7 @@ public class LevelSelectMenu : MonoBehaviour
 	{
 		for(int i = -2; i<items.Count; i++)
 		{
-			int s = ((Selection - 2 + i) % items.Count + items.Count) % items.Count;
+			int s = Util.Mod(Selection - 2 + i, items.Count);
 			LevelSelectMenuItem item = items[s];
 			NGUITools.SetActive(item.gameObject, true);
 			item.transform.localPosition = itemOrigin.localPosition+deltaPos*(i-2+t);
