@@ -339,17 +339,17 @@ public class Player : MonoBehaviour
                 body3d.velocity = body3d.velocity.normalized * maxVelocity;
             }
 
-            bool hasBeenStuckManyTimes = false;
+            bool isStuck = false;
 
             if (contactPoints.Count > 2)
             {
-                hasBeenStuckManyTimes = CircumcircleStuckDetection(contactPoints);
+                isStuck = CircumcircleStuckDetection(contactPoints);
             } else if (contactPoints.Count == 2)
             {
-                hasBeenStuckManyTimes = OppositeStuckDetection(contactPoints);
+                isStuck = OppositeStuckDetection(contactPoints);
             }
 
-            if (hasBeenStuckManyTimes)
+            if (isStuck)
             {
                 last_stuck = Time.time;
             }
@@ -370,7 +370,7 @@ public class Player : MonoBehaviour
 
     void CheckPauze()
     {
-        if ((GameObject)pauzeMenu != null)
+        if (pauzeMenu != null)
         {
             if (pauze)
             {
@@ -488,27 +488,27 @@ public class Player : MonoBehaviour
         }
 
 
-        List<Vector2> temp = new List<Vector2>();
+        List<Vector2> uniquePoints = new List<Vector2>();
         ContactPoint[] cpoints = collision.contacts;
         for (int i = 0; i < cpoints.Length; i++)
         {
-            bool addpoint = false;
+            bool isDuplicate = false;
             Vector2 newContactPoint = cpoints[i].point;
 
-            for (int j = 0; j < temp.Count; j++)
+            for (int j = 0; j < uniquePoints.Count; j++)
             {
-                Vector2 oldCP = temp[j];
-                addpoint |= Util.Approximately(newContactPoint, oldCP, 2e-1f);
+                Vector2 oldCP = uniquePoints[j];
+                isDuplicate |= Util.Approximately(newContactPoint, oldCP, 2e-1f);
             }
 
-            if(!addpoint)
+            if(!isDuplicate)
             {
-                temp.Add(newContactPoint);
+                uniquePoints.Add(newContactPoint);
             }
         }
 
         // add new contact points(has all contact point in a frame)
-        contactPoints.AddRange(temp);
+        contactPoints.AddRange(uniquePoints);
     }
 
     bool CircumcircleStuckDetection(IList<Vector2> contactPoints)
@@ -688,9 +688,9 @@ public class Player : MonoBehaviour
         directionTrailRigidbody.velocity = body3d.velocity;
 
         shapeTrail.SetActive(true);
-        ParticleSystem.EmissionModule shapeTrailParticleSystem = shapeTrail.GetComponent<ParticleSystem>().emission;
-        shapeTrailParticleSystem.enabled = true;
-        shapeTrailParticleSystem.rateOverTime = 10 * body3d.velocity.magnitude / (Mathf.Clamp(transform.localScale.magnitude, 1, 4));
+        ParticleSystem.EmissionModule shapeTrailEmission = shapeTrail.GetComponent<ParticleSystem>().emission;
+        shapeTrailEmission.enabled = true;
+        shapeTrailEmission.rateOverTime = 10 * body3d.velocity.magnitude / (Mathf.Clamp(transform.localScale.magnitude, 1, 4));
 
         // throw out arms and stuff
         Rigidbody[] bodies = GetComponentsInChildren<Rigidbody>();

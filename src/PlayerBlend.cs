@@ -41,7 +41,6 @@ public class PlayerBlend : MonoBehaviour
                 value = player.Velocity;
                 break;
         }
-        float val = Mathf.Abs(value);
-        mat.SetFloat("_BlendWeight", val);
+        mat.SetFloat("_BlendWeight", Mathf.Abs(value));
     }
 }

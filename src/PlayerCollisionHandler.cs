@@ -40,8 +40,7 @@ public class PlayerCollisionHandler : MonoBehaviour
         if (x < collisionDirectionThreshold && player.Scale > shakeScaleThreshold)
         {
             // cameraShake
-            float tempAmount = player.Scale * shakeAmount * body3d.velocity.magnitude;
-            camshaker.Shake(tempAmount);
+            camshaker.Shake(player.Scale * shakeAmount * body3d.velocity.magnitude);
         }
         weightedAverageVelocity = weightedAverageVelocity * 0.9f + body3d.velocity;
     }
@@ -91,10 +90,9 @@ public class PlayerCollisionHandler : MonoBehaviour
 
         }
 
-        Vector3 difference = point - transform.position;
-        difference.Normalize();
-        float difference1 = Mathf.Abs(-Vector3.Dot(difference, body3d.velocity));
-        return difference1;
+        Vector3 contactDirection = point - transform.position;
+        contactDirection.Normalize();
+        return Mathf.Abs(-Vector3.Dot(contactDirection, body3d.velocity));
     }
 
     private void CollisionSound(Collision opponent)

@@ -60,7 +60,7 @@ public class PlayerCollisionSparks : MonoBehaviour
         Vector3 vel = playerbody.velocity;
         torqueInput = input.GetTorqueAxis();
 
-        if (vel.sqrMagnitude > 28*28 && Mathf.Abs(torqueInput) > 0.7f)
+        if (vel.sqrMagnitude > minVelocity * minVelocity && Mathf.Abs(torqueInput) > 0.7f)
 		{
             if (torqueInput < 0 && vel.x > 0 ||
                 torqueInput > 0 && vel.x < 0 || player.Growing())

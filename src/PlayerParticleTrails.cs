@@ -20,17 +20,17 @@ public class PlayerParticleTrails : MonoBehaviour
     {
         var speed = _rigidbody.velocity.magnitude;
 
-        bool enableRenderering = speed > velocityThreshold;
+        bool enableEmission = speed > velocityThreshold;
 
         if (player.dying)
         {
-            enableRenderering = true;
+            enableEmission = true;
         }
 
         foreach (var system in particleSystems)
         {
             var emissionModule = system.emission;
-            emissionModule.enabled = enableRenderering;
+            emissionModule.enabled = enableEmission;
         }
 
     }

@@ -14,9 +14,9 @@ public class PlayerTint : MonoBehaviour
 
 	void Awake ()
 	{
-        var name = input.ToString ();
+        var propertyName = input.ToString ();
         
-        prop = typeof(Player).GetProperty(name);
+        prop = typeof(Player).GetProperty(propertyName);
 
         mat = GetComponent<Renderer> ().material;
 	}

@@ -114,8 +114,8 @@ public class Polygon : ICloneable
 
             // The normals lie in the x-y plane (z is 0) and point across the strip between paired
             // rail vertices. The opposite rail takes the negated direction.
-            Vector3 normal1 = (Vector3)(_verts[v3] - _verts[v1]).normalized;
-            Vector3 normal2 = (Vector3)(_verts[v4] - _verts[v2]).normalized;
+            Vector3 normal1 = (_verts[v3] - _verts[v1]).normalized;
+            Vector3 normal2 = (_verts[v4] - _verts[v2]).normalized;
             Vector3 normal3 = - normal1;
             Vector3 normal4 = - normal2;
 
@@ -214,10 +214,10 @@ public class Polygon : ICloneable
 
         // The loop is capped at one clip per vertex so it always ends. oneEars[0] throws when no
         // ear is left, and Shape.UpdateMesh catches that.
-        int tester = 0;
+        int clipCount = 0;
         while(polyIndexList.Count > 2){
-            tester++;
-            if(tester > verts.Length){
+            clipCount++;
+            if(clipCount > verts.Length){
                 break;
             }
 

@@ -68,7 +68,7 @@ public class Portal : MonoBehaviour {
 						// Rotate the velocity into the orientation of the target portal
 						go.GetComponent<Rigidbody>().velocity = target.transform.rotation * vel;
 						
-						Player player = (Player)go.GetComponentInChildren<Player>();
+						Player player = go.GetComponentInChildren<Player>();
 						
 						// Added teleport to 'character' so it will interpolate properly around the teleporation point
 						// Proper lerping
