@@ -132,8 +132,8 @@ public class AchievementManager : MonoBehaviour {
         }
     }
 
-    void HandleLevelsPlayedAchievement(int levelsUnlocked, int numberOfLevelsForUnlock){
-        if(levelsUnlocked >= numberOfLevelsForUnlock){
+    void HandleLevelsPlayedAchievement(int levelsPlayed, int numberOfLevelsForUnlock){
+        if(levelsPlayed >= numberOfLevelsForUnlock){
             iO.Social.SubmitAchievementProgress(string.Format("iO.achPlay{0}Levels", numberOfLevelsForUnlock), 1f);
 
             switch(numberOfLevelsForUnlock){
@@ -170,7 +170,7 @@ public class AchievementManager : MonoBehaviour {
         int bronzeMedals = 0;
 
         int[] numbersOfAnyMedals = new int[3];
-        int numberOfAnyMedals = 0;
+        int specialPackCount = 0;
 
         for(int i=0;i<levelManager.GetLevelCollectionCount();i++){
             LevelCollection levelCollection = levelManager.GetLevelCollection(i);
@@ -180,15 +180,15 @@ public class AchievementManager : MonoBehaviour {
             bronzeMedals += GetNumberOfMedals(LevelInfo.AwardType.Bronze, levelCollection);
 
             if(levelCollection.identifier == LevelCollection.Identifier.ImpeccaballPack || levelCollection.identifier == LevelCollection.Identifier.IncrediballPack || levelCollection.identifier == LevelCollection.Identifier.ImpossiballPack){
-                numbersOfAnyMedals[numberOfAnyMedals] = GetNumberOfAnyMedals(levelCollection);
-                numberOfAnyMedals += 1;
+                numbersOfAnyMedals[specialPackCount] = GetNumberOfAnyMedals(levelCollection);
+                specialPackCount += 1;
             }
             
         }
 
         int totalMedals = bronzeMedals + silverMedals + goldMedals;
-        int totalMedalsWithoutBronze = bronzeMedals + silverMedals + goldMedals;
-        int totalMedalsWithoutBronzeAndSilver = silverMedals + goldMedals;
+        int bronzeOrBetterMedals = bronzeMedals + silverMedals + goldMedals;
+        int silverOrBetterMedals = silverMedals + goldMedals;
 
         if(goldMedals >= 225){
             completedGame = true;
@@ -205,12 +205,12 @@ public class AchievementManager : MonoBehaviour {
             GooglePlayMaster.UnlockAchievement("YOUR_GPGS_ACHIEVEMENT_Gg");
         }
 
-        if(totalMedalsWithoutBronzeAndSilver >= 150){
+        if(silverOrBetterMedals >= 150){
             iO.Social.SubmitAchievementProgress("iO.ach150SilverMedals", 1f);
             GooglePlayMaster.UnlockAchievement("YOUR_GPGS_ACHIEVEMENT_GQ");
         }
 
-        if(totalMedalsWithoutBronze >= 150){
+        if(bronzeOrBetterMedals >= 150){
             iO.Social.SubmitAchievementProgress("iO.ach150BronzeMedals", 1f);
             GooglePlayMaster.UnlockAchievement("YOUR_GPGS_ACHIEVEMENT_GA");
         }
@@ -220,12 +220,12 @@ public class AchievementManager : MonoBehaviour {
             GooglePlayMaster.UnlockAchievement("YOUR_GPGS_ACHIEVEMENT_DA");
         }
             
-        if(totalMedalsWithoutBronzeAndSilver >= 10){
+        if(silverOrBetterMedals >= 10){
             iO.Social.SubmitAchievementProgress("iO.ach10Silver", 1f);
             GooglePlayMaster.UnlockAchievement("YOUR_GPGS_ACHIEVEMENT_Cw");
         }
 
-        if(totalMedalsWithoutBronze >= 10){
+        if(bronzeOrBetterMedals >= 10){
             iO.Social.SubmitAchievementProgress("iO.ach10BronzeMedals", 1f);
             GooglePlayMaster.UnlockAchievement("YOUR_GPGS_ACHIEVEMENT_Cg");
         }

@@ -103,39 +103,27 @@ public class ControllerInputMapper : MonoBehaviour {
 
     public static float GetLVertical()
     {
-        float result = 0f;
-
-        result = InputManager.ActiveDevice.LeftStickY.Value;
-
-        return result;
+        return InputManager.ActiveDevice.LeftStickY.Value;
     }
 
     public static bool GetRight()
     {
-        bool up = InputManager.ActiveDevice.Direction.Right.Value > 0.5f;
-
-        return up;
+        return InputManager.ActiveDevice.Direction.Right.Value > 0.5f;
     }
 
     public static bool GetLeft()
     {
-        bool up = InputManager.ActiveDevice.Direction.Left.Value > 0.5f;
-
-        return up;
+        return InputManager.ActiveDevice.Direction.Left.Value > 0.5f;
     }
 
     public static bool GetUp()
     {
-        bool up = InputManager.ActiveDevice.Direction.Up.Value > 0.5f;
-
-        return up;
+        return InputManager.ActiveDevice.Direction.Up.Value > 0.5f;
     }
 
     public static bool GetDown()
     {
-        bool up = InputManager.ActiveDevice.Direction.Down.Value > 0.5f;
-
-        return up;
+        return InputManager.ActiveDevice.Direction.Down.Value > 0.5f;
     }
 
     public static bool GetConfirmButton()

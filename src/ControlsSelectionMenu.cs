@@ -86,21 +86,21 @@ public class ControlsSelectionMenu : MonoBehaviour
 	// Create the option items for the number of currentControlSchemes
 	private void SpawnItemButtons()
 	{		
-		int number = iO.InputManager.Instance.currentControlSchemes.Length;
-		itemButtons = new List<GameObject>(number);
+		int schemeCount = iO.InputManager.Instance.currentControlSchemes.Length;
+		itemButtons = new List<GameObject>(schemeCount);
 		
-		for(int i = 0; i < number; ++i)
+		for(int i = 0; i < schemeCount; ++i)
 		{
-			GameObject tempobj = (GameObject)GameObject.Instantiate(itemButton.gameObject);
-			tempobj.transform.parent = itemButton.transform.parent;
-			tempobj.transform.localPosition = itemButton.transform.localPosition;
-			tempobj.transform.localScale = itemButton.transform.localScale;
+			GameObject newItemButton = GameObject.Instantiate(itemButton.gameObject);
+			newItemButton.transform.parent = itemButton.transform.parent;
+			newItemButton.transform.localPosition = itemButton.transform.localPosition;
+			newItemButton.transform.localScale = itemButton.transform.localScale;
 			
-			Vector3 position = tempobj.transform.localPosition;
-			position.x = i * itemButtonOffset - (number - 1) * itemButtonOffset * 0.5f;
-			tempobj.transform.localPosition = position;
+			Vector3 position = newItemButton.transform.localPosition;
+			position.x = i * itemButtonOffset - (schemeCount - 1) * itemButtonOffset * 0.5f;
+			newItemButton.transform.localPosition = position;
 			
-			itemButtons.Insert(i, tempobj);
+			itemButtons.Insert(i, newItemButton);
 		}
 		
 		GameObject.Destroy(itemButton.gameObject);

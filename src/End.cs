@@ -99,8 +99,8 @@ public class End : MonoBehaviour
 	
 	void DisableInGameButtons()
 	{
-		InGameButtons obj = FindObjectOfType(typeof(InGameButtons)) as InGameButtons;
-		if (obj != null)
-			NGUITools.SetActive(obj.gameObject, false);
+		InGameButtons inGameButtons = FindObjectOfType(typeof(InGameButtons)) as InGameButtons;
+		if (inGameButtons != null)
+			NGUITools.SetActive(inGameButtons.gameObject, false);
 	}
 }

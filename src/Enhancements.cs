@@ -22,8 +22,7 @@ public class Enhancements : MonoBehaviour
 	
 	GameObject getPlayer()
 	{
-		GameObject player = GameObject.FindGameObjectWithTag("Player");
-		return player;
+		return GameObject.FindGameObjectWithTag("Player");
 	}
 	
 	void OnLevelLoaded()
@@ -42,14 +41,14 @@ public class Enhancements : MonoBehaviour
 	void AddSparks()
 	{
 		GameObject player = getPlayer();
-		GameObject sparks = Instantiate(sparksPrefab) as GameObject;			
+		GameObject sparks = Instantiate(sparksPrefab);			
 		sparks.transform.parent = player.transform;
 	}
 	
 	void AddSmoke()
 	{
 		GameObject player = getPlayer();
-		GameObject smoke = Instantiate(smokePrefab) as GameObject;			
+		GameObject smoke = Instantiate(smokePrefab);			
 		smoke.transform.parent = player.transform;
 	}
 }

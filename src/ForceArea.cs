@@ -101,9 +101,8 @@ public class ForceArea : MonoBehaviour {
 	
 	void InitializeEmittor(Transform particleSystemTransform)
 	{
-		// This local shadows the field. The field is read through this. on the next lines.
-		Vector3 emittorSize = transform.lossyScale; 
-		Vector3 initialParticleScale = new Vector3(0.1f, 0.1f, 0.1f / emittorSize.y); 
+		Vector3 worldScale = transform.lossyScale; 
+		Vector3 initialParticleScale = new Vector3(0.1f, 0.1f, 0.1f / worldScale.y); 
 		
 		initialParticleScale.y *= this.emittorSize;
 		
@@ -140,8 +139,7 @@ public class ForceArea : MonoBehaviour {
 			// not slow them.
 			if(target.velocity.magnitude < maxSpeed)
 			{ 
-				Vector3 vel = transform.up * force;
-				target.AddForce(vel,  forceMode);
+				target.AddForce(transform.up * force,  forceMode);
 			}
 		}
 	}
@@ -179,11 +177,11 @@ public class ForceArea : MonoBehaviour {
 			if(pst == null)
 				continue;
 				
-			ParticleRenderer particleEmitter = pst.GetComponent<ParticleRenderer>();
+			ParticleRenderer particleRenderer = pst.GetComponent<ParticleRenderer>();
 			
-			if(particleEmitter)
+			if(particleRenderer)
 			{
-				foreach(Material material in particleEmitter.materials)
+				foreach(Material material in particleRenderer.materials)
 				{
 					// The shader clips particles to these corners.
 					material.SetVector("_TopLeft", convTopLeft);
