@@ -67,8 +67,7 @@ public class GameStore : MonoBehaviour, IStore, IDisposable
     private char GetSeparator ()
     {
         // Seems only works with underscore
-        char separator = '_';
-        return separator;
+        return '_';
     }
     
     public string GetProductID(ContentPack pack)

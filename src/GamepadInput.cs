@@ -43,15 +43,15 @@ public class GamepadInput : MonoBehaviour {
 			ControlScheme.lastInputTouch = false;
 
 		if (Time.realtimeSinceStartup - lastInput > repeatDelay) {
-			if (h > 0.5f && h > prev_h || r) {
+			if (h > axisThreshold && h > prev_h || r) {
 				Invoke ("Right", 0);
-			} else if (h < -0.5f && h < prev_h || l) {
+			} else if (h < -axisThreshold && h < prev_h || l) {
 				Invoke ("Left", 0);
 			}
 			
-			if (rawv > 0.5f && rawv > prev_v || lv > 0.5f && lv > prev_lv || u) {
+			if (rawv > axisThreshold && rawv > prev_v || lv > axisThreshold && lv > prev_lv || u) {
 				Invoke ("Up", 0);
-			} else if (rawv < -0.5f && rawv < prev_v || lv < -0.5f && lv < prev_lv || d) {
+			} else if (rawv < -axisThreshold && rawv < prev_v || lv < -axisThreshold && lv < prev_lv || d) {
 				Invoke ("Down", 0);
 			}
 			

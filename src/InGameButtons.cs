@@ -37,7 +37,7 @@ public class InGameButtons : MonoBehaviour {
         }
     }
 
-    private void OnActiveDeviceChanged(InControl.InputDevice obj) {
+    private void OnActiveDeviceChanged(InControl.InputDevice device) {
         if (!TouchControlLimiter.Instance.IsUsingController && !LevelManager.Instance.IsLevelPauzed) {
             pauzeButton.gameObject.SetActive(true);
             restartButton.gameObject.SetActive(true);

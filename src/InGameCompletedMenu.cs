@@ -81,18 +81,18 @@ public class InGameCompletedMenu : RotatingMenu
 		handlers = new Dictionary<GameObject, UIEventListener.VoidDelegate>();
 		
 		// creates the item buttons of the menu
-		GameObject obj;
-		obj = AddItemButton(string.Empty, this.itemBackgroundSprite,
+		GameObject itemButton;
+		itemButton = AddItemButton(string.Empty, this.itemBackgroundSprite,
 			this.OnItemClick,
 			nextLevelIconSprite);
-		labels.Add(obj, "Next");
-		handlers.Add(obj, this.OnNextLevel);
+		labels.Add(itemButton, "Next");
+		handlers.Add(itemButton, this.OnNextLevel);
 		
-		obj = AddItemButton(string.Empty, this.itemBackgroundSprite,
+		itemButton = AddItemButton(string.Empty, this.itemBackgroundSprite,
 			this.OnItemClick,
 			restartIconSprite);
-		labels.Add(obj, "Restart");
-		handlers.Add(obj, this.OnRestart);
+		labels.Add(itemButton, "Restart");
+		handlers.Add(itemButton, this.OnRestart);
 		
 		if(LevelManager.Instance.mainContent != null && LevelManager.Instance.mainContent.IsLocked) {
 			storeButton = AddItemButton(string.Empty, this.itemBackgroundSprite,
@@ -102,11 +102,11 @@ public class InGameCompletedMenu : RotatingMenu
 			handlers.Add(storeButton, this.OnShop);
 		}
 		
-		obj = AddItemButton(string.Empty, this.itemBackgroundSprite,
+		itemButton = AddItemButton(string.Empty, this.itemBackgroundSprite,
 			this.OnItemClick, 
 			levelsIconSprite);
-		labels.Add(obj, "Levels");
-		handlers.Add(obj, this.OnLevels);
+		labels.Add(itemButton, "Levels");
+		handlers.Add(itemButton, this.OnLevels);
 		
 		// Onclick sets the button on the inGameCompleMenu to be used when button is pressed.
 		UIEventListener.Get(this.mainButton.gameObject).onClick = OnMainButtonClick;
@@ -177,8 +177,8 @@ public class InGameCompletedMenu : RotatingMenu
 			level.Completed = true;
 			level.BestTime = time;
 			
-			bool levelChanged = InGameCompletedMenu.GrantAward(level, time);
-			if(levelChanged) {
+			bool awardChanged = InGameCompletedMenu.GrantAward(level, time);
+			if(awardChanged) {
 				awardSprite.transform.localScale = awardSpriteScale * 20;
 				TweenScale.Begin(awardSprite.gameObject, 0.5f, awardSpriteScale);
 			}
@@ -225,10 +225,10 @@ public class InGameCompletedMenu : RotatingMenu
 			award = LevelInfo.AwardType.Bronze;
 		}
 		
-		bool levelChanged = award != level.Award;
+		bool awardChanged = award != level.Award;
 		
 		level.Award = award;
-		return levelChanged;
+		return awardChanged;
 	}
 	
 	/**
@@ -275,7 +275,7 @@ public class InGameCompletedMenu : RotatingMenu
 		text = FormatStringKey(text);
 		
 		foreach(string listKey in System.Enum.GetNames(typeof(Key))) {
-			if (text == listKey.ToString()) {
+			if (text == listKey) {
 				return (Key) System.Enum.Parse(typeof(Key), text);
 			}
 		}

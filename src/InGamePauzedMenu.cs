@@ -135,10 +135,9 @@ public class InGamePauzedMenu : RotatingMenu
 	private Key GetCorrectKey(string text)
 	{
 		text = FormatStringKey(text);
-		string[] array = Enum.GetNames(typeof(Key));
-		foreach (var item in array)
+		foreach (string keyName in Enum.GetNames(typeof(Key)))
 		{
-			if (text.Equals(item.ToString()))
+			if (text.Equals(keyName))
 			{
 				return (Key)Enum.Parse(typeof(Key), text);
 			}

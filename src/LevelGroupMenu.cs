@@ -173,29 +173,28 @@ public class LevelGroupMenu : RotatingMenu
 
 		// title label
 		thisLanguageManager = LanguageManager.Instance;
-		string pl = collection.title;
-			string temp = pl.Substring(pl.Length-1);
-			pl = FormatLevelString(collection.title);
-		temp = temp.Replace(" ", string.Empty);
-		int pl1 =0;
-		if (temp.Contains("1") || temp.Contains("2") || temp.Contains("3") || temp.Contains("4") || temp.Contains("5") || temp.Contains("6")) {
-			pl1 = Convert.ToInt32(temp);
+		string titleKey = collection.title;
+			string numberSuffix = titleKey.Substring(titleKey.Length-1);
+			titleKey = FormatLevelString(collection.title);
+		numberSuffix = numberSuffix.Replace(" ", string.Empty);
+		int titleNumber =0;
+		if (numberSuffix.Contains("1") || numberSuffix.Contains("2") || numberSuffix.Contains("3") || numberSuffix.Contains("4") || numberSuffix.Contains("5") || numberSuffix.Contains("6")) {
+			titleNumber = Convert.ToInt32(numberSuffix);
 			}
-		if (pl1 >= 1 && pl1 <= 6) {
-			temp = pl1.ToString();
+		if (titleNumber >= 1 && titleNumber <= 6) {
+			numberSuffix = titleNumber.ToString();
 		} 
 		else {
-			temp = string.Empty;
+			numberSuffix = string.Empty;
 		}
 		if(levelPackMenu.menuSelection == 2){
-			titleLabel.text =  string.Empty + pl + "\nLevels";
+			titleLabel.text =  string.Empty + titleKey + "\nLevels";
 		}else {
 
-			titleLabel.text = string.Format(titleFormat,thisLanguageManager.GetTextValue("Localization."+pl) + " " +temp.ToString());
+			titleLabel.text = string.Format(titleFormat,thisLanguageManager.GetTextValue("Localization."+titleKey) + " " +numberSuffix);
 		}
 		// caption label
-		string temp2 = string.Format(captionFormat, collection.Progress, collection.Length);
-		captionLabel.text = thisLanguageManager.GetTextValue("Localization.Completed")+ temp2;
+		captionLabel.text = thisLanguageManager.GetTextValue("Localization.Completed")+ string.Format(captionFormat, collection.Progress, collection.Length);
 	}
 	
 	// events

@@ -23,7 +23,7 @@ public class LevelInfo
 	public float timeLimitSilver = 6f;
 	public float timeLimitBronze = 9f;
 
-    const string key = "level-{0}-completed";
+    const string completedKey = "level-{0}-completed";
 	const string playedKey = "level-{0}-player";
     const string awardKey = "level-{0}-award";
     const string bestTimeKey = "level-{0}-besttime";
@@ -31,11 +31,11 @@ public class LevelInfo
     {
         get
         {
-			return SecurePlayerPrefs.GetInt(String.Format(key, name), 0) == 1;
+			return SecurePlayerPrefs.GetInt(String.Format(completedKey, name), 0) == 1;
         }
         set
         {
-			SecurePlayerPrefs.SetInt(String.Format(key, name), value ? 1 : 0);
+			SecurePlayerPrefs.SetInt(String.Format(completedKey, name), value ? 1 : 0);
         }
     }
 
