@@ -39,18 +39,18 @@ public class TouchControlLimiter : MonoBehaviour {
         InControl.InputManager.OnDeviceDetached += OnDeviceDetached;
     }
 
-    void OnDeviceAttached(InControl.InputDevice obj) {
+    void OnDeviceAttached(InControl.InputDevice device) {
         foreach (string item in ControllersToLimit) {
-            if (obj.Name.ToLower().Contains(item.ToLower())) {
+            if (device.Name.ToLower().Contains(item.ToLower())) {
                 limitedControllers++;
                 isUsingController = true;
             }
         }
     }
 
-    void OnDeviceDetached(InControl.InputDevice obj) {
+    void OnDeviceDetached(InControl.InputDevice device) {
         foreach (string item in ControllersToLimit) {
-            if (obj.Name.ToLower().Contains(item.ToLower())) {
+            if (device.Name.ToLower().Contains(item.ToLower())) {
                 isUsingController = --limitedControllers > 0;
             }
         }

@@ -88,8 +88,8 @@ public class TouchJoyDualControlScheme : ControlScheme
 
                 // the stick can move in x only, so snap it to the rect x extents
                 center.x = Mathf.Clamp(leftPos.x, r.xMin, r.xMax);
-                Rect orig = Rect(center, handleSize);
-                GUI.Box(orig, string.Empty, leftHandleStyle);
+                Rect handleRect = Rect(center, handleSize);
+                GUI.Box(handleRect, string.Empty, leftHandleStyle);
             }
 
             if (rightFinger != -1)
@@ -100,8 +100,8 @@ public class TouchJoyDualControlScheme : ControlScheme
                 GUI.Box(r, string.Empty, rightAreaStyle);
 
                 center.y = Mathf.Clamp(Screen.height - rightPos.y, r.yMin, r.yMax);
-                Rect orig = Rect(center, handleSize);
-                GUI.Box(orig, string.Empty, rightHandleStyle);
+                Rect handleRect = Rect(center, handleSize);
+                GUI.Box(handleRect, string.Empty, rightHandleStyle);
             }
         }
     }

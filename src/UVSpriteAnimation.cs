@@ -65,9 +65,9 @@ public class UVSpriteAnimation : MonoBehaviour {
 				// advances per Update, even after a long frame.
 				elapsedTime = elapsedTime - (1.0f/frameRate);
 				index++;
-				int r = index % numberOfSpritesHorizontal;
-				int c = numberOfSpritesVertical - (index/numberOfSpritesHorizontal) % numberOfSpritesVertical;
-				offset = new Vector2((float)r/numberOfSpritesHorizontal, (float)(c)/numberOfSpritesVertical);
+				int column = index % numberOfSpritesHorizontal;
+				int row = numberOfSpritesVertical - (index/numberOfSpritesHorizontal) % numberOfSpritesVertical;
+				offset = new Vector2((float)column/numberOfSpritesHorizontal, (float)(row)/numberOfSpritesVertical);
 				material.SetTextureOffset ("_MainTex", offset);
 			}
 				

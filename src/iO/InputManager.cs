@@ -95,14 +95,14 @@ namespace iO {
         }
 
         public float GetBrakeAxis() {
-            float scaleResult = 0f;
+            float brakeResult = 0f;
             foreach (ControlScheme scheme in currentControlSchemes) {
                 if (scheme.enabled) {
-                    scaleResult += scheme.GetBrakeAxis();
+                    brakeResult += scheme.GetBrakeAxis();
                 }
             }
-            cachedBrake = scaleResult;
-            return scaleResult;
+            cachedBrake = brakeResult;
+            return brakeResult;
         }
 
         public bool ShowHelpOverlay {
