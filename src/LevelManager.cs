@@ -102,7 +102,7 @@ public class LevelManager : MonoBehaviour
         if (levelinfo.prefab != null)
         {
             
-            currentLevelRoot = (GameObject)Instantiate(levelinfo.prefab);
+            currentLevelRoot = Instantiate(levelinfo.prefab);
             AudioListener audioListener = currentLevelRoot.GetComponentInChildren<AudioListener>();
             // The level's own AudioListener is removed so the scene keeps a single listener.
             if (audioListener != null)
@@ -331,7 +331,7 @@ public class LevelManager : MonoBehaviour
         UnloadLevel();
         if (testControlsLevel != null)
         {
-			currentLevelRoot = (GameObject)Instantiate(testControlsLevel);
+			currentLevelRoot = Instantiate(testControlsLevel);
 			AudioListener audioListener = currentLevelRoot.GetComponentInChildren<AudioListener>();
 			if (audioListener != null)
 				Destroy(audioListener);

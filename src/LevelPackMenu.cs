@@ -31,7 +31,7 @@ public class LevelPackMenu : RotatingMenu
 	private float selectDelay = 0.2f;
 	private LanguageManager thisLanguageManager;
 	public bool fakeDLCbought;
-	private string temp;
+	private string captionProgressText;
 	public int menuSelection;
 	public AudioClip preferredMusicTrack;
 
@@ -143,19 +143,19 @@ public class LevelPackMenu : RotatingMenu
 		
 		// caption label
 		if(Selection == 0)
-		 temp = string.Format(captionFormat, collection.Progress, collection.Length); 
+		 captionProgressText = string.Format(captionFormat, collection.Progress, collection.Length); 
 		if(Selection ==1){
 			int totalprogress = LevelManager.Instance.GetLevelCollection(1).Progress + LevelManager.Instance.GetLevelCollection(2).Progress 
 								+ LevelManager.Instance.GetLevelCollection(3).Progress + LevelManager.Instance.GetLevelCollection(4).Progress
 								+ LevelManager.Instance.GetLevelCollection(5).Progress + LevelManager.Instance.GetLevelCollection(6).Progress;
-			temp = string.Format(captionFormat, totalprogress, "150"); 
+			captionProgressText = string.Format(captionFormat, totalprogress, "150"); 
 		}
 		if(Selection ==2){
 			int totalprogress = LevelManager.Instance.GetLevelCollection(7).Progress + LevelManager.Instance.GetLevelCollection(8).Progress 
 				+ LevelManager.Instance.GetLevelCollection(9).Progress;
-			temp = string.Format(captionFormat, totalprogress, "75"); 
+			captionProgressText = string.Format(captionFormat, totalprogress, "75"); 
 		}
-		captionLabel.text = thisLanguageManager.GetTextValue("Localization.Completed")+ temp;
+		captionLabel.text = thisLanguageManager.GetTextValue("Localization.Completed")+ captionProgressText;
 	}
 	
 	// events
@@ -199,15 +199,15 @@ public class LevelPackMenu : RotatingMenu
 			SFXManager.Instance.PlayOneTime("Confirm");
 		}
 
-		LevelCollection selection = LevelManager.Instance.GetLevelCollection(menuSelection); 
+		LevelCollection selectedCollection = LevelManager.Instance.GetLevelCollection(menuSelection); 
 		if (Selection == 1) // 1 is the premium modus
 		{
 			Disable();
-			if (selection.IsLocked) 
+			if (selectedCollection.IsLocked) 
 			{
 				storeMenu.Enable(menuSelection,LevelManager.Instance.content[Selection]);
 			}
-			else if (selection.identifier != LevelCollection.Identifier.Tutorials)
+			else if (selectedCollection.identifier != LevelCollection.Identifier.Tutorials)
 			{
 				levelGroupMenu.Enable(1); 
 			}
@@ -221,7 +221,7 @@ public class LevelPackMenu : RotatingMenu
 		else if (Selection == 0)  // 0 is the tutorial modus
 		{
 			Disable();
-			levelSelectMenu.Enable(selection, 0);
+			levelSelectMenu.Enable(selectedCollection, 0);
 		}
 	}
 	

@@ -146,7 +146,7 @@ public class LevelSelectMenu : MonoBehaviour
 	}
 	void AddLevel(LevelInfo level)
 	{
-		LevelSelectMenuItem newItem = (LevelSelectMenuItem)Instantiate(itemPrefab);
+		LevelSelectMenuItem newItem = Instantiate(itemPrefab);
 		newItem.transform.parent = transform;
 		newItem.transform.localScale = Vector3.one;
 		
@@ -303,8 +303,7 @@ public class LevelSelectMenu : MonoBehaviour
 			Disable();
 			Action action = () => 
 			{	
-				LevelInfo LevelInfo_creditLevel = currentLevelCollection[Selection];
-				LevelManager.Instance.LoadLevel(LevelInfo_creditLevel);
+				LevelManager.Instance.LoadLevel(currentLevelCollection[Selection]);
 				inGameButtons.Enable();
 				inGameButtons.UnPauzeGame();
 
@@ -381,9 +380,9 @@ public class LevelSelectMenu : MonoBehaviour
 		storeMenu.Enable(currentLevelCollection);
 	}
 	
-	public void OnFocus(LevelSelectMenuItem obj)
+	public void OnFocus(LevelSelectMenuItem item)
 	{
-		int index = items.IndexOf(obj);
+		int index = items.IndexOf(item);
 		Selection = index;
 
 		

@@ -92,7 +92,6 @@ public class Line : MonoBehaviour {
         mesh.normals = v_n;
         mesh.uv = v_uv;
         mesh.colors = v_c;
-        mesh.normals = v_n;
         mesh.RecalculateBounds();
     }
 

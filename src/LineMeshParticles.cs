@@ -22,9 +22,9 @@ public class LineMeshParticles : MonoBehaviour {
 			return;
 		}
 
-		var pMesh = GetComponent<MeshFilter>();
+		var meshFilter = GetComponent<MeshFilter>();
 		// This MeshFilter then shares the line's mesh instance.
-		pMesh.mesh = line.GetComponent<MeshFilter>().mesh;
+		meshFilter.mesh = line.GetComponent<MeshFilter>().mesh;
 	}
 
 	void Awake() {

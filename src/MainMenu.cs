@@ -37,7 +37,7 @@ public class MainMenu : RotatingMenu
 	private Dictionary<GameObject, string> labels;
 	private Dictionary<GameObject, UIEventListener.VoidDelegate> handlers;
 	private bool rotating = false;
-	private bool firstTime = false;
+	private bool initialSelectionDone = false;
 	private bool inputEnabled = false;
 	
 	private float inputDelay = 0.26f;
@@ -109,7 +109,7 @@ public class MainMenu : RotatingMenu
 		handlers.Add(controlsButton, OnControls);
 		
 		UIButton button = mainButton.GetComponentInChildren<UIButton>();
-		UIEventListener.Get(button.gameObject).onClick += new UIEventListener.VoidDelegate(OnMainButtonClick);		
+		UIEventListener.Get(button.gameObject).onClick += OnMainButtonClick;		
 
 		Select(0);
 		
@@ -180,8 +180,7 @@ public class MainMenu : RotatingMenu
 		UILabel localLabel = mainButton.GetComponentInChildren<UILabel>();
 		localLabel.text = labels[itemButtons[Selection]];
 
-		Key key = Key.none;
-		key = (Key)System.Enum.Parse(typeof(Key),this.FormatStringKey(localLabel.text));
+		Key key = (Key)System.Enum.Parse(typeof(Key),this.FormatStringKey(localLabel.text));
 		localLabel.text = thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(key));
 		
 		
@@ -242,12 +241,12 @@ public class MainMenu : RotatingMenu
 			}
 				
 		}
-		if(firstTime && !rotating){
+		if(initialSelectionDone && !rotating){
 			OnMainButtonClick(gameObject);
 		}else{
 			lastSelect = Time.time;
 		}
-		firstTime = true;
+		initialSelectionDone = true;
 	}
 	
 	string FormatStringKey(string keyWithSpaces)
@@ -373,9 +372,7 @@ public class MainMenu : RotatingMenu
 		thisLanguageManager.ChangeLanguage(availableLanguages[languageCounter]);
 		
 		UILabel localLabel = mainButton.GetComponentInChildren<UILabel>();
-		Key key = Key.Language;
-		string value = thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(key));
-		localLabel.text = value;
+		localLabel.text = thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(Key.Language));
 		
 
 	}

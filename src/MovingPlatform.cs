@@ -37,12 +37,12 @@ public class MovingPlatform : MonoBehaviour {
 		// With from equal to to, FixedUpdate holds the platform still until the first leg starts.
 		fromDestination = toDestination = rigid.position;
 		
-		StartCoroutine(Movement2());
+		StartCoroutine(Movement());
 		
 		yield return null;
 	}
 	
-	IEnumerator Movement2()
+	IEnumerator Movement()
 	{
 		if(destination1 == null || destination2 == null)
 		{
