@@ -49,7 +49,7 @@ public abstract class RotatingMenu : MonoBehaviour {
 
     
     protected GameObject AddItemButton(string text, string backgroundSpriteName, UIEventListener.VoidDelegate clickHandler, string imageSpriteName = null) {
-        GameObject newItem = (GameObject)Object.Instantiate(itemButtonPrefab);
+        GameObject newItem = Object.Instantiate(itemButtonPrefab);
         newItem.transform.parent = transform;
         newItem.transform.localScale = Vector3.one;
         UILabel textLabel = newItem.GetComponentInChildren<UILabel>();
@@ -122,15 +122,15 @@ public abstract class RotatingMenu : MonoBehaviour {
         return  new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), -1) * buttonPositionRadius;
     }
     
-    void RotateTowards(GameObject obj) {
-        int index = itemButtons.IndexOf(obj.gameObject);
+    void RotateTowards(GameObject item) {
+        int index = itemButtons.IndexOf(item.gameObject);
         RotateTowards(index);
     }
     
     public void RotateTowards(int index) {
-        float value = -GetElementAngleRadians(index, itemButtons.Count);
+        float targetAngle = -GetElementAngleRadians(index, itemButtons.Count);
         StopAllCoroutines();
-        StartCoroutine(RotateTowards(value));
+        StartCoroutine(RotateTowards(targetAngle));
     }
     
     IEnumerator RotateTowards(float targetangle) {

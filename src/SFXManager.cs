@@ -44,7 +44,7 @@ public class SFXManager :MonoBehaviour {
         if (instance == null) {
             GameObject res = (GameObject)Resources.Load(prefabPath, typeof(GameObject));
             SFXManager sfxManager = res.GetComponent<SFXManager>();
-            instance = (SFXManager)Instantiate(sfxManager);
+            instance = Instantiate(sfxManager);
         }
     }
 

@@ -50,8 +50,7 @@ public class Shape : MonoBehaviour
             }
         }
 
-        Vector2[] verts1 = verts.ToArray ();
-        return new Polygon (verts1);
+        return new Polygon (verts.ToArray ());
     }
 
     private Mesh CreateMesh (Mesh mesh)

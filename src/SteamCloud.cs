@@ -90,8 +90,8 @@ public class SteamCloud : MonoBehaviour {
 
     public void deleteCloudFile()
     {
-        bool enabled = SteamRemoteStorage.IsCloudEnabledForApp() && SteamRemoteStorage.IsCloudEnabledForAccount();
-        if (enabled)
+        bool cloudEnabled = SteamRemoteStorage.IsCloudEnabledForApp() && SteamRemoteStorage.IsCloudEnabledForAccount();
+        if (cloudEnabled)
         {
             SteamRemoteStorage.FileDelete(SAVE_FILE_NAME);
         }
@@ -103,8 +103,8 @@ public class SteamCloud : MonoBehaviour {
     /// </summary>
     private bool serverHasSaveFile()
     {
-        bool enabled = SteamRemoteStorage.IsCloudEnabledForAccount();
-        if (!enabled) {
+        bool cloudEnabled = SteamRemoteStorage.IsCloudEnabledForAccount();
+        if (!cloudEnabled) {
             return false;
         }
         int fileCount = SteamRemoteStorage.GetFileCount();
@@ -134,8 +134,7 @@ public class SteamCloud : MonoBehaviour {
             foreach (var part in parts)
             {
                 if (string.IsNullOrEmpty(part)) continue;
-                String[] temp = part.Split('_');
-                setPrefs(temp);
+                setPrefs(part.Split('_'));
             }
         }
         //compare with offline
@@ -272,19 +271,19 @@ public class SteamCloud : MonoBehaviour {
                 }
                 else
                 {
-                    float dataOnePartsf = float.Parse(dataOneParts[5]);
-                    float dataTwoPartsf = float.Parse(dataTwoParts[5]);
+                    float dataOneTime = float.Parse(dataOneParts[5]);
+                    float dataTwoTime = float.Parse(dataTwoParts[5]);
 
                     // The better line wins (see Beats), e.g. 10 over 12.5. Equal times write nothing.
                     if (Beats(dataTwoParts, dataOneParts))
                     {
                         setPrefs(dataTwoParts);
-                        Debug.Log("Server higher: " + dataTwoPartsf + " over " + dataOnePartsf);
+                        Debug.Log("Server higher: " + dataTwoTime + " over " + dataOneTime);
                     }
                     else if (Beats(dataOneParts, dataTwoParts))
                     {
                         setPrefs(dataOneParts);
-                        Debug.Log("Client higher: " + dataOnePartsf + " over " + dataTwoPartsf);
+                        Debug.Log("Client higher: " + dataOneTime + " over " + dataTwoTime);
                     }
                 }
             }
@@ -403,11 +402,11 @@ public class SteamCloud : MonoBehaviour {
             return Encoding.UTF8.GetString(array);
         }
         else {
-            Int32 array = 0;
+            Int32 fileSize = 0;
             // Reads whichever cloud file is at index 0, not looked up by SAVE_FILE_NAME.
-            String serverString = SteamRemoteStorage.GetFileNameAndSize(0, out array);
-            Byte[] serverBytes = new Byte[array];
-            Debug.Log("Cloud: read " + SteamRemoteStorage.FileRead(serverString, serverBytes, array) + " bytes from cloud, size: " + array);
+            String cloudFileName = SteamRemoteStorage.GetFileNameAndSize(0, out fileSize);
+            Byte[] serverBytes = new Byte[fileSize];
+            Debug.Log("Cloud: read " + SteamRemoteStorage.FileRead(cloudFileName, serverBytes, fileSize) + " bytes from cloud, size: " + fileSize);
             return Encoding.UTF8.GetString(serverBytes);
         }
     }
@@ -494,8 +493,7 @@ class LevelCollectionData {
 
         // Argument order here differs from the text layout, which puts played and completed before
         // award and best time.
-        LevelData tmp = new LevelData(info.number, info.name, info.Award, info.BestTime, info.Completed, info.Played);
-		levels.Add(tmp);
+        levels.Add(new LevelData(info.number, info.name, info.Award, info.BestTime, info.Completed, info.Played));
 	}
 
 }

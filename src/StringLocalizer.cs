@@ -74,9 +74,7 @@ public class StringLocalizer : MonoBehaviour {
 			}
 		}
 		
-		string translatedTextFromKey = thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(stringKey));
-		
-		return translatedTextFromKey;
+		return thisLanguageManager.GetTextValue(KeyParser.GetInstance().GetKey(stringKey));
 	}
 	
 	private void OnDestroy()
@@ -113,7 +111,7 @@ public class StringLocalizer : MonoBehaviour {
 		
 		//go trough all the strings in every key
 		foreach(string listKey in Enum.GetNames(typeof(Key))) {	
-			if (text.ToString() == listKey.ToString()) {
+			if (text == listKey) {
 				stringKey = (Key)Enum.Parse(typeof(Key), text);
 				didTranslate = true;
 				return;

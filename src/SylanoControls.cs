@@ -128,9 +128,9 @@ public class SylanoControls : ControlScheme
         
         foreach( TouchHistory history in touches.Values )
         {
-            float mod = history.currentPosition.y - history.startPosition.y;
+            float swipeDeltaY = history.currentPosition.y - history.startPosition.y;
 
-            scale += DeadZoneAdjust( Mathf.Clamp( -mod / (swipeArea/2), -1f, 1f ) );
+            scale += DeadZoneAdjust( Mathf.Clamp( -swipeDeltaY / (swipeArea/2), -1f, 1f ) );
         }
     }
 
@@ -186,13 +186,13 @@ public class SylanoControls : ControlScheme
         {
             float lastScale = scale;
 
-            float newly = history.currentPosition.y - history.startPosition.y;
+            float swipeDeltaY = history.currentPosition.y - history.startPosition.y;
 
-            float search = swipeArea/2;
+            float halfSwipeArea = swipeArea/2;
 
-            float mew = -newly/search;
+            float swipeScale = -swipeDeltaY/halfSwipeArea;
 
-            scale = DeadZoneAdjust( mew );
+            scale = DeadZoneAdjust( swipeScale );
 
             scale = Mathf.Clamp( lastScale + scale / 2f, -1f, 1f );
         }
